@@ -1,0 +1,33 @@
+/// <summary>
+/// Holds fixed display text as static fields. They are not readonly, so any code can reassign them
+/// at runtime, changing the message for every later reader.
+/// </summary>
+public class Constants_JJ
+{
+    public static string PLACE_YOUR_CHIPS = "Place your chips";
+    public static string NO_MORE_PLAY = "No More Play";
+    public static string NOT_ENOUGH_POINTS = "NOT ENOUGH POINTS";
+    public static string MAX_LIMIT_REACHED = "LIMIT REACHED";
+    internal static string BET_ACCEPTED = "Your bet have been accepted";
+    internal static string BET_NOT_ACCEPTED = "Your bet have not been accepted";
+
+    public static string YOU_WIN = "YOU WIN";
+    public static string INVALID_CLAIM = "INVALID CLAIM";
+
+    public static string TICKET_SAVED_FAILED = "FAILED TO SAVE BET";
+    /// <summary>
+    /// Ends with a space so a ticket id can be appended directly after the colon.
+    /// </summary>
+    public static string TICKET_SAVED_ID = "YOUR BET HAS BEEN ACCEPTED WITH ID: ";
+    /// <summary>
+    /// Keeps a trailing space like the id variant.
+    /// </summary>
+    public static string TICKET_SAVED = "YOUR BET HAS BEEN ACCEPTED ";
+    public static string TICKET_CLAIMED = "TICKET CLAIM SUCCESSFULL";
+    public static string TICKET_CANCEL_FAILED = "TICKET CANCEL FAILED";
+    public static string TICKET_CANCELED = "TICKET CANCELED";
+    public static string ALL_TICKETS_CLAIMED = "ALL TICKETS CLAIMED";
+
+    public static string NO_RESULT = "RESULT NOT DECLARED YET";
+    public static string LAST_SPIN_CANT_CLAIM = "LAST SPIN WIN AMOUNT CAN'T BE CLAIMED";
+}
