@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using System.Timers;
-using SFSLitJson;
+using LitJson;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.UI;

@@ -923,7 +923,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             yield return null;
         }
         string data = jsonData(url);
-        SFSLitJson.JsonData tempItems = SFSLitJson.JsonMapper.ToObject(data);
+        LitJson.JsonData tempItems = LitJson.JsonMapper.ToObject(data);
         GameController.Instance.gameHistory.Clear();
         for (int i = 0; i < tempItems.Count; i++)
         {

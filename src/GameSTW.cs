@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SFSLitJson;
+using LitJson;
 using System.Globalization;
 using Aptitude;
 using Sfs2X.Entities.Data;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using SFSLitJson;
+using LitJson;
 using System.Globalization;
 
 [RequireComponent(typeof(AudioManager_TC))]

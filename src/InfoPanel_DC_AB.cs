@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Sfs2X.Entities.Data;
 using Aptitude;
 using SimpleJSON;
-using SFSLitJson;
+using LitJson;
 using GameUtil;
 
 public class InfoPanel_DC_AB : MonoBehaviour

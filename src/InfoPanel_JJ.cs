@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Aptitude;
 using GameUtil;
-using SFSLitJson;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 

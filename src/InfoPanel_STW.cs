@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameUtil;
 using Aptitude;
-using SFSLitJson;
+using LitJson;
 
 public class InfoPanel_STW : MonoBehaviour
 {

@@ -665,7 +665,7 @@ namespace Aptitude
             string userData = PlayerPrefs.GetString(Application.identifier);
             if (userData != string.Empty)
             {
-                SFSLitJson.JsonData loadData = SFSLitJson.JsonMapper.ToObject(userData);
+                LitJson.JsonData loadData = LitJson.JsonMapper.ToObject(userData);
 
                 //OverWrite the New Data
                 string _userName = loginPanel.userNameField.text;
@@ -673,7 +673,7 @@ namespace Aptitude
                 bool _rememberMe = rememberMe;
 
                 var saveObj = new UserLoginDetails(_userName, _passWord, _rememberMe);
-                SFSLitJson.JsonData saveData = (SFSLitJson.JsonData)SFSLitJson.JsonMapper.ToJson(saveObj);
+                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(saveObj);
 
                 Debug.Log("Saving Data : " + _userName);
 
@@ -682,7 +682,7 @@ namespace Aptitude
             else
             {
                 UserLoginDetails _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                SFSLitJson.JsonData saveData = (SFSLitJson.JsonData)SFSLitJson.JsonMapper.ToJson(_savedData);
+                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
                 PlayerPrefs.SetString(Application.identifier, saveData.ToString());
             }
         }
@@ -695,7 +695,7 @@ namespace Aptitude
                 string loadData = PlayerPrefs.GetString(Application.identifier);
                 if (loadData != string.Empty)
                 {
-                    SFSLitJson.JsonData savedData = SFSLitJson.JsonMapper.ToObject(loadData);
+                    LitJson.JsonData savedData = LitJson.JsonMapper.ToObject(loadData);
 
                     string _userName = (string)savedData["userName"];
                     string _passWord = (string)savedData["passWord"];
@@ -718,7 +718,7 @@ namespace Aptitude
                 else
                 {
                     UserLoginDetails _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                    SFSLitJson.JsonData saveData = (SFSLitJson.JsonData)SFSLitJson.JsonMapper.ToJson(_savedData);
+                    LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
                     PlayerPrefs.SetString(Application.identifier, saveData.ToString());
                 }
 
@@ -744,7 +744,7 @@ namespace Aptitude
             else
             {
                 var _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                SFSLitJson.JsonData saveData = (SFSLitJson.JsonData)SFSLitJson.JsonMapper.ToJson(_savedData);
+                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
                 PlayerPrefs.SetString(Application.identifier, saveData.ToString());
             }
             Debug.Log("loading user data endded");

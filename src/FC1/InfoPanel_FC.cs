@@ -1,7 +1,7 @@
 using Aptitude;
 using GameUtil;
 using Sfs2X.Entities.Data;
-using SFSLitJson;
+using LitJson;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using Aptitude;
 using Sfs2X.Entities.Data;
-using SFSLitJson;
+using LitJson;
 using System;
 using System.Collections;
 using System.Collections.Generic;

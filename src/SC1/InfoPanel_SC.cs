@@ -476,7 +476,7 @@ namespace SC1
             }
 
             string data = jsonData(url);
-            SFSLitJson.JsonData jsonObj = SFSLitJson.JsonMapper.ToObject(data);
+            LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(data);
             reportHistory.Clear();
 
             //Date
@@ -544,11 +544,11 @@ namespace SC1
                 yield return null;
             }
             string data = jsonData(url);
-            SFSLitJson.JsonData jsonObj = SFSLitJson.JsonMapper.ToObject(data);
+            LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(data);
             GameController.Instance.gameHistory.Clear();
 
             totalCurrentEntry = 0;
-            SFSLitJson.JsonData datad = jsonObj["data"];
+            LitJson.JsonData datad = jsonObj["data"];
             //total entries
             int totalEntrys = (int)jsonObj["totalCount"];
             //current entries on the history page
@@ -605,7 +605,7 @@ namespace SC1
             PrepareGameHistory();
         }
 
-        GameHistory parseGameHis(SFSLitJson.JsonData datad)
+        GameHistory parseGameHis(LitJson.JsonData datad)
         {
             //Parse each data
 
