@@ -733,7 +733,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
             yield return null;
         }
 
-        string data = jsonData(url);
+        string data = this.jsonData(url);
 
         JsonData jsonObj = JsonMapper.ToObject(data);
 
@@ -1002,3 +1002,5 @@ public class InfoPanel_DC_AB : MonoBehaviour
         }
     }
 }
+
+namespace SimpleJSON { }

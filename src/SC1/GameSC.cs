@@ -328,7 +328,7 @@ namespace SC1
 
                         scoreCard.ShowSpinHistory(spinHistoryDict);
 
-                        wheelController.highlight.ShowResult(2, totalWinAmount);
+                        wheelController.highlight.ShowResult(2, winNumer);
 
                         if (totalWinAmount > 0)
                         {

@@ -152,3 +152,5 @@ namespace SC1{
 		}
 	}
 }
+
+namespace SFS_Util { }

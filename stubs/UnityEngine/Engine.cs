@@ -222,7 +222,7 @@ namespace UnityEngine
 
         internal static bool Serialized(FieldInfo f)
         {
-            return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
         }
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)

@@ -157,6 +157,9 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IPointerClickHandler
     {
+        public class SubmitEvent : UnityEvent<string> { }
+        /// <summary>Raised when typing ends (Enter); the start raises it after a typed line.</summary>
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
         [SerializeField] string textValue = "";
         public string text { get { return textValue; } set { textValue = value ?? ""; } }
 

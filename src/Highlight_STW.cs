@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Marks the drawn seat on the wheel once it stops.
+/// </summary>
+public class Highlight_STW : MonoBehaviour
+{
+    public GameObject highlightFrame;
+    public Text resultTxt;
+
+    public void ResetResult()
+    {
+        highlightFrame.SetActive(false);
+        resultTxt.text = string.Empty;
+    }
+
+    internal void ShowResult(int wheelIndex, string winNum)
+    {
+        resultTxt.text = winNum;
+        highlightFrame.SetActive(true);
+    }
+}
