@@ -78,8 +78,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
     public int gameTimeLimit;
     public int gameTimeR
     {
-        get;
-        set;
+        get { return (int)gameTime; }
     }
 
     public string gameName;

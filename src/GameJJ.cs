@@ -85,7 +85,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     public Dictionary<string, int> previousGroupBet = new Dictionary<string, int>();
     public List<int> allClaimTickets = new List<int>();
     int inPlay = 0;
-    public int gameTimeR { get; set; }
+    public int gameTimeR { get { return (int)gameTime; } }
     public bool playerBonus = false;
     public bool bonusSpin = false;
     public int bonusValue = 0;

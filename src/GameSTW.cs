@@ -123,7 +123,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
     #region GameCentre Methods and properties
 
-    public int gameTimeR { get; set; }
+    public int gameTimeR { get { return (int)gameTime; } }
 
     public string gameNameR { get { return gameName; } }
 

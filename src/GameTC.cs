@@ -54,7 +54,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
     [Space]
     [Header("Timer Components")]
     [Range(0, 180)] public float gameTime;
-    public int gameTimeR { get; set; }
+    public int gameTimeR { get { return (int)gameTime; } }
     public int gameTimeLimit;
     public string gameName, gameID, spinID;
     public string drawTime;

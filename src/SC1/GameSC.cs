@@ -63,7 +63,7 @@ namespace SC1
 
         [Range(0, 180)]
         public float gameTime;
-        public int gameTimeR { set; get; }
+        public int gameTimeR { get { return (int)gameTime; } }
         public int totalGameTime;
 
         public string gameName;

@@ -1,6 +1,6 @@
 // Stand-in game server (program): `dotnet run --project stubs/GameServer [-- options]`. Serves the SmartFox
 // zone on 127.0.0.1:9938 and the report service on 127.0.0.1:8080. Options: --sfs-port N, --http-port N,
-// --round SECONDS, --result SECONDS, --min-version V, --power-spin-every N, --data FILE.
+// --round SECONDS, --result SECONDS, --min-version V, --power-spin-every N, --data FILE, --pong-delay MS.
 // Lines typed on standard input are an operator's: transfer USER N, adjust USER N, stop ROOM, claimall USER.
 using System;
 using System.Globalization;
@@ -24,6 +24,7 @@ namespace GameServer
                     case "--min-version": o.MinVersion = v; break;
                     case "--power-spin-every": o.PowerSpinEvery = int.Parse(v); break;
                     case "--data": o.Data = v; break;
+                    case "--pong-delay": o.PongDelayMs = int.Parse(v); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }

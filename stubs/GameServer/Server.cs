@@ -25,6 +25,8 @@ namespace GameServer
         public string MinVersion = "1.0.0";
         public int PowerSpinEvery = 5;
         public double Commission = 0.05;
+        /// <summary>Holds each pong back, as a slow network would.</summary>
+        public int PongDelayMs;
         public string Data = Path.Combine(AppContext.BaseDirectory, "accounts.json");
     }
 
@@ -188,7 +190,7 @@ namespace GameServer
                     lock (Lock) Handle(session, m);
                 }
             }
-            catch (Exception) { }
+            catch (Exception e) { Console.Error.WriteLine("SERVER " + e); }
             lock (Lock)
             {
                 LeaveRooms(session);
@@ -202,7 +204,8 @@ namespace GameServer
             switch ((string)m["op"])
             {
                 case "ping":
-                    session.Send(new JsonObject { ["op"] = "pong", ["id"] = (long)m["id"] });
+                    var pong = new JsonObject { ["op"] = "pong", ["id"] = (long)m["id"] };
+                    System.Threading.Tasks.Task.Delay(Options.PongDelayMs).ContinueWith(_ => session.Send(pong));
                     break;
                 case "login":
                     Login(session, (string)m["zone"], (string)m["user"], (string)m["pass"], SFSObject.FromJson((JsonObject)m["params"]));

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Aptitude;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Games.Tests
+{
+    /// <summary>
+    /// The client as the start runs it, against the server stand-in started in this process on free
+    /// ports; each test drives it with the start's typed commands.
+    /// </summary>
+    public class Client : IDisposable
+    {
+        public Server Server;
+        public readonly Start.Player Player = new Start.Player();
+        readonly string data = Path.Combine(Path.GetTempPath(), "games-tests-" + Guid.NewGuid().ToString("N"));
+
+        public Client(Action<Options> configure = null, bool start = true)
+        {
+            var options = new Options { SfsPort = FreePort(), HttpPort = FreePort(), RoundSeconds = 30, ResultSeconds = 6, PowerSpinEvery = 0 };
+            configure?.Invoke(options);
+            Server = new Server(options);
+            if (start) Server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + options.HttpPort);
+            Environment.SetEnvironmentVariable("GAME_SERVER_SFS_PORT", options.SfsPort.ToString());
+            Environment.SetEnvironmentVariable("UNITY_DATA", data);
+            Debug.enabled = false;
+            Engine.Reset();
+            Player.Build();
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public string Do(params string[] lines)
+        {
+            return string.Join("\n", lines.Select(l => Player.Do(l)).Where(o => o != ""));
+        }
+
+        public string Show(string name = null)
+        {
+            return Player.Do(name == null ? "show" : "show " + name);
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after the timeout.</summary>
+        public void Until(Func<bool> condition, double seconds = 10)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out; the screen:\n" + Show());
+                Player.Wait(0.05);
+            }
+        }
+
+        public void UntilShown(string text, double seconds = 10, string name = null)
+        {
+            Until(() => Show(name).Contains(text), seconds);
+        }
+
+        public static GameObject Find(string name) { return GameObject.Find(name); }
+
+        /// <summary>Waits until the client is connected and its login fields are open.</summary>
+        public void Connected()
+        {
+            Until(() => SFSConnect.IsConnected && UIManager.Instance.loginPanel.loginBtn.interactable);
+        }
+
+        public void Login(string user = "retailer1", string password = "1234")
+        {
+            Connected();
+            Do("type userNameField " + user, "type passwordField " + password, "click loginBtn");
+            Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY);
+        }
+
+        /// <summary>Logs in and opens the game of that room, waiting for its init.</summary>
+        public T Open<T>(string room, string user = "retailer1") where T : MonoBehaviour
+        {
+            Login(user);
+            if (Find("Tab0") && !Find(room)) Do("click Tab0");
+            Do("click " + room);
+            Until(() => UIManager.Instance.lobbyState == LobbyState.IN_GAME && UnityEngine.Object.FindObjectOfType<T>() != null, 15);
+            T game = UnityEngine.Object.FindObjectOfType<T>();
+            Until(() => !string.IsNullOrEmpty((string)game.GetType().GetField("spinID").GetValue(game)));
+            return game;
+        }
+
+        public void Dispose()
+        {
+            Player.Quit();
+            Engine.Reset();
+            Server.Stop();
+            try { Directory.Delete(data, true); } catch (IOException) { }
+        }
+    }
+}
