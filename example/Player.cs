@@ -34,6 +34,7 @@ namespace Start
                 panel.transform.SetParent(ui.frontPanel.transform);
             Lobby(ui.lobbyPanel);
             ui.header.exitBtn.onClick.AddListener(ui.CloseGame);
+            Make<Button>(ui.loginPanel.transform, "exitBtn").onClick.AddListener(ui.CloseGame);
             ui.header.minBtn.onClick.AddListener(ui.OnMinimizeButtonClick);
             ui.popupManager.alertOk.onClick.AddListener(() => ui.popupManager.alertPopup.SetActive(false));
             ui.passwordChangePanel.AddComponent<PasswordDialog>();
@@ -100,6 +101,33 @@ namespace Start
             switch (game)
             {
                 case GameTC tc: SceneTC(tc); break;
+                case GameJJ jj:
+                    jj.betButton = Seats<Button_JJ>(jj.betBtnContainer, 3, 4);
+                    jj.rowButton = Enumerable.Range(0, 4).Select(suit => Group<GroupBtn_JJ>(jj.transform, "Row" + suit, true, suit)).ToArray();
+                    jj.columnButton = Enumerable.Range(0, 3).Select(rank => Group<GroupBtn_JJ>(jj.transform, "Col" + rank, false, rank)).ToArray();
+                    break;
+                case SC1.GameSC sc:
+                    sc.betButton = Seats<SC1.Button_SC>(sc.betBtnContainer, 4, 4);
+                    sc.rowButton = Enumerable.Range(0, 4).Select(suit => Group<SC1.GroupBtn_SC>(sc.transform, "Row" + suit, true, suit)).ToArray();
+                    sc.columnButton = Enumerable.Range(0, 4).Select(rank => Group<SC1.GroupBtn_SC>(sc.transform, "Col" + rank, false, rank)).ToArray();
+                    sc.randButton = new[] { 4, 6, 8, 10 }.Select(n => Make<Button>(sc.transform, "Random" + n)).ToArray();
+                    break;
+                case GameDC_AB ab:
+                    ab.leftRandomButton = new[] { 5, 10, 20 }.Select(n => RandomButton(ab.transform, "Random" + n, n, typeof(RandomButton_DC_AB))).ToArray();
+                    for (int d = 0; d < 10; d++)
+                        foreach (bool row in new[] { true, false })
+                        {
+                            var group = Child<Image>(ab.transform, (row ? "R" : "C") + d).gameObject;
+                            group.AddComponent<Button>();
+                            Child<Image>(group.transform, "chip");
+                            Child<Text>(group.transform, "total");
+                            group.AddComponent<GroupBtn_DC_AB>().rowBtn = row;
+                        }
+                    InfoBox(ab.betSlotInfoPrefab, "NumberTxt", "PlayForTxt", "WinTxt");
+                    InfoBox(ab.betSlotInfoRPrefab, "NumberTxt", "PlayForTxt", "WinTxt");
+                    InfoBox(ab.totalPlayInfoPrefab, "WinTxt");
+                    InfoBox(ab.totalPlayInfoRPrefab, "WinTxt");
+                    break;
             }
         }
 
@@ -142,11 +170,26 @@ namespace Start
             InfoBox(tc.totalPlayInfoRPrefab, "WinTxt");
         }
 
-        static Button RandomButton(Transform parent, string name, int seats)
+        static Button RandomButton(Transform parent, string name, int seats, Type type = null)
         {
-            var random = Make<RandomButton_TC>(parent, name);
+            Button button = Make<Button>(parent, name);
+            var random = (RandomButton_TC)button.gameObject.AddComponent(type ?? typeof(RandomButton_TC));
             random.totalButtons = seats;
-            return random.GetComponent<Button>();
+            return button;
+        }
+
+        /// <summary>The card seats, named by their codes (rank digit, suit digit).</summary>
+        static T[] Seats<T>(Transform container, int ranks, int suits) where T : Component
+        {
+            return Enumerable.Range(0, ranks * suits).Select(i => Child<Image>(container, i / suits + "" + i % suits).gameObject.AddComponent<T>()).ToArray();
+        }
+
+        static T Group<T>(Transform parent, string name, bool row, int tab) where T : Component
+        {
+            T group = Child<Image>(parent, name).gameObject.AddComponent<T>();
+            typeof(T).GetField("row").SetValue(group, row);
+            typeof(T).GetField("tab").SetValue(group, tab);
+            return group;
         }
 
         public void Frame()

@@ -108,12 +108,13 @@ namespace Aptitude
         }
 
         /// <summary>
-        /// Extension replies are only handled while subscribed; stop, logout, room leave,
-        /// connection loss and Disconnect all unsubscribe. Calling this twice subscribes twice, and
-        /// each reply is then handled twice.
+        /// Extension replies are only handled while subscribed: from joining the lobby or a game
+        /// until stop, logout, room leave, connection loss or Disconnect unsubscribe. A second call
+        /// keeps a single subscription.
         /// </summary>
         public void AddListener()
         {
+            RemoveListener();
             SFSConnect.Instance.onExtensionResponse += OnExtensionResponse;
         }
 
@@ -569,6 +570,7 @@ namespace Aptitude
             // is shown.
             UIManager.Instance.UnloadGameInstance();
             UIManager.Instance.lobbyPanel.OnLobbyJoined();
+            AddListener();
         }
 
         private void OnUDPInitFailure(string message)

@@ -93,10 +93,11 @@ namespace Games.Tests
             Login(user);
             if (Find("Tab0") && !Find(room)) Do("click Tab0");
             Do("click " + room);
-            Until(() => UIManager.Instance.lobbyState == LobbyState.IN_GAME && UnityEngine.Object.FindObjectOfType<T>() != null, 15);
-            T game = UnityEngine.Object.FindObjectOfType<T>();
+            Until(() => UIManager.Instance.lobbyState == LobbyState.IN_GAME, 15);
+            GameObject root = UIManager.Instance.gameContainer.transform.GetChild(0).gameObject;
+            MonoBehaviour game = root.GetComponents<MonoBehaviour>().First(m => m.GetType().Name == root.name);
             Until(() => !string.IsNullOrEmpty((string)game.GetType().GetField("spinID").GetValue(game)));
-            return game;
+            return (T)game;
         }
 
         public void Dispose()

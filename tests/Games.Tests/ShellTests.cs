@@ -1,7 +1,9 @@
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using Aptitude;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Games.Tests
@@ -124,6 +126,154 @@ namespace Games.Tests
                 c.Player.Build();
                 c.Connected();
                 Assert.Contains("userNameField: []", c.Show("loginPanel"));
+            }
+        }
+    
+        [Fact]
+        public void EachGameOpensFromItsButtonAndShowsItsRound()
+        {
+            foreach (var game in new[] { ("TC1", "GameTC"), ("STW1", "GameSTW"), ("JJ1", "GameJJ"), ("AB1", "GameDC_AB"), ("SC1", "GameSC"), ("FC1", "GameFC"), ("SYVOLOR", "Game20C") })
+                using (var c = new Client())
+                {
+                    c.Open<MonoBehaviour>(game.Item1);
+                    Assert.Equal(game.Item2, UIManager.Instance.gameContainer.transform.GetChild(0).name);
+                    Assert.Contains("balanceTxt: 10000", c.Show());
+                    Assert.Contains("gameNameTxt: " + game.Item2.Substring(4), c.Show());
+                    Assert.False(UIManager.Instance.frontPanel.activeSelf);
+                }
+        }
+
+        [Fact]
+        public void ARoomTheAccountLacksIsNotAuthorized()
+        {
+            using (var c = new Client())
+            {
+                c.Login("retailer2", "abcd");
+                SFSConnect.Instance.JoinRoom("SC1");
+                c.UntilShown("alertTxt: " + Constants.NOT_AUTHORIZED);
+                Assert.Equal(LobbyState.LOBBY, UIManager.Instance.lobbyState);
+            }
+        }
+
+        [Fact]
+        public void ThePasswordChangesFromTheHeaderKeyAndHoldsAtTheNextLogin()
+        {
+            using (var c = new Client())
+            {
+                c.Login("retailer2", "abcd");
+                c.Do("click keyBtn", "click changeButton");
+                Assert.Contains("alertTxt: " + Constants.PASSWORD_CHANGED_EMPTY, c.Show());
+                c.Do("type curPassword abcd", "type newPassword wxyz", "type confirmPassword wxy", "click changeButton");
+                Assert.Contains("alertTxt: " + Constants.PASSWORD_CHANGED_CONF_INVALID, c.Show());
+                c.Do("type curPassword bad", "type newPassword wxyz", "type confirmPassword wxyz", "click changeButton");
+                c.UntilShown("alertTxt: " + Constants.PASSWORD_CHANGED_INVALID);
+                c.Do("type curPassword abcd", "type newPassword wxyz", "type confirmPassword wxyz", "click changeButton");
+                c.UntilShown("alertTxt: " + Constants.PASSWORD_CHANGED_MSG);
+                Assert.False(UIManager.Instance.passwordChangePanel.activeSelf);
+                c.Do("click exitBtn");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOGIN);
+                c.Login("retailer2", "wxyz");
+            }
+        }
+
+        [Fact]
+        public void TheHeaderTogglesSendAutoClaimAndKeepThePrintChoice()
+        {
+            using (var c = new Client())
+            {
+                c.Open<GameTC>("TC1");
+                Client.Find("autoClaimToggle").GetComponent<Toggle>().isOn = true;
+                Assert.False(Client.Find("autoClaimToggle").GetComponent<Toggle>().interactable);
+                c.UntilShown("statusMsgTxt: AUTO CLAIM ENABLED");
+                Assert.True(Client.Find("autoClaimToggle").GetComponent<Toggle>().interactable);
+                Assert.True(c.Server.Account("retailer1").AutoClaim);
+                bool print = !GameController.Instance.printTicket;
+                c.Do("click printToggle");
+                Assert.Equal(print, GameController.Instance.printTicket);
+                Assert.Equal(print ? 1 : 0, PlayerPrefs.GetInt(Application.identifier + "P"));
+                c.Player.Quit();
+                Engine.Reset();
+                c.Player.Build();
+                c.Connected();
+                Assert.Equal(print, GameController.Instance.printTicket);
+            }
+        }
+
+        [Fact]
+        public void OperatorPushesShowTheirNoticesAndAStopEndsTheGame()
+        {
+            using (var c = new Client())
+            {
+                c.Open<GameJJ>("JJ1");
+                c.Server.Operator("transfer retailer1 500");
+                c.UntilShown("transferTxt: Rs.500 has been transferred to your balance.");
+                c.UntilShown("balChipTxt: 10500.00");
+                c.Server.Operator("adjust retailer1 200");
+                c.UntilShown("transferTxt: Rs.200 has been deducted from your balance.");
+                c.UntilShown("balChipTxt: 10300.00");
+                c.Server.Operator("stop JJ1");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.STOPPED);
+                Assert.Contains("alertTxt: " + Constants.UNABLE_TO_CONNECT_SERVER, c.Show());
+                Assert.True(UIManager.Instance.loginPanel.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ClosingTheGameReturnsToTheLobbyLoggingOutToTheLoginAndExitQuits()
+        {
+            using (var c = new Client())
+            {
+                c.Open<GameSTW>("STW1");
+                c.Until(() => UIManager.Instance.header.closeGameBtn.interactable);
+                c.Do("click closeGameBtn");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY);
+                c.Until(() => !Client.Find("GameSTW"));
+                c.Do("click exitBtn");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOGIN);
+                c.Do("click exitBtn");
+                Assert.True(Application.isQuitting);
+            }
+        }
+
+        [Fact]
+        public void ALostConnectionReconnects()
+        {
+            using (var c = new Client())
+            {
+                c.Login();
+                var options = c.Server.Options;
+                c.Server.Stop();
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.RECONNECTING);
+                Assert.Contains("Connecting to the server...", c.Show());
+                c.Server = new GameServer.Server(options);
+                c.Server.Start();
+                c.Connected();
+            }
+        }
+
+        [Fact]
+        public void ALagOverFiveSecondsInAGameIsANetworkError()
+        {
+            using (var c = new Client(o => { o.PongDelayMs = 6000; o.RoundSeconds = 60; }))
+            {
+                c.Open<GameTC>("TC1");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.NETWORK_ERROR, 25);
+                Assert.True(UIManager.Instance.networkErrorPanel.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ATicketIsClaimedByItsNumberFromTheClaimPopup()
+        {
+            using (var c = new Client())
+            {
+                c.Open<FC1.GameFC>("FC1");
+                c.Do("click claimBtn");
+                Assert.Contains("statusMsgTxt: INVALID CLAIM", c.Show());
+                int won = c.Server.Tickets.First(t => t.Room.Name == "FC1" && t.Win > 0).Id;
+                c.Do("type ticketField " + won, "click claimBtn");
+                c.UntilShown("statusMsgTxt: TICKET CLAIM SUCCESSFULL");
+                Assert.Contains("balChipTxt: " + (10000 + c.Server.Tickets.First(t => t.Id == won).Win) + ".00", c.Show());
             }
         }
     }
