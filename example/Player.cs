@@ -127,6 +127,8 @@ namespace Start
                     InfoBox(ab.betSlotInfoRPrefab, "NumberTxt", "PlayForTxt", "WinTxt");
                     InfoBox(ab.totalPlayInfoPrefab, "WinTxt");
                     InfoBox(ab.totalPlayInfoRPrefab, "WinTxt");
+                    ab.insuffBalanceBox.SetActive(false);
+                    ab.insuffBalanceBoxR.SetActive(false);
                     break;
             }
         }
@@ -168,6 +170,8 @@ namespace Start
             InfoBox(tc.betSlotInfoRPrefab, "NumberTxt", "PlayForTxt", "WinTxt");
             InfoBox(tc.totalPlayInfoPrefab, "WinTxt");
             InfoBox(tc.totalPlayInfoRPrefab, "WinTxt");
+            tc.insuffBalanceBox.SetActive(false);
+            tc.insuffBalanceBoxR.SetActive(false);
         }
 
         static Button RandomButton(Transform parent, string name, int seats, Type type = null)
@@ -223,6 +227,7 @@ namespace Start
                 {
                     case "": return "";
                     case "click": return Click(name, words.Length > 2 && words[2] == "right");
+                    case "hover": return Hover(name);
                     case "type":
                         InputField field = Find(name).GetComponent<InputField>();
                         if (!field.interactable) return name + " is not editable";
@@ -261,6 +266,22 @@ namespace Start
             var click = new PointerEventData(EventSystem.current) { button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
             foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
                 handler.OnPointerClick(click);
+            Wait(0.1);
+            return "";
+        }
+
+        GameObject hovered;
+
+        /// <summary>The pointer moves onto NAME, leaving what it was over.</summary>
+        string Hover(string name)
+        {
+            var pointer = new PointerEventData(EventSystem.current);
+            if (hovered)
+                foreach (IPointerExitHandler handler in hovered.GetComponents<IPointerExitHandler>())
+                    handler.OnPointerExit(pointer);
+            hovered = Find(name);
+            foreach (IPointerEnterHandler handler in hovered.GetComponents<IPointerEnterHandler>())
+                handler.OnPointerEnter(pointer);
             Wait(0.1);
             return "";
         }

@@ -1,5 +1,5 @@
 // The start (program): runs the client as the Unity player would. It builds the main scene, runs the frame
-// loop and turns typed lines into input: click NAME [right], type NAME TEXT, key KEYCODE, wait SECONDS,
+// loop and turns typed lines into input: click NAME [right], hover NAME, type NAME TEXT, key KEYCODE, wait SECONDS,
 // show [NAME], quit. Settings: GAME_SERVER, GAME_SERVER_SFS_PORT, UNITY_DATA (see README).
 using System;
 using System.Collections.Concurrent;

@@ -323,6 +323,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 if (totalWinAmount > 0) {
                     UpdateStatusMsg(Constants_TC.YOU_WIN);
                     PlayMusic(GameUtil.Music.WIN);
+                    winDialog.SetWinData(totalWinAmount, winTotal);
                 }
 
                 // Leaving the game is allowed again only once the result is on screen.
@@ -948,7 +949,6 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         // checks gameState when it first runs, which by then is COUNTDOWN.
         countdownTimerCo = StartCountdown();
         UpdateBalance(balance);
-        inPlay = 0;
 
         // A round with bets left on the board at reset becomes the Repeat snapshot. Double is
         // hidden and Repeat is shown in its place.
@@ -1044,6 +1044,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket) {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
+        UpdateBalance(bal);
         UpdateStatusMsg(Constants_TC.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf) {
             infoPanel.OnHistoryClicked(true);
@@ -1297,12 +1298,12 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             List<GameUtil.GroupBets> groupBets = new List<GameUtil.GroupBets>();
 
             string gameId = gameIdd.ToString();
-            // The same split is used for ticket game ids, with "DC" as the marker: 4567 becomes
-            // "45DC67".
+            // The same split is used for ticket game ids, with "TC" as the marker: 4567 becomes
+            // "45TC67".
             int middle = gameId.Length / 2;
             string head = gameId.Substring(0, middle);
             string tail = gameId.Substring(middle, gameId.Length - middle);
-            gameId = head + "DC" + tail;
+            gameId = head + "TC" + tail;
             for (int j = 0; j < rootData[i]["bets"].Count; j++) {
                 String seatNo = (string)rootData[i]["bets"][j]["seatNo"];
                 int chips = (int)rootData[i]["bets"][j]["chips"];

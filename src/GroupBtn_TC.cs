@@ -117,7 +117,7 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
 
         // While the insufficient balance box is showing, the total panel stays hidden so the two
         // do not overlap.
-        if (gameS.insuffBalanceBox.activeSelf)
+        if ((section == Section.TRIPLE ? gameS.insuffBalanceBoxR : gameS.insuffBalanceBox).activeSelf)
         {
             go.SetActive(false);
             return;

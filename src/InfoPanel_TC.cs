@@ -130,7 +130,7 @@ public class InfoPanel_TC : MonoBehaviour {
     hisPageControl.EnableBlocker(false);
     hisPageControl.RemoveListeners();
     hisPageControl.AddListeners(() => ChangeReportPage(true), true);
-    hisPageControl.AddListeners(() => ChangeReportPage(true), false);
+    hisPageControl.AddListeners(() => ChangeReportPage(false), false);
 
     reportViewBtn.onClick.AddListener(OnViewReportPressed);
     reportPrintBtn.onClick.AddListener(OnPrintReport);

@@ -42,6 +42,7 @@ namespace UnityEngine
             pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); pendingLoads.Clear(); tweens.Clear();
             Input.Clear();
             EventSystems.EventSystem.current = null;
+            SceneManagement.SceneManager.Reset();
             Application.quitting = false;
             clock.Restart();
             Time.time = 0; Time.deltaTime = 0; fixedTime = 0; FrameCount = 0;

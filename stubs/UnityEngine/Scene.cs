@@ -25,6 +25,8 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
+        internal static void Reset() { sceneLoaded = null; }
+
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();

@@ -100,6 +100,19 @@ namespace Games.Tests
             return (T)game;
         }
 
+        /// <summary>Seconds left on the game's own clock.</summary>
+        public static float Clock(MonoBehaviour game)
+        {
+            return (float)game.GetType().GetField("gameTime").GetValue(game);
+        }
+
+        /// <summary>The printed slips, oldest first.</summary>
+        public string[] Printed()
+        {
+            string folder = Path.Combine(data, "print");
+            return Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(f => f).Select(File.ReadAllText).ToArray() : new string[0];
+        }
+
         public void Dispose()
         {
             Player.Quit();
