@@ -302,10 +302,9 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
     {
         for (int i = 0; i < singleBtnContainer.childCount; ++i)
         {
-            // Always destroys child 0 while the loop bound reads the live childCount. Destroy is
-            // deferred to end of frame, so the count does not shrink during the loop and every
-            // existing child is queued once.
-            Destroy(singleBtnContainer.GetChild(0).gameObject);
+            // Destroy is deferred to end of frame, so the count does not shrink during the loop and
+            // every existing child is queued once.
+            Destroy(singleBtnContainer.GetChild(i).gameObject);
         }
 
         // Creates exactly ten seats, named "0" to "9". Other code finds seats by that name through
@@ -752,6 +751,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
                 UIManager.Instance.printJob.CreateData(ticketData, GameUtil.PrintType.BETSAVED, 0);
             }
         }
+        UpdateBalance(balance);
         seatBetDict.Clear();
     }
 
@@ -806,6 +806,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
+        UpdateBalance(bal);
         UpdateStatusMsg(Constants_STW.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf)
         {
@@ -1679,8 +1680,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         List<string> eligibleSeatsForBet = new List<string>();
         eligibleSeatsForBet.Clear();
 
-        // All ten seats are checked against the single limit whichever parity is chosen, so a seat
-        // of the other parity that is at its limit also blocks the bet.
+        // Only the seats of the chosen parity are checked against the single limit.
         for (int i = 0; i < 10; i++)
         {
             string seatNo = null;
@@ -1688,11 +1688,13 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             {
                 case GameUtil.ButtonType.EVEN:
                     seatNo = i.ToString();
-                    eligibleSeatsForBet.Add(seatNo);
+                    if (i % 2 == 0)
+                        eligibleSeatsForBet.Add(seatNo);
                     break;
                 case GameUtil.ButtonType.ODD:
                     seatNo = i.ToString();
-                    eligibleSeatsForBet.Add(seatNo);
+                    if (i % 2 == 1)
+                        eligibleSeatsForBet.Add(seatNo);
                     break;
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using System.Drawing;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.UI;
@@ -125,7 +124,7 @@ public class InfoPanel_STW : MonoBehaviour
 
         hisPageControl.AddListeners(() =>
         {
-            ChangeReportPage(true);
+            ChangeReportPage(false);
         }, false);
 
         reportViewBtn.onClick.AddListener(OnViewReportPressed);
