@@ -595,7 +595,6 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             StopCoroutine(countdownTimerCo);
         countdownTimerCo = StartCountdown();
         UpdateBalance(balance);
-        inPlay = 0;
         if (seatBetDict.Count > 0)
         {
             EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
@@ -637,6 +636,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             if (GameController.Instance.printTicket)
                 UIManager.Instance.printJob.CreateData(ticketData, GameUtil.PrintType.BETSAVED);
         }
+        UpdateBalance(balance);
         seatBetDict.Clear();
     }
 
@@ -680,6 +680,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
+        UpdateBalance(bal);
         UpdateStatusMsg(Constants_JJ.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf)
             infoPanel.OnHistoryClicked(true);

@@ -124,7 +124,7 @@ public class InfoPanel_JJ : MonoBehaviour
 
 		hisPageControl.AddListeners (
 			delegate {
-				ChangeReportPage (true);
+				ChangeReportPage (false);
 			}
 		,false);
 
