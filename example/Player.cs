@@ -260,9 +260,11 @@ namespace Start
             return GameObject.Find(name);
         }
 
+        /// <summary>As with a mouse, the pointer moves onto the target before it clicks.</summary>
         string Click(string name, bool right)
         {
             GameObject target = Find(name);
+            if (target != hovered) Hover(name);
             var click = new PointerEventData(EventSystem.current) { button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
             foreach (IPointerClickHandler handler in target.GetComponents<IPointerClickHandler>())
                 handler.OnPointerClick(click);

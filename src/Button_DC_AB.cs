@@ -29,6 +29,7 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
     public void InitButton()
     {
         GameDC_AB.betButtons.Add(this);
+        amountField.name = "amountField";
         amountField.onEndEdit.RemoveAllListeners();
         amountField.onEndEdit.AddListener(OnAmountTyped);
     }

@@ -726,6 +726,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         int singleBetAmount = 0;
         ISFSArray bets = new SFSArray();
         int prevRandBets = 0;
+        int funds = 0;
         try
         {
             ValidateRandBet(section, chip);
@@ -778,6 +779,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 }
             }
 
+            funds = balance + prevRandBets;
             SendRandomBetRequest(section, bets, prevRandBets, slotsWithPlayedChips); 
         }
         catch (Exception e)
@@ -785,9 +787,10 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             onError(e);
         }
 
-        // The outcome is judged on the total for all picked seats. FULL means every seat was
-        // affordable, and PARTIAL means some bets were built but not all.
-        if (singleBetAmount <= (balance + prevRandBets))
+        // The outcome is judged on the total for all picked seats against the funds before they
+        // were paid. FULL means every seat was affordable, and PARTIAL means some bets were built
+        // but not all.
+        if (singleBetAmount <= funds)
         {
             return GameUtil.RandomBet.FULL;
         }
@@ -1152,7 +1155,6 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         }
         countdownTimerCo = StartCountdown();
         UpdateBalance(balance);
-        inPlay = 0;
         // The current bets are saved for Repeat before seatBetDict is cleared further down. This
         // order matters.
         if (seatBetDict.Count > 0)
@@ -1767,7 +1769,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         {
             try
             {			
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                 // This overload sets the seat to an absolute amount, so the old stake is refunded
                 // first. For example, going from 20 to 50 charges net 30.
                 if (seatBetDict.ContainsKey(seat))
@@ -2014,7 +2016,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 List<string> seatKey = new List<string>();
                 foreach (KeyValuePair<string, int> entry in seatBetDict)
                 {
-                    chipsRequired += entry.Value;
+                    chipsRequired += entry.Value * 2;
                     if (chipsRequired <= balance)
                     {
                         seatKey.Add(entry.Key);
@@ -2368,6 +2370,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             int netChips = seatBetDict[seat];
             netChips -= lastBet;
             seatBetDict[seat] = netChips;
+            if (netChips == 0)
+                seatBetDict.Remove(seat);
             OnUndo(seat, netChips);
         }
 
@@ -2398,6 +2402,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 chips = seatBetDict[seat];
                 chips -= status;
                 seatBetDict[seat] = chips;
+                if (chips == 0)
+                    seatBetDict.Remove(seat);
                 OnUndo(seat, chips);
             }
         }

@@ -145,7 +145,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
         }, true);
         hisPageControl.AddListeners(() =>
         {
-            ChangeReportPage(true);
+            ChangeReportPage(false);
         }, false);
 
         reportViewBtn.onClick.AddListener(() => OnViewReportPressed());
@@ -257,6 +257,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
                     }
                 }
             }
+            if (ticketID == 0)
+                return;
             parameters.PutLong("ticket_id", ticketID);
             parameters.PutUtfString("cmd", "delete");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_DELETE", parameters);

@@ -369,6 +369,8 @@ namespace GameServer
             foreach (SFSObject bet in bets)
             {
                 int chips = bet.GetInt("bet");
+                // A seat whose chips were all taken back is sent with 0; it isn't part of the ticket.
+                if (chips == 0) continue;
                 if (bet.ContainsKey("seats"))
                     foreach (SFSObject seat in bet.GetSFSArray("seats"))
                         ticket.Seats.Add((seat.GetText("seat"), chips, bet.GetText("group_id")));
