@@ -111,6 +111,7 @@ namespace Start
                     sc.rowButton = Enumerable.Range(0, 4).Select(suit => Group<SC1.GroupBtn_SC>(sc.transform, "Row" + suit, true, suit)).ToArray();
                     sc.columnButton = Enumerable.Range(0, 4).Select(rank => Group<SC1.GroupBtn_SC>(sc.transform, "Col" + rank, false, rank)).ToArray();
                     sc.randButton = new[] { 4, 6, 8, 10 }.Select(n => Make<Button>(sc.transform, "Random" + n)).ToArray();
+                    sc.gameIDMark = "SC";
                     break;
                 case GameDC_AB ab:
                     ab.leftRandomButton = new[] { 5, 10, 20 }.Select(n => RandomButton(ab.transform, "Random" + n, n, typeof(RandomButton_DC_AB))).ToArray();

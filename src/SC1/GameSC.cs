@@ -399,7 +399,6 @@ namespace SC1
                 EnableGameButtons(GameUtil.ButtonType.REPEAT, true);
             }
 
-            inPlay = 0;
             ResetBetButtons();
 
             seatBetDict.Clear();
@@ -658,7 +657,7 @@ namespace SC1
         {
             SendAllBetRequest();
 
-            SendClearRequest();
+            SendClearRequest(true);
         }
         void OnClearBtnClick()
         {
@@ -2092,9 +2091,9 @@ namespace SC1
 
             if (row)
             {
-                for (int j = 0; j < 3; ++j)
+                for (int j = 0; j < 4; ++j)
                 {
-                    coinsRequired = betChipsController.curSelectedChip * 3;
+                    coinsRequired = betChipsController.curSelectedChip * 4;
                     if (coinsRequired > balance)
                     {
                         throw new NotEnoughCoinsException();

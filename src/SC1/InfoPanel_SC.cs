@@ -115,7 +115,7 @@ namespace SC1
             hisPageControl.EnableBlocker(false);
             hisPageControl.RemoveListeners();
             hisPageControl.AddListeners(() => ChangeReportPage(true), true);
-            hisPageControl.AddListeners(() => ChangeReportPage(true), false);
+            hisPageControl.AddListeners(() => ChangeReportPage(false), false);
 
             reportViewBtn.onClick.AddListener(OnViewReportPressed);
 
@@ -306,7 +306,7 @@ namespace SC1
                 switch (resultData.Substring(0, 1))
                 {
                     case "0":
-                        card = "S";
+                        card = "A";
                         break;
                     case "1":
                         card = "J";
