@@ -23,7 +23,9 @@ namespace Start
             new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
             var camera = new GameObject("Main Camera");
             camera.SetActive(false);
-            camera.AddComponent<GameController>();
+            GameController controller = camera.AddComponent<GameController>();
+            controller.printClaimTicket = true;
+            controller.printCancelTicket = true;
             camera.AddComponent<SFSConnect>();
             var canvas = new GameObject("Canvas");
             canvas.SetActive(false);

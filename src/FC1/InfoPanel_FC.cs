@@ -329,6 +329,8 @@ namespace FC1
             {
                 second = data.Substring(1, 2);
             }
+            // The rank comes as 0-12 (A..K), as the history rows read it; the cases below count 1-13.
+            second = (int.Parse(second) + 1).ToString();
 
             switch (first)
             {
@@ -539,15 +541,14 @@ namespace FC1
             string data = jsonData(url);
             JsonData data1 = JsonMapper.ToObject(data);
             reportHistory.Clear();
-            for (int i = 0; i < data1.Count; i++)
             {
-                string _date = (string)data1[i]["date"];
-                double _playChips = (double)data1[i]["playedChips"];
-                double _winChips = (double)data1[i]["winChips"];
-                double _claimedChips = (double)data1[i]["claimedChips"];
-                double _unClaimed = (double)data1[i]["unClaimedChips"];
-                double _commi = (double)data1[i]["stokezPoints"];
-                double _ntp = (double)data1[i]["ntp"];
+                string _date = System.DateTime.Now.ToString("dd-MM-yyyy");
+                double _playChips = (int)data1["playedChips"];
+                double _winChips = (int)data1["winChips"];
+                double _claimedChips = (int)data1["claimedChips"];
+                double _unClaimed = (int)data1["unClaimedChips"];
+                double _commi = (int)data1["stokezPoints"];
+                double _ntp = (int)data1["ntp"];
                 reportHistory.Add(new ReportObject(_date, _playChips, _winChips, _claimedChips, _unClaimed, _commi, _ntp));
             }
             PrepareReport();

@@ -139,7 +139,7 @@ namespace Games.Tests
         {
             using (var c = Short())
             {
-                c.Open<GameTC>("TC1");
+                GameTC game = c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 437", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int id = c.Server.Tickets.Last().Id;
@@ -153,8 +153,9 @@ namespace Games.Tests
                 c.UntilShown("statusMsgTxt: TICKET CANCELED");
                 Assert.Contains("balanceTxt: 10000", c.Show());
                 c.UntilShown(id + "H/statusTxt: DELETED");
-                c.Do("click prevDayBtn", "click historyViewBtn");
+                c.Do("click gameHistory0/prevDayBtn", "click gameHistory1/prevDayBtn", "click historyViewBtn");
                 c.Until(() => !c.Show().Contains(id + "H"));
+                Assert.True(game.infoPanel.gameObject.activeSelf);
             }
         }
 
