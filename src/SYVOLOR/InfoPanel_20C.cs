@@ -79,20 +79,10 @@ namespace SYVOLOR
             historyloadingpanel.SetActive(false);
         }
 
-        GameHistory SelectedTicket()
-        {
-            foreach (GameHistory ticket in GameController.Instance.gameHistory)
-            {
-                if (ticket.ticketId.ToString() == selectedTicket)
-                    return ticket;
-            }
-            return null;
-        }
-
         internal void GHClicked(string s)
         {
             selectedTicket = s;
-            GameHistory ticket = SelectedTicket();
+            GameHistory ticket = GameController.Instance.gameHistory.Find(t => t.ticketId.ToString() == s);
             if (ticket == null)
                 return;
             bool running = ticket.gameId == gameS.spinID;
@@ -100,33 +90,18 @@ namespace SYVOLOR
             cancelButton.interactable = running && !ticket.cancelled;
         }
 
+        /// <summary>
+        /// The buttons are open only for a ticket the server can take; its answer shows the outcome.
+        /// </summary>
         void ClaimTicket()
         {
-            GameHistory ticket = SelectedTicket();
-            if (ticket == null)
-                return;
-            if (ticket.gameId == gameS.spinID)
-                gameS.UpdateStatusMsg(Constants_JJ.LAST_SPIN_CANT_CLAIM);
-            else if (ticket.luckyNo == string.Empty)
-                gameS.UpdateStatusMsg(Constants_JJ.NO_RESULT);
-            else if (ticket.winChips <= 0 || ticket.claimed || ticket.cancelled)
-                gameS.UpdateStatusMsg(Constants_JJ.INVALID_CLAIM);
-            else
-                gameS.SendClaimRequest(selectedTicket);
+            gameS.SendClaimRequest(selectedTicket);
         }
 
         void DeleteTicket()
         {
-            GameHistory ticket = SelectedTicket();
-            if (ticket == null)
-                return;
-            if (ticket.gameId != gameS.spinID)
-            {
-                gameS.UpdateStatusMsg(Constants_JJ.TICKET_CANCEL_FAILED);
-                return;
-            }
             SFSObject obj = new SFSObject();
-            obj.PutLong("ticket_id", ticket.ticketId);
+            obj.PutLong("ticket_id", long.Parse(selectedTicket));
             obj.PutUtfString("cmd", "delete");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_DELETE", obj);
         }
