@@ -30,8 +30,8 @@ namespace Games.Tests
                 Assert.True(game.wheelController.highlight.highlightFrame.activeSelf);
                 Image card = Client.Find("12").transform.GetChild(1).GetComponent<Image>();
                 c.Until(() => card.sprite == game.betGlowSprite);
+                c.Until(() => card.sprite == game.winSprite);
                 c.UntilShown("statusMsgTxt: Place your chips", 15);
-                Assert.Equal(game.winSprite, card.sprite);
             }
         }
 
