@@ -1,7 +1,7 @@
 // Replacement for the SmartFox client API (library): the typed data containers SFSObject and SFSArray.
 // Each value keeps its type over the wire; a Get of another type fails, as in the real client.
 // Wire form (see SmartFox.cs): an object is {"key":[type,value],...}, an array is [[type,value],...],
-// type is one of b (Bool), i (Int), l (Long), f (Float), d (Double), s (UtfString), t (Text), o (SFSObject),
+// type is one of b (Bool), i (Int), l (Long), f (Float), s (UtfString), t (Text), o (SFSObject),
 // a (SFSArray), n (null).
 using System;
 using System.Collections;
@@ -18,16 +18,13 @@ namespace Sfs2X.Entities.Data
         int GetInt(string key);
         long GetLong(string key);
         float GetFloat(string key);
-        double GetDouble(string key);
         bool GetBool(string key);
         string GetText(string key);
-        string GetUtfString(string key);
         ISFSObject GetSFSObject(string key);
         ISFSArray GetSFSArray(string key);
         void PutInt(string key, int val);
         void PutLong(string key, long val);
         void PutFloat(string key, float val);
-        void PutDouble(string key, double val);
         void PutBool(string key, bool val);
         void PutText(string key, string val);
         void PutUtfString(string key, string val);
@@ -39,13 +36,7 @@ namespace Sfs2X.Entities.Data
     public interface ISFSArray : IEnumerable
     {
         int Count { get; }
-        int Size();
-        ISFSObject GetSFSObject(int index);
-        object GetElementAt(int index);
         void AddSFSObject(ISFSObject val);
-        void AddInt(int val);
-        void AddText(string val);
-        void AddUtfString(string val);
         JsonArray ToJson();
     }
 
@@ -68,7 +59,6 @@ namespace Sfs2X.Entities.Data
                 case 'i': v = JsonValue.Create((int)Value); break;
                 case 'l': v = JsonValue.Create((long)Value); break;
                 case 'f': v = JsonValue.Create((double)(float)Value); break;
-                case 'd': v = JsonValue.Create((double)Value); break;
                 default: v = JsonValue.Create((string)Value); break;
             }
             return new JsonArray(JsonValue.Create(Type.ToString()), v);
@@ -87,14 +77,13 @@ namespace Sfs2X.Entities.Data
                 case 'i': return new Typed(t, (int)v);
                 case 'l': return new Typed(t, (long)v);
                 case 'f': return new Typed(t, (float)(double)v);
-                case 'd': return new Typed(t, (double)v);
                 case 's': case 't': return new Typed(t, (string)v);
             }
             throw new FormatException("unknown SFS type " + t);
         }
 
         public static readonly Dictionary<char, string> Names = new Dictionary<char, string> {
-            {'b',"BOOL"},{'i',"INT"},{'l',"LONG"},{'f',"FLOAT"},{'d',"DOUBLE"},{'s',"UTF_STRING"},{'t',"TEXT"},
+            {'b',"BOOL"},{'i',"INT"},{'l',"LONG"},{'f',"FLOAT"},{'s',"UTF_STRING"},{'t',"TEXT"},
             {'o',"SFS_OBJECT"},{'a',"SFS_ARRAY"},{'n',"NULL"} };
     }
 
@@ -102,11 +91,8 @@ namespace Sfs2X.Entities.Data
     {
         readonly Dictionary<string, Typed> data = new Dictionary<string, Typed>();
 
-        public static SFSObject NewInstance() { return new SFSObject(); }
-
         public bool ContainsKey(string key) { return data.ContainsKey(key); }
         public string[] GetKeys() { return data.Keys.ToArray(); }
-        public int Size() { return data.Count; }
 
         T Get<T>(string key, char type)
         {
@@ -123,10 +109,8 @@ namespace Sfs2X.Entities.Data
         public int GetInt(string key) { return Get<int>(key, 'i'); }
         public long GetLong(string key) { return Get<long>(key, 'l'); }
         public float GetFloat(string key) { return Get<float>(key, 'f'); }
-        public double GetDouble(string key) { return Get<double>(key, 'd'); }
         public bool GetBool(string key) { return Get<bool>(key, 'b'); }
         public string GetText(string key) { return Get<string>(key, 't'); }
-        public string GetUtfString(string key) { return Get<string>(key, 's'); }
         public ISFSObject GetSFSObject(string key) { return Get<ISFSObject>(key, 'o'); }
         public ISFSArray GetSFSArray(string key) { return Get<ISFSArray>(key, 'a'); }
 
@@ -134,7 +118,6 @@ namespace Sfs2X.Entities.Data
         public void PutInt(string key, int val) { Put(key, 'i', val); }
         public void PutLong(string key, long val) { Put(key, 'l', val); }
         public void PutFloat(string key, float val) { Put(key, 'f', val); }
-        public void PutDouble(string key, double val) { Put(key, 'd', val); }
         public void PutBool(string key, bool val) { Put(key, 'b', val); }
         public void PutText(string key, string val) { Put(key, 't', val); }
         public void PutUtfString(string key, string val) { Put(key, 's', val); }
@@ -154,31 +137,15 @@ namespace Sfs2X.Entities.Data
             foreach (var kv in json) o.data[kv.Key] = Typed.FromJson(kv.Value);
             return o;
         }
-
-        public string GetDump() { return ToJson().ToJsonString(); }
-        public override string ToString() { return GetDump(); }
     }
 
     public class SFSArray : ISFSArray
     {
         readonly List<Typed> data = new List<Typed>();
 
-        public static SFSArray NewInstance() { return new SFSArray(); }
-
         public int Count { get { return data.Count; } }
-        public int Size() { return data.Count; }
-        public object GetElementAt(int index) { return data[index].Value; }
-
-        public ISFSObject GetSFSObject(int index)
-        {
-            if (data[index].Type != 'o') throw new InvalidCastException("SFSArray element " + index + " holds " + Typed.Names[data[index].Type]);
-            return (ISFSObject)data[index].Value;
-        }
 
         public void AddSFSObject(ISFSObject val) { data.Add(new Typed('o', val)); }
-        public void AddInt(int val) { data.Add(new Typed('i', val)); }
-        public void AddText(string val) { data.Add(new Typed('t', val)); }
-        public void AddUtfString(string val) { data.Add(new Typed('s', val)); }
 
         public IEnumerator GetEnumerator() { return data.Select(t => t.Value).GetEnumerator(); }
 

@@ -12,7 +12,6 @@ namespace Sfs2X.Entities
         string Name { get; }
         bool IsItMe { get; }
         List<UserVariable> GetVariables();
-        UserVariable GetVariable(string name);
     }
 
     public class SFSUser : User
@@ -26,7 +25,6 @@ namespace Sfs2X.Entities
         public string Name { get; private set; }
         public bool IsItMe { get { return isItMe; } }
         public List<UserVariable> GetVariables() { return variables.Values.ToList(); }
-        public UserVariable GetVariable(string name) { return variables.TryGetValue(name, out var v) ? v : null; }
 
         /// <summary>Wire form: {"id":1,"name":"u","vars":{"name":"value",...}}.</summary>
         internal void SetVariables(JsonObject vars)

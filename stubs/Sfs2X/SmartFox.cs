@@ -51,7 +51,7 @@ namespace Sfs2X
         public bool IsConnecting { get { return connecting; } }
         public bool UdpInited { get { return false; } }
         public string CurrentZone { get; private set; }
-        public User MySelf { get; private set; }
+        User MySelf;
         public SFSUserManager UserManager { get; } = new SFSUserManager();
         public Room LastJoinedRoom { get { lock (joinedRooms) return joinedRooms.LastOrDefault(); } }
 
@@ -276,7 +276,7 @@ namespace Sfs2X.Core
         public const string EXTENSION_RESPONSE = "extensionResponse";
     }
 
-    public static class ClientDisconnectionReason
+    internal static class ClientDisconnectionReason
     {
         public const string MANUAL = "manual";
         public const string UNKNOWN = "unknown";

@@ -20,7 +20,6 @@ namespace UnityEngine
         internal static readonly List<Func<bool>> tweens = new List<Func<bool>>();
         internal static readonly Stopwatch clock = new Stopwatch();
         static float fixedTime;
-        public static int FrameCount { get; private set; }
 
         internal sealed class Invocation
         {
@@ -45,7 +44,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             Application.quitting = false;
             clock.Restart();
-            Time.time = 0; Time.deltaTime = 0; fixedTime = 0; FrameCount = 0;
+            Time.time = 0; Time.deltaTime = 0; fixedTime = 0;
         }
 
         /// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines, tweens, then deferred Destroy.</summary>
@@ -55,7 +54,6 @@ namespace UnityEngine
             float now = (float)clock.Elapsed.TotalSeconds;
             Time.deltaTime = now - Time.time;
             Time.time = now;
-            FrameCount++;
             Input.NextFrame();
             foreach (var load in pendingLoads.ToList()) { pendingLoads.Remove(load); load(); }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public override bool keepWaiting { get { return !task.IsCompleted; } }
         public string text { get { return task.IsCompletedSuccessfully ? task.Result : ""; } }
-        public string error { get { return task.IsFaulted ? task.Exception.InnerException.Message : null; } }
     }
 
     public static class LeanTween

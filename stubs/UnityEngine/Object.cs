@@ -112,7 +112,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return transformValue.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transformValue.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transformValue.GetComponentInParent<T>(); }
 
@@ -143,7 +142,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParentImpl<T>(); }
-        public T GetComponentInChildren<T>() { return transform.GetComponentsInChildren<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
     }
 
@@ -207,7 +205,6 @@ namespace UnityEngine
 
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.target == this && i.method == methodName); }
     }
 
     /// <summary>A started coroutine: a stack of iterators (nested IEnumerators) and what it waits for.</summary>
@@ -279,6 +276,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

@@ -77,14 +77,6 @@ namespace UnityEngine
             s.Insert(0, this);
         }
 
-        public void SetAsLastSibling()
-        {
-            var s = Siblings;
-            if (s == null) return;
-            s.Remove(this);
-            s.Add(this);
-        }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         internal T GetComponentInParentImpl<T>()
@@ -113,17 +105,15 @@ namespace UnityEngine
             foreach (var c in t.children) Collect(c, list, includeInactive);
         }
 
-        public new T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
     }
 
     public class RectTransform : Transform
     {
         [SerializeField] Vector2 sizeDeltaValue = new Vector2(100, 100);
-        [SerializeField] Vector2 offsetMinValue, offsetMaxValue, anchoredPositionValue;
+        [SerializeField] Vector2 offsetMinValue, offsetMaxValue;
 
         public Vector2 sizeDelta { get { return sizeDeltaValue; } set { sizeDeltaValue = value; } }
         public Vector2 offsetMin { get { return offsetMinValue; } set { offsetMinValue = value; } }
         public Vector2 offsetMax { get { return offsetMaxValue; } set { offsetMaxValue = value; } }
-        public Vector2 anchoredPosition { get { return anchoredPositionValue; } set { anchoredPositionValue = value; } }
     }
 }

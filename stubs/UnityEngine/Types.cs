@@ -24,8 +24,6 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0) { }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
@@ -77,7 +75,6 @@ namespace UnityEngine
     {
         public static bool enabled = Environment.GetEnvironmentVariable("UNITY_LOG") != "0";
         public static void Log(object message) { if (enabled) Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { if (enabled) Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { if (enabled) Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { if (enabled) Console.Error.WriteLine("Exception: " + e); }
     }

@@ -79,9 +79,7 @@ namespace UnityEngine.UI
         public Color color { get { return colorValue; } set { colorValue = value; } }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string textValue = "";
         [SerializeField] TextAnchor alignmentValue;
@@ -89,7 +87,7 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get { return alignmentValue; } set { alignmentValue = value; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] Sprite spriteValue;
         [SerializeField] float fillAmountValue = 1f;

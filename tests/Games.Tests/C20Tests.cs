@@ -9,15 +9,10 @@ namespace Games.Tests
     /// <summary>The 20C game's jobs: its round, the ticket replies, its info panel and the claim by number.</summary>
     public class C20Tests
     {
-        static Client Short(double round = 10)
-        {
-            return new Client(o => { o.RoundSeconds = round; o.ResultSeconds = 4; });
-        }
-
         [Fact]
         public void TheRoundCountsDownAndShowsTheDrawAndTheWinThenTheNextRound()
         {
-            using (var c = Short())
+            using (var c = Client.Short(round: 10, result: 4))
             {
                 c.Open<Game20C>("SYVOLOR");
                 c.Server.ForceLucky("SYVOLOR", "21");
@@ -34,7 +29,7 @@ namespace Games.Tests
         [Fact]
         public void TicketRepliesAndPushesReachTheScreenAndPrint()
         {
-            using (var c = Short(20))
+            using (var c = Client.Short(round: 20, result: 4))
             {
                 c.Open<Game20C>("SYVOLOR");
                 if (!GameController.Instance.printTicket) c.Do("click printToggle");
@@ -60,7 +55,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelListsCardsAndClaimsAndCancelsTheSelectedTicket()
         {
-            using (var c = Short(30))
+            using (var c = Client.Short(round: 30, result: 4))
             {
                 Game20C game = c.Open<Game20C>("SYVOLOR");
                 var seeded = c.Server.Tickets.Where(t => t.Room.Name == "SYVOLOR" && t.Owner.Name == "retailer1").ToList();
@@ -90,7 +85,7 @@ namespace Games.Tests
         [Fact]
         public void ATicketNumberIsClaimedFromTheClaimPopupAndAnEmptyOneIsInvalid()
         {
-            using (var c = Short())
+            using (var c = Client.Short(round: 10, result: 4))
             {
                 c.Open<Game20C>("SYVOLOR");
                 c.Do("click claimBtn");

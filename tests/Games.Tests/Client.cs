@@ -37,6 +37,14 @@ namespace Games.Tests
             Player.Build();
         }
 
+        /// <summary>A client whose server runs short rounds, retailer1 holding the given balance.</summary>
+        public static Client Short(int balance = 10000, double round = 12, double result = 6)
+        {
+            var c = new Client(o => { o.RoundSeconds = round; o.ResultSeconds = result; });
+            c.Server.Account("retailer1").Balance = balance;
+            return c;
+        }
+
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -7,17 +7,10 @@ namespace Games.Tests
     /// <summary>The AB1 (andar-bahar with a double board) game's jobs and the rules they rest on.</summary>
     public class DCABTests
     {
-        static Client Short(int balance = 10000)
-        {
-            var c = new Client(o => { o.RoundSeconds = 12; o.ResultSeconds = 6; });
-            c.Server.Account("retailer1").Balance = balance;
-            return c;
-        }
-
         [Fact]
         public void TheWheelsStopOnTheDrawAndItsThreeSeatsWin()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameDC_AB game = c.Open<GameDC_AB>("AB1");
                 c.Server.ForceLucky("AB1", "47");
@@ -40,7 +33,7 @@ namespace Games.Tests
         [Fact]
         public void ChipsTypedAmountsAndRowsGoOnTheBoardsAndUndo()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameDC_AB game = c.Open<GameDC_AB>("AB1");
                 c.Do("click Chip10", "click A1", "click B2", "type 33/amountField 250");
@@ -61,7 +54,7 @@ namespace Games.Tests
         [Fact]
         public void ATypedAmountReplacesTheStakeWithinTheLimit()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameDC_AB game = c.Open<GameDC_AB>("AB1");
                 c.Do("type 12/amountField 4000", "type 12/amountField 4500");
@@ -76,7 +69,7 @@ namespace Games.Tests
         [Fact]
         public void ClearDoubleTripleRepeatAndRandomBets()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameDC_AB game = c.Open<GameDC_AB>("AB1");
                 c.Do("click Chip10", "click B9", "click doubleBtn");
@@ -98,7 +91,7 @@ namespace Games.Tests
         [Fact]
         public void TripleAndRandomBetsStayWithinTheBalance()
         {
-            using (var c = Short(100))
+            using (var c = Client.Short(100))
             {
                 GameDC_AB game = c.Open<GameDC_AB>("AB1");
                 c.Do("click Chip10", "click Random10");
@@ -114,7 +107,7 @@ namespace Games.Tests
         [Fact]
         public void BetPrintsTheTicketWithoutUndoneSeatsAndARefusalShows()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameDC_AB>("AB1");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
@@ -133,7 +126,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelShowsThePayslipAndHandlesTickets()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameDC_AB>("AB1");
                 c.Server.ForceLucky("AB1", "05");

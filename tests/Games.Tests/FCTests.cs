@@ -9,15 +9,10 @@ namespace Games.Tests
     /// <summary>The FC game's jobs: its round, the ticket replies and its info panel.</summary>
     public class FCTests
     {
-        static Client Short(double round = 10)
-        {
-            return new Client(o => { o.RoundSeconds = round; o.ResultSeconds = 4; });
-        }
-
         [Fact]
         public void TheRoundCountsDownAndShowsTheDrawAndTheWinThenTheNextRound()
         {
-            using (var c = Short())
+            using (var c = Client.Short(round: 10, result: 4))
             {
                 GameFC game = c.Open<GameFC>("FC1");
                 c.Server.ForceLucky("FC1", "38");
@@ -40,7 +35,7 @@ namespace Games.Tests
         [Fact]
         public void TicketRepliesAndPushesReachTheScreenAndPrint()
         {
-            using (var c = Short())
+            using (var c = Client.Short(round: 10, result: 4))
             {
                 c.Open<GameFC>("FC1");
                 if (!GameController.Instance.printTicket) c.Do("click printToggle");
@@ -68,7 +63,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelOpensOnRulesAndHandlesTodaysTickets()
         {
-            using (var c = Short(30))
+            using (var c = Client.Short(round: 30, result: 4))
             {
                 GameFC game = c.Open<GameFC>("FC1");
                 if (!GameController.Instance.printTicket) c.Do("click printToggle");

@@ -7,17 +7,10 @@ namespace Games.Tests
     /// <summary>The JJ game's jobs and the rules they rest on.</summary>
     public class JJTests
     {
-        static Client Short(int balance = 10000)
-        {
-            var c = new Client(o => { o.RoundSeconds = 12; o.ResultSeconds = 6; });
-            c.Server.Account("retailer1").Balance = balance;
-            return c;
-        }
-
         [Fact]
         public void TheWheelStopsOnTheDrawnCardWhichBlinksAndTheWinShows()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameJJ game = c.Open<GameJJ>("JJ1");
                 c.Server.ForceLucky("JJ1", "12");
@@ -38,7 +31,7 @@ namespace Games.Tests
         [Fact]
         public void RowAndColumnBetsCoverTheirCardsAndUndo()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameJJ game = c.Open<GameJJ>("JJ1");
                 c.Do("click Chip10", "click Row2");
@@ -58,7 +51,7 @@ namespace Games.Tests
         [Fact]
         public void ACardStakeStopsAtTheLimitAndAtTheBalance()
         {
-            using (var c = Short(12000))
+            using (var c = Client.Short(12000))
             {
                 c.Open<GameJJ>("JJ1");
                 c.Do("click Chip1000");
@@ -74,7 +67,7 @@ namespace Games.Tests
         [Fact]
         public void ClearDoubleAndRepeatWorkOnTheCards()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameJJ game = c.Open<GameJJ>("JJ1");
                 c.Do("click Chip10", "click 21", "click doubleBtn");
@@ -92,7 +85,7 @@ namespace Games.Tests
         [Fact]
         public void BetPrintsTheTicketAndABetAfterNoMoreBetsIsRefused()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameJJ>("JJ1");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
@@ -111,7 +104,7 @@ namespace Games.Tests
         [Fact]
         public void UnsentChipsGoBackAtTheNextRound()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameJJ>("JJ1");
                 c.Do("click Chip100", "click 02");
@@ -125,7 +118,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelClaimsCancelsAndDetailsTicketsAndPrintsTheReport()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameJJ>("JJ1");
                 c.Server.ForceLucky("JJ1", "01");

@@ -7,17 +7,10 @@ namespace Games.Tests
     /// <summary>The SC game's jobs and the rules they rest on.</summary>
     public class SCTests
     {
-        static Client Short(int balance = 10000, double round = 12)
-        {
-            var c = new Client(o => { o.RoundSeconds = round; o.ResultSeconds = 6; });
-            c.Server.Account("retailer1").Balance = balance;
-            return c;
-        }
-
         [Fact]
         public void TheRoundShowsItsMarkClockAndWarningsThenTheDrawnCardAndTheWin()
         {
-            using (var c = Short(round: 20))
+            using (var c = Client.Short(round: 20))
             {
                 GameSC game = c.Open<GameSC>("SC1");
                 c.Server.ForceLucky("SC1", "21");
@@ -38,7 +31,7 @@ namespace Games.Tests
         [Fact]
         public void CardsTypedAmountsRowsAndColumnsGoOnTheBoardAndUndo()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameSC game = c.Open<GameSC>("SC1");
                 c.Do("click Chip10", "click 00", "type 33/amountField 75");
@@ -59,7 +52,7 @@ namespace Games.Tests
         [Fact]
         public void ARowIsRefusedWhenItsFourthCardIsAtTheLimitOrTheBalanceIsShort()
         {
-            using (var c = Short(20000))
+            using (var c = Client.Short(20000))
             {
                 GameSC game = c.Open<GameSC>("SC1");
                 c.Do("type 32/amountField 10000", "click Chip10", "click Row2");
@@ -76,7 +69,7 @@ namespace Games.Tests
         [Fact]
         public void ClearDoubleRepeatAndRandomBets()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameSC game = c.Open<GameSC>("SC1");
                 c.Do("click Chip10", "click 13", "click doubleBtn");
@@ -97,7 +90,7 @@ namespace Games.Tests
         [Fact]
         public void BetPrintsTheTicketAndARefusalShows()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameSC>("SC1");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
@@ -116,7 +109,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelClaimsCancelsAndDetailsTicketsAndPrintsTheReport()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameSC>("SC1");
                 c.Server.ForceLucky("SC1", "00");

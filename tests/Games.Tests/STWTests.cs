@@ -8,17 +8,10 @@ namespace Games.Tests
     /// <summary>The STW game's jobs and the rules they rest on.</summary>
     public class STWTests
     {
-        static Client Short(int balance = 10000)
-        {
-            var c = new Client(o => { o.RoundSeconds = 12; o.ResultSeconds = 6; });
-            c.Server.Account("retailer1").Balance = balance;
-            return c;
-        }
-
         [Fact]
         public void TheWheelStopsOnTheDrawAndTheWinShowsThenTheNextRoundOpens()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameSTW game = c.Open<GameSTW>("STW1");
                 c.Server.ForceLucky("STW1", "3");
@@ -39,7 +32,7 @@ namespace Games.Tests
         [Fact]
         public void ChipsOnSeatsFollowInPlayAndBalanceWithinLimitAndBalance()
         {
-            using (var c = Short(20000))
+            using (var c = Client.Short(20000))
             {
                 c.Open<GameSTW>("STW1");
                 c.Do("click Chip1000", "click 4", "click 5");
@@ -59,7 +52,7 @@ namespace Games.Tests
         [Fact]
         public void EvenAndOddBetsLandOnTheirSeatsAndUndoWithTheRestOfTheBoard()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameSTW game = c.Open<GameSTW>("STW1");
                 c.Do("click Chip10", "click evenBtn");
@@ -82,7 +75,7 @@ namespace Games.Tests
         [Fact]
         public void AnOddSeatAtItsLimitDoesNotBlockAnEvenBet()
         {
-            using (var c = Short(20000))
+            using (var c = Client.Short(20000))
             {
                 GameSTW game = c.Open<GameSTW>("STW1");
                 c.Do("click Chip1000");
@@ -97,7 +90,7 @@ namespace Games.Tests
         [Fact]
         public void AGameStartedAgainKeepsTenSeats()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameSTW game = c.Open<GameSTW>("STW1");
                 game.InitGame("STW1");
@@ -109,7 +102,7 @@ namespace Games.Tests
         [Fact]
         public void BetSendsThePrintedTicketAndARefusedOneShowsTheFailureAndTheBalance()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameSTW>("STW1");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
@@ -127,7 +120,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelClaimsCancelsAndDetailsTicketsAndPrintsTheReport()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameSTW>("STW1");
                 c.Server.ForceLucky("STW1", "2");

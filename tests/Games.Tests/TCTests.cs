@@ -10,17 +10,10 @@ namespace Games.Tests
     /// <summary>The TC game's jobs and the rules they rest on.</summary>
     public class TCTests
     {
-        static Client Short(int balance = 10000)
-        {
-            var c = new Client(o => { o.RoundSeconds = 12; o.ResultSeconds = 6; });
-            c.Server.Account("retailer1").Balance = balance;
-            return c;
-        }
-
         [Fact]
         public void TheRoundSpinsToTheDrawAndShowsTheWinThenTheNextRoundOpens()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameTC game = c.Open<GameTC>("TC1");
                 c.Server.ForceLucky("TC1", "437");
@@ -45,7 +38,7 @@ namespace Games.Tests
         [Fact]
         public void ChipsOnEachBoardFollowInPlayAndBalanceWithinLimits()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameTC>("TC1");
                 c.Do("click Chip100", "click 7", "click 37", "click TabBtn4", "click 437");
@@ -64,7 +57,7 @@ namespace Games.Tests
         [Fact]
         public void AChipBeyondTheBalanceIsRefused()
         {
-            using (var c = Short(150))
+            using (var c = Client.Short(150))
             {
                 c.Open<GameTC>("TC1");
                 c.Do("click Chip100", "click 7", "click 8");
@@ -77,7 +70,7 @@ namespace Games.Tests
         [Fact]
         public void ClearDoubleAndRepeatWorkOnTheBoard()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 07", "click doubleBtn");
@@ -97,7 +90,7 @@ namespace Games.Tests
         [Fact]
         public void RandomAndRowBetsPlaceOnTheirSeatsAndUndo()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameTC game = c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click Left5");
@@ -117,7 +110,7 @@ namespace Games.Tests
         [Fact]
         public void BetSendsThePrintedTicketAndARefusedTicketShowsTheFailure()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameTC>("TC1");
                 if (!GameController.Instance.printTicket) c.Do("click printToggle");
@@ -137,7 +130,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelListsTodaysTicketsAndCancelsOneOfTheRunningRound()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 GameTC game = c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 437", "click betBtn");
@@ -162,7 +155,7 @@ namespace Games.Tests
         [Fact]
         public void AWonTicketIsClaimedFromTheHistoryAndALostOneIsRefused()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameTC>("TC1");
                 c.Server.ForceLucky("TC1", "111");
@@ -189,7 +182,7 @@ namespace Games.Tests
         [Fact]
         public void ThePayslipShowsTheBoardAndTheReportIsViewedAndPrinted()
         {
-            using (var c = Short())
+            using (var c = Client.Short())
             {
                 c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 37", "click infoBtn", "click paySlipBtn");
