@@ -107,6 +107,8 @@ namespace Start
                     jj.betButton = Seats<Button_JJ>(jj.betBtnContainer, 3, 4);
                     jj.rowButton = Enumerable.Range(0, 4).Select(suit => Group<GroupBtn_JJ>(jj.transform, "Row" + suit, true, suit)).ToArray();
                     jj.columnButton = Enumerable.Range(0, 3).Select(rank => Group<GroupBtn_JJ>(jj.transform, "Col" + rank, false, rank)).ToArray();
+                    foreach (int n in new[] { 3, 6 })
+                        Make<RandomButton_JJ>(jj.transform, "Random" + n).totalButtons = n;
                     break;
                 case SC1.GameSC sc:
                     sc.betButton = Seats<SC1.Button_SC>(sc.betBtnContainer, 4, 4);

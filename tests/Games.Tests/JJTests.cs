@@ -65,7 +65,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ClearDoubleAndRepeatWorkOnTheCards()
+        public void ClearDoubleRandomAndRepeatWorkOnTheCards()
         {
             using (var c = Client.Short())
             {
@@ -75,10 +75,13 @@ namespace Games.Tests
                 c.Do("click clearBtn");
                 Assert.Empty(game.seatBetDict);
                 Assert.Contains("balanceTxt: 10000", c.Show());
-                c.Do("click 10", "click betBtn");
+                c.Do("click 10", "click Random6");
+                Assert.Equal(6, game.seatBetDict.Count);
+                Assert.Contains("inplayTxt: 60", c.Show());
+                c.Do("click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 c.Do("click repeatBtn");
-                Assert.Equal(10, game.seatBetDict["10"]);
+                Assert.Equal(6, game.seatBetDict.Count);
             }
         }
 
