@@ -1154,7 +1154,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                 if (seatBetDict.ContainsKey(seat))
                 {

@@ -1308,7 +1308,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                 // This overload replaces a seat's stake instead of adding to it. The old amount is
                 // refunded first. For example, 20 on seat "3" set to 50 moves a net 30 from
                 // balance to in-play.

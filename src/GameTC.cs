@@ -1471,7 +1471,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
     public void SendBetRequest(string seat, int currentBet, Action<Exception> onError) {
         if (gameState == GameUtil.GameState.COUNTDOWN) {
             try {
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                 if (seatBetDict.ContainsKey(seat)) {
                     // This overload sets the seat to an exact amount. The old amount is refunded
                     // before the new one is charged, so the seat is not topped up.

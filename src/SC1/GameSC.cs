@@ -1532,7 +1532,7 @@ namespace SC1
             {
                 try
                 {
-                    ValidateSingleBet(currentBet, seat);
+                    ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                     if (seatBetDict.ContainsKey(seat))
                     {

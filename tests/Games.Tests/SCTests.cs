@@ -34,7 +34,9 @@ namespace Games.Tests
             using (var c = Client.Short())
             {
                 GameSC game = c.Open<GameSC>("SC1");
-                c.Do("click Chip10", "click 00", "type 33/amountField 75");
+                c.Do("click Chip10", "click 00", "type 33/amountField 6000", "type 33/amountField 9000");
+                Assert.Equal(9000, game.seatBetDict["33"]);
+                c.Do("type 33/amountField 75");
                 Assert.Equal(75, game.seatBetDict["33"]);
                 c.Do("click 00 right");
                 Assert.Equal(0, game.seatBetDict["00"]);
