@@ -60,7 +60,6 @@ namespace UnityEngine
         internal Scene scene;
         public readonly RectTransform transformValue;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Engine.ActiveScene) { }
 
         internal GameObject(string name, Scene scene)

@@ -12,11 +12,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 
     public struct Vector3
@@ -38,7 +33,6 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
     }
 
     public struct Color32
@@ -79,7 +73,7 @@ namespace UnityEngine
         public static void LogException(Exception e) { if (enabled) Console.Error.WriteLine("Exception: " + e); }
     }
 
-    public enum KeyCode { None, Tab, Return, KeypadEnter, Escape }
+    public enum KeyCode { Tab, Return, KeypadEnter }
 
     /// <summary>A key fed by the start is down during the next frame.</summary>
     public static class Input
