@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,8 +18,7 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
     public ButtonSection buttonSection;
     public string seat;
     public bool redBtn;
-    internal List<int> betHistory = new List<int>();
-    int chips;
+    internal BetHistory betHistory = new BetHistory();
 
     private GameDC_AB gameS { get { return GetComponentInParent<GameDC_AB>(); } }
 
@@ -44,18 +42,7 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void ValueUpdates(int total, bool fromServer)
     {
-        if (total == 0)
-        {
-            betHistory.Clear();
-        }
-        else if (total > chips)
-        {
-            betHistory.Add(total - chips);
-        }
-        else if (total < chips)
-        {
-            betHistory = new List<int> { total };
-        }
+        betHistory.Record(total);
         ShowChips(total);
         if (total > 0)
         {
@@ -68,10 +55,7 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
 
     public void OnUndo(int netChips)
     {
-        if (betHistory.Count > 0)
-        {
-            betHistory.RemoveAt(betHistory.Count - 1);
-        }
+        betHistory.Undo(netChips);
         ShowChips(netChips);
     }
 
@@ -80,7 +64,7 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void Clear()
     {
-        betHistory.Clear();
+        betHistory.Reset();
         ShowChips(0);
         GetComponent<Animator>().enabled = false;
         transform.GetChild(0).gameObject.SetActive(false);
@@ -94,7 +78,6 @@ public class Button_DC_AB : MonoBehaviour, IPointerClickHandler
 
     void ShowChips(int total)
     {
-        chips = total;
         transform.GetChild(2).GetComponent<Text>().text = total > 0 ? total.ToString() : string.Empty;
         GetComponent<Image>().sprite = SeatSprite(total > 0);
     }

@@ -20,8 +20,7 @@ public class Button_JJ : MonoBehaviour, IPointerClickHandler
     public int groupBetCount;
     public List<string> parentName = new List<string>();
     public bool lastbetGroup;
-    internal List<int> betHistory = new List<int>();
-    int chips;
+    internal BetHistory betHistory = new BetHistory();
 
     private GameJJ gameS { get { return GetComponentInParent<GameJJ>(); } }
 
@@ -50,18 +49,7 @@ public class Button_JJ : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void ValueUpdates(int total)
     {
-        if (total == 0)
-        {
-            betHistory.Clear();
-        }
-        else if (total > chips)
-        {
-            betHistory.Add(total - chips);
-        }
-        else if (total < chips)
-        {
-            betHistory = new List<int> { total };
-        }
+        betHistory.Record(total);
         ShowChips(total);
         if (total > 0)
         {
@@ -74,10 +62,7 @@ public class Button_JJ : MonoBehaviour, IPointerClickHandler
 
     public void OnUndo(int netChips)
     {
-        if (betHistory.Count > 0)
-        {
-            betHistory.RemoveAt(betHistory.Count - 1);
-        }
+        betHistory.Undo(netChips);
         ShowChips(netChips);
     }
 
@@ -94,7 +79,7 @@ public class Button_JJ : MonoBehaviour, IPointerClickHandler
         groupBetCount = 0;
         parentName.Clear();
         lastbetGroup = false;
-        betHistory.Clear();
+        betHistory.Reset();
         ShowChips(0);
         ClearPlay(false);
         Reset();
@@ -102,7 +87,6 @@ public class Button_JJ : MonoBehaviour, IPointerClickHandler
 
     void ShowChips(int total)
     {
-        chips = total;
         valueChipG.GetComponent<Image>().enabled = total > 0;
         valueChipG.transform.GetChild(0).GetComponent<Text>().text = total > 0 ? total.ToString() : string.Empty;
         GetComponent<Image>().sprite = total > 0 ? gameS.betSprite : gameS.normalSprite;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,15 +15,13 @@ public class Button_STW : MonoBehaviour, IPointerClickHandler
     public string seat;
     public Text valueTxt;
     public InputField amountField;
-    internal List<int> betHistory = new List<int>();
-    int chips;
+    internal BetHistory betHistory = new BetHistory();
 
     private GameSTW gameS { get { return GetComponentInParent<GameSTW>(); } }
 
     public void Reset()
     {
-        chips = 0;
-        betHistory.Clear();
+        betHistory.Reset();
         valueTxt.text = string.Empty;
         amountField.text = string.Empty;
         amountField.interactable = true;
@@ -47,18 +44,7 @@ public class Button_STW : MonoBehaviour, IPointerClickHandler
     /// </summary>
     public void ValueUpdates(int total, bool fromServer)
     {
-        if (total == 0)
-        {
-            betHistory.Clear();
-        }
-        else if (total > chips)
-        {
-            betHistory.Add(total - chips);
-        }
-        else if (total < chips)
-        {
-            betHistory = new List<int> { total };
-        }
+        betHistory.Record(total);
         ShowChips(total);
         if (total > 0)
         {
@@ -70,10 +56,7 @@ public class Button_STW : MonoBehaviour, IPointerClickHandler
 
     public void OnUndo(int netChips)
     {
-        if (betHistory.Count > 0)
-        {
-            betHistory.RemoveAt(betHistory.Count - 1);
-        }
+        betHistory.Undo(netChips);
         ShowChips(netChips);
     }
 
@@ -84,7 +67,6 @@ public class Button_STW : MonoBehaviour, IPointerClickHandler
 
     void ShowChips(int total)
     {
-        chips = total;
         valueTxt.text = total > 0 ? total.ToString() : string.Empty;
     }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,15 +16,13 @@ public class Button_TC : MonoBehaviour, IPointerClickHandler, IPointerEnterHandl
     public string seat;
     public Text valueTxt;
     public InputField amountField;
-    internal List<int> betHistory = new List<int>();
-    int chips;
+    internal BetHistory betHistory = new BetHistory();
 
     private GameTC gameS { get { return GetComponentInParent<GameTC>(); } }
 
     public void Reset()
     {
-        chips = 0;
-        betHistory.Clear();
+        betHistory.Reset();
         valueTxt.text = string.Empty;
         amountField.text = string.Empty;
         amountField.interactable = true;
@@ -45,18 +42,7 @@ public class Button_TC : MonoBehaviour, IPointerClickHandler, IPointerEnterHandl
 
     public void ValueUpdates(int total)
     {
-        if (total == 0)
-        {
-            betHistory.Clear();
-        }
-        else if (total > chips)
-        {
-            betHistory.Add(total - chips);
-        }
-        else if (total < chips)
-        {
-            betHistory = new List<int> { total };
-        }
+        betHistory.Record(total);
         ShowChips(total);
         if (total > 0)
         {
@@ -69,10 +55,7 @@ public class Button_TC : MonoBehaviour, IPointerClickHandler, IPointerEnterHandl
 
     public void OnUndo(int netChips)
     {
-        if (betHistory.Count > 0)
-        {
-            betHistory.RemoveAt(betHistory.Count - 1);
-        }
+        betHistory.Undo(netChips);
         ShowChips(netChips);
     }
 
@@ -84,7 +67,6 @@ public class Button_TC : MonoBehaviour, IPointerClickHandler, IPointerEnterHandl
 
     void ShowChips(int total)
     {
-        chips = total;
         valueTxt.text = total > 0 ? total.ToString() : string.Empty;
         if (total > 0)
             GetComponent<Image>().sprite = redBtn ? gameS.redSelectedImg : gameS.greenSelectedImg;

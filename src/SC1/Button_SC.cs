@@ -22,8 +22,7 @@ namespace SC1
         public int groupBetCount;
         public List<string> parentName = new List<string>();
         public bool lastbetGroup;
-        internal List<int> betHistory = new List<int>();
-        int chips;
+        internal BetHistory betHistory = new BetHistory();
 
         private GameSC gameS { get { return GetComponentInParent<GameSC>(); } }
 
@@ -52,18 +51,7 @@ namespace SC1
         /// </summary>
         public void ValueUpdates(int total, bool fromServer)
         {
-            if (total == 0)
-            {
-                betHistory.Clear();
-            }
-            else if (total > chips)
-            {
-                betHistory.Add(total - chips);
-            }
-            else if (total < chips)
-            {
-                betHistory = new List<int> { total };
-            }
+            betHistory.Record(total);
             ShowChips(total);
             if (total > 0)
             {
@@ -75,10 +63,7 @@ namespace SC1
 
         public void OnUndo(int netChips)
         {
-            if (betHistory.Count > 0)
-            {
-                betHistory.RemoveAt(betHistory.Count - 1);
-            }
+            betHistory.Undo(netChips);
             ShowChips(netChips);
         }
 
@@ -95,7 +80,7 @@ namespace SC1
             groupBetCount = 0;
             parentName.Clear();
             lastbetGroup = false;
-            betHistory.Clear();
+            betHistory.Reset();
             ShowChips(0);
             ClearPlay(false);
             Reset();
@@ -103,7 +88,6 @@ namespace SC1
 
         void ShowChips(int total)
         {
-            chips = total;
             valueChipG.GetComponent<Image>().enabled = total > 0;
             valueChipG.transform.GetChild(0).GetComponent<Text>().text = total > 0 ? total.ToString() : string.Empty;
             GetComponent<Image>().sprite = total > 0 ? gameS.betSprite : gameS.normalSprite;
