@@ -126,14 +126,14 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelShowsThePayslipAndHandlesTickets()
         {
-            using (var c = Client.Short())
+            using (var c = Client.Short(round: 20))
             {
                 c.Open<GameDC_AB>("AB1");
                 c.Server.ForceLucky("AB1", "05");
                 c.Do("click Chip10", "click A5", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int won = c.Server.Tickets.Last().Id;
-                c.UntilShown("statusMsgTxt: Place your chips", 25);
+                c.UntilShown("statusMsgTxt: Place your chips", 35);
                 c.Do("click B3", "click 71", "click infoBtn", "click paySlipBtn");
                 c.UntilShown("seatTxt: B3");
                 Assert.Contains("winTxt: 900", c.Show());

@@ -111,14 +111,14 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelClaimsCancelsAndDetailsTicketsAndPrintsTheReport()
         {
-            using (var c = Client.Short())
+            using (var c = Client.Short(round: 20))
             {
                 c.Open<GameSC>("SC1");
                 c.Server.ForceLucky("SC1", "00");
                 c.Do("click Chip10", "click 00", "click betBtn");
                 c.UntilShown("msgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int won = c.Server.Tickets.Last().Id;
-                c.UntilShown("msgTxt: Place your chips", 25);
+                c.UntilShown("msgTxt: Place your chips", 35);
                 c.Do("click 30", "click betBtn");
                 c.UntilShown("msgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int running = c.Server.Tickets.Last().Id;

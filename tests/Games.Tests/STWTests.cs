@@ -120,14 +120,14 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelClaimsCancelsAndDetailsTicketsAndPrintsTheReport()
         {
-            using (var c = Client.Short())
+            using (var c = Client.Short(round: 20))
             {
                 c.Open<GameSTW>("STW1");
                 c.Server.ForceLucky("STW1", "2");
                 c.Do("click Chip10", "click 2", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int won = c.Server.Tickets.Last().Id;
-                c.UntilShown("statusMsgTxt: Place your chips", 25);
+                c.UntilShown("statusMsgTxt: Place your chips", 35);
                 c.Do("click 9", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int running = c.Server.Tickets.Last().Id;

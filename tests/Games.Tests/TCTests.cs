@@ -130,7 +130,7 @@ namespace Games.Tests
         [Fact]
         public void TheInfoPanelListsTodaysTicketsAndCancelsOneOfTheRunningRound()
         {
-            using (var c = Client.Short())
+            using (var c = Client.Short(round: 20))
             {
                 GameTC game = c.Open<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 437", "click betBtn");
