@@ -1179,6 +1179,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         // This flag lives on GameController. Here it is only reset at the start of every round.
         GameController.Instance.lagProcessed = false;
         ChangeState(GameUtil.GameState.COUNTDOWN);
+        UpdateBonusResponse(powerM, powerV);
         wheelController.ShowBonusOnReset();
         seatBetDict.Clear();
         UpdateInPlayChips(this.inPlay);
@@ -1208,7 +1209,10 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
 
         }
 
+        UpdateBalance(balance);
         seatBetDict.Clear();
+        inPlay = 0;
+        UpdateInPlayChips(inPlay);
         string dateTime = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");      
     }
 
@@ -1262,6 +1266,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
+        UpdateBalance(bal);
         UpdateStatusMsg(Constants_DC_AB.ALL_TICKETS_CLAIMED);
         
         if (infoPanel.gameObject.activeSelf)

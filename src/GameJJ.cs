@@ -612,6 +612,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         GameController.Instance.lagProcessed = false;
         ChangeState(GameUtil.GameState.COUNTDOWN);
 
+        UpdateBonusResponse(powerM, powerV);
         wheelController.ShowBonusOnReset();
 
         seatBetDict.Clear();
@@ -638,6 +639,8 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         }
         UpdateBalance(balance);
         seatBetDict.Clear();
+        inPlay = 0;
+        UpdateInPlayChips(inPlay);
     }
 
     public void UpdateClaimTicketResponse(string ticketID, int bal)

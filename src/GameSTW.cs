@@ -704,7 +704,6 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         }
         countdownTimerCo = StartCountdown();
         UpdateBalance(balance);
-        inPlay = 0;
         ResetBetButtons();
         UpdateRoomID(roomID);
         // gameTime is set before UpdateTimer and before the coroutine starts, so the first
@@ -718,6 +717,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         // The state must be COUNTDOWN before the coroutine starts below. Otherwise
         // StartCountdown's while condition fails at once and the timer never runs.
         ChangeState(GameUtil.GameState.COUNTDOWN);
+        UpdateBonusResponse(powerM, powerV);
         wheelController.ShowBonusOnReset();
         seatBetDict.Clear();
         UpdateInPlayChips(inPlay);
@@ -753,6 +753,8 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         }
         UpdateBalance(balance);
         seatBetDict.Clear();
+        inPlay = 0;
+        UpdateInPlayChips(inPlay);
     }
 
     public void UpdateClaimTicketResponse(string ticketID, int bal)

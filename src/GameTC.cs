@@ -588,6 +588,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         int bet = 0;
         ISFSArray array = new SFSArray();
         int seatChips = 0;
+        int funds = 0;
         try {
             ValidateRandBet(section, chip);
             List<string> seatList = null;
@@ -638,16 +639,17 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                     array.AddSFSObject(betObject);
                 }
             }
+            funds = balance + seatChips;
             SendRandomBetRequest(section, array, tripleTabManager.currentTab, seatChips, prevBetSeatList);
 
         }
         catch (Exception e) {
             onError(e);
         }
-        // The result is judged on the full running total. FULL means every drawn seat fit, PARTIAL
-        // means some were sent, and NONE means none were. If an exception left bet at 0, this
-        // reports FULL.
-        if (bet <= balance + seatChips) {
+        // The result is judged on the full running total against the funds before the seats were
+        // paid. FULL means every drawn seat fit, PARTIAL means some were sent, and NONE means none
+        // were. If an exception left bet at 0, this reports FULL.
+        if (bet <= funds) {
             return GameUtil.RandomBet.FULL;
         }
         else {
@@ -977,6 +979,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
 
         // Called after entering COUNTDOWN, which resets bet buttons and may play sounds, so the
         // bonus display is set last.
+        UpdateBonusResponse(powerM, powerV);
         wheelController.ShowBonusOnReset();
 
         seatBetDict.Clear();
@@ -1003,7 +1006,10 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 UIManager.Instance.printJob.CreateData(ticketData, GameUtil.PrintType.BETSAVED);
             }
         }
+        UpdateBalance(balance);
         seatBetDict.Clear();
+        inPlay = 0;
+        UpdateInPlayChips(inPlay);
     }
 
     public void UpdateClaimTicketResponse(string ticketID, int bal) {

@@ -636,7 +636,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
         foreach (var key in tempDic.Keys)
         {
             int _chip = tempDic[key];
-            int _factor = GameController.Instance.betPriceMap[key.Length];
+            int _factor = GameController.Instance.betPriceMap[char.IsDigit(key[0]) ? key.Length : 1];
             PayslipSlot tempPS = new PayslipSlot(key, _chip, (_chip * _factor));
             if (key.Substring(0, 1) == "A")
             {

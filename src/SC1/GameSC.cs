@@ -526,6 +526,7 @@ namespace SC1
             ISFSArray randomBets = new SFSArray();
 
             int prevRandBets = 0;
+            int funds = 0;
 
             try
             {
@@ -576,6 +577,7 @@ namespace SC1
                     }
                 }
 
+                funds = balance + prevRandBets;
                 SendRandomBetRequest(section, randomBets, 1, prevRandBets, prevSelectedSeats, randBetCount, prevRandBets);
             }
             catch (Exception e)
@@ -583,7 +585,7 @@ namespace SC1
                 onError(e);
             }
 
-            if (randBetCount <= balance + prevRandBets)
+            if (randBetCount <= funds)
             {
                 return RandomBet.FULL;
             }
@@ -999,6 +1001,7 @@ namespace SC1
             StartCoroutine(countdownTimerCo);
 
             SendCurrentTimeRequest();
+            UpdateBonusResponse(powerM, powerV);
             EnableBettingState();
 
             if (resetData != null)
@@ -1027,6 +1030,8 @@ namespace SC1
             }
 
             UpdateBalance(balance);
+            inPlay = 0;
+            UpdateInPlayChips(inPlay);
         }
 
         public void UpdateClaimTicketResponse(string ticketID, int bal)

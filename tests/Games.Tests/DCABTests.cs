@@ -136,6 +136,7 @@ namespace Games.Tests
                 c.UntilShown("statusMsgTxt: Place your chips", 35);
                 c.Do("click B3", "click 71", "click infoBtn", "click paySlipBtn");
                 c.UntilShown("seatTxt: B3");
+                Assert.Contains("paySlipPrefab(Clone)/winTxt: 90\n", c.Show());
                 Assert.Contains("winTxt: 900", c.Show());
                 c.Do("click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");

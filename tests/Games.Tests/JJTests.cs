@@ -88,9 +88,10 @@ namespace Games.Tests
         [Fact]
         public void BetPrintsTheTicketAndABetAfterNoMoreBetsIsRefused()
         {
-            using (var c = Client.Short())
+            using (var c = new Client(o => { o.RoundSeconds = 12; o.PowerSpinEvery = 2; }))
             {
                 c.Open<GameJJ>("JJ1");
+                c.Server.ForceLucky("JJ1", "22");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
                 c.Do("click Chip10", "click 11", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
@@ -101,6 +102,10 @@ namespace Games.Tests
                 c.Do("click betBtn");
                 c.UntilShown("statusMsgTxt: FAILED TO SAVE BET");
                 Assert.Contains("balanceTxt: 9990", c.Show());
+                c.UntilShown("statusMsgTxt: Place your chips", 30);
+                Assert.Contains("balanceTxt: 9990", c.Show());
+                // Rounds alternate between power spins and normal ones: the marker shows the new round's.
+                Assert.Equal(c.Server.Rooms.First(r => r.Name == "JJ1").PowerSpin > 1, c.Show().Contains("bonusTxt: 2X"));
             }
         }
 

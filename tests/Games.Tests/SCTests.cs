@@ -78,7 +78,10 @@ namespace Games.Tests
                 Assert.Equal(20, game.seatBetDict["13"]);
                 c.Do("click clearBtn");
                 Assert.Empty(game.seatBetDict);
-                c.Do("click Random6");
+                c.Do("click Chip1000", "click Random10");
+                Assert.Contains("inplayTxt: 10000", c.Show());
+                Assert.DoesNotContain("NOT ENOUGH POINTS", c.Show());
+                c.Do("click clearBtn", "click Chip10", "click Random6");
                 Assert.Equal(6, game.seatBetDict.Count);
                 Assert.Contains("inplayTxt: 60", c.Show());
                 c.Do("click betBtn");
