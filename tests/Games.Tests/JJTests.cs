@@ -92,6 +92,7 @@ namespace Games.Tests
             {
                 c.Open<GameJJ>("JJ1");
                 c.Server.ForceLucky("JJ1", "22");
+                GameServer.Room room = c.Server.RoomByName("JJ1");
                 if (!Aptitude.GameController.Instance.printTicket) c.Do("click printToggle");
                 c.Do("click Chip10", "click 11", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
@@ -99,13 +100,14 @@ namespace Games.Tests
                 Assert.Contains("balanceTxt: 9990", c.Show());
                 c.Do("click 00");
                 c.UntilShown("statusMsgTxt: No More Play");
+                c.Until(() => !room.Betting);
                 c.Do("click betBtn");
                 c.UntilShown("statusMsgTxt: FAILED TO SAVE BET");
                 Assert.Contains("balanceTxt: 9990", c.Show());
                 c.UntilShown("statusMsgTxt: Place your chips", 30);
                 Assert.Contains("balanceTxt: 9990", c.Show());
                 // Rounds alternate between power spins and normal ones: the marker shows the new round's.
-                Assert.Equal(c.Server.Rooms.First(r => r.Name == "JJ1").PowerSpin > 1, c.Show().Contains("bonusTxt: 2X"));
+                Assert.Equal(room.PowerSpin > 1, c.Show().Contains("bonusTxt: 2X"));
             }
         }
 
