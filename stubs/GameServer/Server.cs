@@ -51,7 +51,7 @@ namespace GameServer
         public string Lucky = "";
         public int Bonus = 1;
         public bool Claimed, Cancelled;
-        public bool Settled { get { return Lucky != ""; } }
+        public bool Settled { get { return Lucky != "" && !Cancelled; } }
 
         public int SeatWin(string seat, int chips)
         {
@@ -489,10 +489,12 @@ namespace GameServer
             room.History.Insert(0, new Result { Lucky = lucky, Bonus = room.PowerSpin, Time = DateTime.Now });
             if (room.History.Count > 10) room.History.RemoveAt(10);
             var wins = new Dictionary<Account, Dictionary<string, int>>();
-            foreach (Ticket t in Tickets.Where(x => x.Room == room && x.GameId == room.GameId && !x.Cancelled))
+            // Every ticket sold in the round gets its result; a cancelled one wins nothing and isn't settled.
+            foreach (Ticket t in Tickets.Where(x => x.Room == room && x.GameId == room.GameId))
             {
                 t.Lucky = lucky;
                 t.Bonus = room.PowerSpin;
+                if (t.Cancelled) continue;
                 t.Win = 0;
                 foreach (var s in t.Seats)
                 {
@@ -562,6 +564,8 @@ namespace GameServer
                             room.Users.Remove(s);
                             s.Room = null;
                             s.Account = null;
+                            // The stopped user's connection ends after the notice; the client reconnects.
+                            s.Client.Client.Shutdown(SocketShutdown.Send);
                         }
                         return room.Name + " stopped";
                     case "claimall":

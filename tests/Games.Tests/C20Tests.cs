@@ -58,6 +58,7 @@ namespace Games.Tests
             using (var c = Client.Short(round: 30, result: 4))
             {
                 Game20C game = c.Open<Game20C>("SYVOLOR");
+                c.Server.ForceLucky("SYVOLOR", "12");
                 var seeded = c.Server.Tickets.Where(t => t.Room.Name == "SYVOLOR" && t.Owner.Name == "retailer1").ToList();
                 int won = seeded.First(t => t.Win > 0).Id, lost = seeded.First(t => t.Settled && t.Win == 0).Id, running = seeded.First(t => !t.Settled).Id;
                 c.Do("click infoBtn");
@@ -79,6 +80,12 @@ namespace Games.Tests
                 c.Do("click cancelButton");
                 c.UntilShown("statusMsgTxt: TICKET CANCELED");
                 c.UntilShown(running + "H/statusTxt: DELETED");
+                // After the draw the cancelled ticket has the round's card and every row still shows.
+                c.UntilShown("statusMsgTxt: No More Play", 30);
+                c.UntilShown("statusMsgTxt: Place your chips", 15);
+                c.Do("click infoBtn");
+                c.UntilShown(running + "H/resultTxt: DK - N");
+                Assert.All(seeded, t => Assert.Contains(t.Id + "H/resultTxt: ", c.Show()));
             }
         }
 

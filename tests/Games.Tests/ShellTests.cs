@@ -212,9 +212,12 @@ namespace Games.Tests
                 c.UntilShown("transferTxt: Rs.200 has been deducted from your balance.");
                 c.UntilShown("balChipTxt: 10300.00");
                 c.Server.Operator("stop JJ1");
-                c.Until(() => UIManager.Instance.lobbyState == LobbyState.STOPPED);
-                Assert.Contains("alertTxt: " + Constants.UNABLE_TO_CONNECT_SERVER, c.Show());
+                c.Until(() => UIManager.Instance.popupManager.alertTxt.text == Constants.UNABLE_TO_CONNECT_SERVER);
                 Assert.True(UIManager.Instance.loginPanel.gameObject.activeSelf);
+                // The server ends the stopped user's connection; the client reconnects and logs in again.
+                c.Until(() => !UIManager.Instance.retryConnectionPanel.activeSelf, 15);
+                c.Login();
+                Assert.False(UIManager.Instance.retryConnectionPanel.activeSelf);
             }
         }
 
