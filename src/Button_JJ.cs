@@ -14,7 +14,6 @@ using GameUtil;
 public class Button_JJ : MonoBehaviour, IPointerClickHandler
 {
     public InputField amountField;
-    public BtnSpriteChange_JJ winAnimation;
     public GameObject valueChipG;
     public string seat;
     public int groupBetCount;

@@ -661,7 +661,7 @@ namespace FC1
             PrepareGameHistory();
         }
 
-        GameHistory parseGameHis(JsonData data)
+        internal static GameHistory parseGameHis(JsonData data)
         {
             int ticketID = (int)data["ticketId"];
             int playedChips = (int)data["playedChips"];

@@ -68,10 +68,7 @@ namespace SYVOLOR
             }
             for (int i = 0; i < tickets.Count; i++)
             {
-                JsonData t = tickets[i];
-                GameHistory ticket = new GameHistory((int)t["playedChips"], (int)t["winChips"], ((int)t["gameId"]).ToString(), (bool)t["claimed"], (int)t["ticketId"],
-                    new List<Bets>(), new List<Bets>(), new List<Bets>(), (string)t["luckyNo"], (int)t["bonusSpinVal"], (string)t["spinTime"], (string)t["ticketTime"],
-                    (bool)t["cancelled"], (double)t["stokezPoints"], new List<GroupBets>());
+                GameHistory ticket = FC1.InfoPanel_FC.parseGameHis(tickets[i]);
                 history.Add(ticket);
                 GameObject row = Instantiate(historyPrefab, historyCont);
                 row.GetComponent<HistoryItem_20C>().UpdateHistory(i + 1, ticket);

@@ -59,6 +59,7 @@ namespace Games.Tests
             {
                 Game20C game = c.Open<Game20C>("SYVOLOR");
                 c.Server.ForceLucky("SYVOLOR", "12");
+                if (!GameController.Instance.printTicket) c.Do("click printToggle");
                 var seeded = c.Server.Tickets.Where(t => t.Room.Name == "SYVOLOR" && t.Owner.Name == "retailer1").ToList();
                 int won = seeded.First(t => t.Win > 0).Id, lost = seeded.First(t => t.Settled && t.Win == 0).Id, running = seeded.First(t => !t.Settled).Id;
                 c.Do("click infoBtn");
@@ -71,6 +72,7 @@ namespace Games.Tests
                 Assert.Equal(won.ToString(), game.infoPanel.selectedTicket);
                 c.Do("click claimButton");
                 c.UntilShown("statusMsgTxt: TICKET CLAIM SUCCESSFULL");
+                Assert.Contains("12          10", c.Printed().Last());
                 c.UntilShown(won + "H/statusTxt: CLAIMED");
                 c.Do("click " + running + "H");
                 c.Server.Tickets.First(t => t.Id == running).Cancelled = true;
