@@ -148,6 +148,8 @@ namespace Games.Tests
                 c.Do("type ticketField " + won, "click claimBtn");
                 c.UntilShown("statusMsgTxt: INVALID CLAIM");
                 c.Do("click infoBtn");
+                // The rows of the earlier opening stay until the new list has loaded.
+                c.Until(() => !Client.Find("historyloadingpanel"));
                 c.UntilShown(running + "H/ticketIDTxt: " + running);
                 c.Do("click " + running + "H", "click cancelButton");
                 c.UntilShown("statusMsgTxt: TICKET CANCELED");

@@ -132,6 +132,8 @@ namespace Games.Tests
                 c.Do("click claimButton");
                 c.UntilShown("msgTxt: TICKET CLAIM SUCCESSFULL");
                 c.Do("click infoBtn", "click historyBtn");
+                // The rows of the earlier opening stay until the new list has loaded.
+                c.Until(() => !Client.Find("historyloadingpanel"));
                 c.UntilShown(running + "H/ticketIDTxt: " + running);
                 c.Do("click " + running + "H", "click cancelButton");
                 c.UntilShown("msgTxt: TICKET CANCELED");
