@@ -38,6 +38,8 @@ namespace Start
             ui.header.exitBtn.onClick.AddListener(ui.CloseGame);
             Make<Button>(ui.loginPanel.transform, "exitBtn").onClick.AddListener(ui.CloseGame);
             ui.header.minBtn.onClick.AddListener(ui.OnMinimizeButtonClick);
+            foreach (Component part in new Component[] { ui.popupManager.alertTxt, ui.popupManager.alertOk })
+                part.transform.SetParent(ui.popupManager.alertPopup.transform);
             ui.popupManager.alertOk.onClick.AddListener(() => ui.popupManager.alertPopup.SetActive(false));
             ui.passwordChangePanel.AddComponent<PasswordDialog>();
             ui.passwordChangePanel.SetActive(false);

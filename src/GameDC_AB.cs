@@ -1105,6 +1105,11 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         bonusSpin = powerSpinM;
         // Zero is mapped to 1 so the stake reconstruction in SHOWING_RESULT cannot divide by zero.
         bonusValue = powerSpinV == 0 ? 1 : powerSpinV;
+        // A win brings the server's balance, which still holds the chips left on the board.
+        if (hasWin)
+        {
+            balance = bal - inPlay;
+        }
 		UpdateSpinHistory(spinHistory);
 		// Only one wait is kept. A repeated result replaces the pending one instead of spinning
 		// twice.
@@ -1224,8 +1229,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
-            UpdateBalance(bal);
+            balance = bal - inPlay;
+            UpdateBalance(balance);
 
             UpdateStatusMsg(Constants_DC_AB.TICKET_CLAIMED);
             
@@ -1266,7 +1271,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
-        UpdateBalance(bal);
+        balance = bal - inPlay;
+        UpdateBalance(balance);
         UpdateStatusMsg(Constants_DC_AB.ALL_TICKETS_CLAIMED);
         
         if (infoPanel.gameObject.activeSelf)
@@ -1287,7 +1293,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
+            balance = bal - inPlay;
             UpdateBalance(balance);
             UpdateStatusMsg(Constants_DC_AB.TICKET_CANCELED);
             if (infoPanel.gameObject.activeSelf)

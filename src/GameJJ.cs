@@ -551,6 +551,9 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     {
         bonusSpin = powerSpinM;
         bonusValue = powerSpinV;
+        // A win brings the server's balance, which still holds the chips left on the board.
+        if (hasWin)
+            balance = bal - inPlay;
         UpdateSpinHistory(spinHistory);
         if (waitForGame != null)
             StopCoroutine(waitForGame);
@@ -651,8 +654,8 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
-            UpdateBalance(bal);
+            balance = bal - inPlay;
+            UpdateBalance(balance);
             UpdateStatusMsg(Constants_JJ.TICKET_CLAIMED);
             if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket)
             {
@@ -683,7 +686,8 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
-        UpdateBalance(bal);
+        balance = bal - inPlay;
+        UpdateBalance(balance);
         UpdateStatusMsg(Constants_JJ.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf)
             infoPanel.OnHistoryClicked(true);
@@ -702,7 +706,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
+            balance = bal - inPlay;
             UpdateBalance(balance);
             UpdateStatusMsg(Constants_JJ.TICKET_CANCELED);
             if (infoPanel.gameObject.activeSelf)

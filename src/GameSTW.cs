@@ -644,6 +644,11 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         // false.
         bonusSpin = powerSpinM;
         bonusValue = powerSpinV;
+        // A win brings the server's balance, which still holds the chips left on the board.
+        if (hasWin)
+        {
+            balance = bal - inPlay;
+        }
 
         UpdateSpinHistory(spinHistory);
 
@@ -766,8 +771,8 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
-            UpdateBalance(bal);
+            balance = bal - inPlay;
+            UpdateBalance(balance);
 
             UpdateStatusMsg(Constants_STW.TICKET_CLAIMED);
 
@@ -808,7 +813,8 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
-        UpdateBalance(bal);
+        balance = bal - inPlay;
+        UpdateBalance(balance);
         UpdateStatusMsg(Constants_STW.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf)
         {
@@ -829,7 +835,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         }
         else
         {
-            balance = bal;
+            balance = bal - inPlay;
             UpdateBalance(balance);
             UpdateStatusMsg(Constants_STW.TICKET_CANCELED);
             if (infoPanel.gameObject.activeSelf)

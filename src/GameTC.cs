@@ -905,6 +905,9 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             GameUtil.TotalWinAmount totalWinValue, List<GameUtil.SpinHistory> spinHistory, int bal, string gID, bool powerSpinM, int powerSpinV) {
         bonusSpin = powerSpinM;
         bonusValue = powerSpinV;
+        // A win brings the server's balance, which still holds the chips left on the board.
+        if (hasWin)
+            balance = bal - inPlay;
         UpdateSpinHistory(spinHistory);
         if (waitForGame != null)
             StopCoroutine(waitForGame);
@@ -1018,8 +1021,8 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             UpdateStatusMsg(Constants_TC.INVALID_CLAIM);
         }
         else {
-            balance = bal;
-            UpdateBalance(bal);
+            balance = bal - inPlay;
+            UpdateBalance(balance);
             UpdateStatusMsg(Constants_TC.TICKET_CLAIMED);
             if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket) {
                 foreach (GameUtil.GameHistory obj in GameController.Instance.gameHistory) {
@@ -1050,7 +1053,8 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket) {
             PrintTicketsREST(GameUtil.PrintType.ALL_CLAIM);
         }
-        UpdateBalance(bal);
+        balance = bal - inPlay;
+        UpdateBalance(balance);
         UpdateStatusMsg(Constants_TC.ALL_TICKETS_CLAIMED);
         if (infoPanel.gameObject.activeSelf) {
             infoPanel.OnHistoryClicked(true);
@@ -1066,7 +1070,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             UpdateStatusMsg(Constants_TC.TICKET_CANCEL_FAILED);
         }
         else {
-            balance = bal;
+            balance = bal - inPlay;
             UpdateBalance(balance);
             UpdateStatusMsg(Constants_TC.TICKET_CANCELED);
 

@@ -930,6 +930,11 @@ namespace SC1
         {
             bonusSpin = powerSpinM;
             bonusValue = powerSpinV;
+            // A win brings the server's balance, which still holds the chips left on the board.
+            if (hasWin)
+            {
+                balance = bal - inPlay;
+            }
 
             UpdateSpinHistory(spinHistory);
 
@@ -1042,9 +1047,9 @@ namespace SC1
             }
             else
             {
-                this.balance = bal;
+                this.balance = bal - inPlay;
 
-                UpdateBalance(bal);
+                UpdateBalance(balance);
                 UpdateStatusMsg(Constants_SC.TICKET_CLAIMED);
 
                 if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket)
@@ -1079,7 +1084,8 @@ namespace SC1
 
         public void UpdateClaimTodayTicketResponse(int bal)
         {
-            UpdateBalance(bal);
+            balance = bal - inPlay;
+            UpdateBalance(balance);
 
             if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket)
             {
@@ -1106,9 +1112,9 @@ namespace SC1
             }
             else
             {
-                this.balance = balance;
+                this.balance = balance - inPlay;
 
-                UpdateBalance(balance);
+                UpdateBalance(this.balance);
                 UpdateStatusMsg(Constants_SC.TICKET_CANCELED);
 
                 if (infoPanel.gameObject.activeSelf)

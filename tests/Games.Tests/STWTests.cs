@@ -127,7 +127,10 @@ namespace Games.Tests
                 c.Do("click Chip10", "click 2", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int won = c.Server.Tickets.Last().Id;
+                // A chip left unsent beside the winning ticket comes back once at the new round.
+                c.Do("click 5");
                 c.UntilShown("statusMsgTxt: Place your chips", 35);
+                Assert.Contains("balanceTxt: 9990", c.Show());
                 c.Do("click 9", "click betBtn");
                 c.UntilShown("statusMsgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int running = c.Server.Tickets.Last().Id;
