@@ -114,7 +114,7 @@ public class Header : MonoBehaviour
 
                 claimPopup.EnablePopup(false);
                 amuseTxt.gameObject.SetActive(true);
-                keyBtn.GetComponent<Button>().interactable = true;
+                EnablePasswordButton(true);
                 userNameBG.enabled = true;
                 userNameBG.sprite = usernameBGLobby;
                 balanceBG.sprite = balanceBGLobby;
@@ -217,14 +217,15 @@ public class Header : MonoBehaviour
     {
         transferPointsPopup.SetActive(true);
         transferTxt.text = "Rs." + data + " has been transferred to your balance.";
-        // Each call schedules its own hide, so a second notice inside three seconds can be hidden
-        // early by the first timer.
+        // A newer notice replaces the earlier one's hide, so each stays three seconds.
+        CancelInvoke("DisableTransferPopup");
         Invoke("DisableTransferPopup", 3);
     }
     internal void UpdateAdjustpoints(int data)
     {
         transferPointsPopup.SetActive(true);
         transferTxt.text = "Rs." + data + " has been deducted from your balance.";
+        CancelInvoke("DisableTransferPopup");
         Invoke("DisableTransferPopup", 3);
     }
     private void DisableTransferPopup()
@@ -255,20 +256,19 @@ public class Header : MonoBehaviour
 
 
     /// <summary>
-    /// The toggle's isOn has already changed when this runs, so autoClaim is stored as the inverse
-    /// of the switch; SendAutoClaimRequest inverts it again, so the server gets the switch's own
-    /// state.
+    /// The toggle's isOn has already changed when this runs, so autoClaim is stored as the switch's
+    /// own state, which SendAutoClaimRequest sends to the server.
     /// </summary>
     public void AutoClaimT(bool enable)
     {
         Debug.Log("autoclim " + enable);
         if (claimPopup.autoClaimToggle.isOn)
         {
-               GameController.Instance.autoClaim = false;
+               GameController.Instance.autoClaim = true;
         }
         else
         {
-              GameController.Instance.autoClaim = true;
+              GameController.Instance.autoClaim = false;
         }
         // The switch stays locked until EnableAutoClaim(true) is called, which keeps the player
         // from sending requests faster than they are answered.
@@ -299,9 +299,8 @@ public class Header : MonoBehaviour
 
         Debug.Log("SendAutoClaimRequest: ");
         SFSObject sendData = new SFSObject();
-        // Negates the inverted flag so "auto_claim" matches the visible switch, for example switch
-        // on, autoClaim false, sends true.
-        bool i = !GameController.Instance.autoClaim;
+        // "auto_claim" matches the visible switch, for example switch on sends true.
+        bool i = GameController.Instance.autoClaim;
         sendData.PutBool("auto_claim", i);
         sendData.PutUtfString("cmd", "auto_claim");
   

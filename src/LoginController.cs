@@ -37,6 +37,12 @@ public class LoginController : MonoBehaviour
         system.SetSelectedGameObject(userNameField.gameObject, new BaseEventData(system));
     }
 
+    void OnDestroy()
+    {
+        Aptitude.SFSConnect.Instance.onLoginError -= OnLoginError;
+        Aptitude.SFSConnect.Instance.onLoginSuccess -= OnLoginSuccess;
+    }
+
     public void RemeberToggle()
     {
         if (Aptitude.UIManager.Instance.rememberMe)

@@ -32,11 +32,15 @@ public class PopupManager : MonoBehaviour
             case PopupType.MESSAGE:
                 messagePopup.SetActive(true);
                 messageTxt.text = message;
-                // DisablePopups also closes any open alert, so a message shown over an alert takes
-                // both down after two seconds.
-                Invoke("DisablePopups", 2);
+                // Each message closes two seconds after it appeared; an open alert stays.
+                CancelInvoke("DisableMessage");
+                Invoke("DisableMessage", 2);
                 break;
         }
+    }
+    void DisableMessage()
+    {
+        messagePopup.SetActive(false);
     }
     internal void DisablePopups()
     {

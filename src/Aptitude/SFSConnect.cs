@@ -159,10 +159,8 @@ namespace Aptitude
 
         public void Connect()
         {
-            // Seconds within the current minute; the attempt length is later taken as the
-            // difference, so an attempt that crosses a minute boundary comes out negative and is
-            // never flagged slow.
-            conAttemptStartTime = Time.time % 60;
+            // The attempt length is later taken as the difference from this start.
+            conAttemptStartTime = Time.time;
             sfs.Connect(cfg);
         }
 
@@ -239,7 +237,7 @@ namespace Aptitude
         {
             // End mark for the slow-link check; start of 2 s and end of 11 s gives 9 s, which is 8
             // or more and sets the flag.
-            conAttemptEndTime = Time.time % 60;
+            conAttemptEndTime = Time.time;
 
             if ((bool)evt.Params["success"])
             {
@@ -366,7 +364,7 @@ namespace Aptitude
         void OnConfigFileLoaded(BaseEvent evt)
         {
             Debug.Log("Config File Found ");
-            conAttemptStartTime = Time.time % 60;
+            conAttemptStartTime = Time.time;
         }
 
         void OnConfigFileLoadFailed(BaseEvent evt)

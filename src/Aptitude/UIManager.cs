@@ -669,8 +669,9 @@ namespace Aptitude
 
                 //OverWrite the New Data
                 string _userName = loginPanel.userNameField.text;
-                string _passWord = loginPanel.passwordField.text;
                 bool _rememberMe = rememberMe;
+                // The password is kept only for remember-me, which refills it at the next start.
+                string _passWord = _rememberMe ? loginPanel.passwordField.text : string.Empty;
 
                 var saveObj = new UserLoginDetails(_userName, _passWord, _rememberMe);
                 LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(saveObj);

@@ -121,6 +121,7 @@ namespace Games.Tests
                 Assert.Contains("userNameField: [retailer1]", c.Show());
                 c.Do("click rememberToggle", "click loginBtn");
                 c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY);
+                Assert.DoesNotContain("1234", PlayerPrefs.GetString(Application.identifier));
                 c.Player.Quit();
                 Engine.Reset();
                 c.Player.Build();
@@ -152,6 +153,16 @@ namespace Games.Tests
                 SFSConnect.Instance.JoinRoom("SC1");
                 c.UntilShown("alertTxt: " + Constants.NOT_AUTHORIZED);
                 Assert.Equal(LobbyState.LOBBY, UIManager.Instance.lobbyState);
+                // A message closes two seconds after it appeared and leaves the alert open.
+                PopupManager popups = UIManager.Instance.popupManager;
+                popups.ShowPopup(PopupManager.PopupType.MESSAGE, "first");
+                c.Player.Wait(1.2);
+                popups.ShowPopup(PopupManager.PopupType.MESSAGE, "second");
+                c.Player.Wait(1.2);
+                Assert.True(popups.messagePopup.activeSelf);
+                c.Player.Wait(1.2);
+                Assert.False(popups.messagePopup.activeSelf);
+                Assert.True(popups.alertPopup.activeSelf);
             }
         }
 
@@ -183,6 +194,7 @@ namespace Games.Tests
             {
                 c.Open<GameTC>("TC1");
                 Client.Find("autoClaimToggle").GetComponent<Toggle>().isOn = true;
+                Assert.True(GameController.Instance.autoClaim);
                 Assert.False(Client.Find("autoClaimToggle").GetComponent<Toggle>().interactable);
                 c.UntilShown("statusMsgTxt: AUTO CLAIM ENABLED");
                 Assert.True(Client.Find("autoClaimToggle").GetComponent<Toggle>().interactable);
@@ -231,6 +243,7 @@ namespace Games.Tests
                 c.Do("click closeGameBtn");
                 c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY);
                 c.Until(() => !Client.Find("GameSTW"));
+                Assert.Same(UIManager.Instance.header.enableKeySprite, UIManager.Instance.header.keyBtn.image.sprite);
                 c.Do("click exitBtn");
                 c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOGIN);
                 c.Do("click exitBtn");
