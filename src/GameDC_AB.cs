@@ -238,6 +238,13 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 audioManager.StopWheelSpin();
                 infoPanel.EnablePanel(false);
                 betButtons.Clear();
+                // A second init (after a reconnect) replaces the listeners instead of adding more.
+                clearBtn.onClick.RemoveAllListeners();
+                doubleBtn.onClick.RemoveAllListeners();
+                repeatBtn.onClick.RemoveAllListeners();
+                infoBtn.onClick.RemoveAllListeners();
+                tripleUpBtn.onClick.RemoveAllListeners();
+                betBtn.onClick.RemoveAllListeners();
                 clearBtn.onClick.AddListener(() =>
                 {
                     OnClearBtnClick();
@@ -1023,15 +1030,13 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
     #region requests_response_methods  
     public void UpdateAdjustPointResponse(int data)
     {
-        // If balance alone covers the amount it is taken directly. Otherwise the amount is taken
-        // only if balance plus in-play covers it, after the pending bets are cleared back into
-        // balance. If neither holds, balance is left unchanged but the message still reports the
-        // deduction.
+        // The server has deducted the amount. If balance alone covers it, it is taken directly.
+        // Otherwise it is taken after the pending bets are cleared back into balance.
         if (balance >= data)
         {
             balance -= data;
         }
-        else if (balance < data && (balance + inPlay) >= data)
+        else
         {
             UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT, "Insufficient Balance..\nContact admin.");
             SendClearRequest();
@@ -1561,7 +1566,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             int wCs = (int)history[i]["winChips"];
             bool claimedd = (bool)history[i]["claimed"];
             int gameIdd = (int)history[i]["gameId"];
-            double comm = (double)history[i]["galrilixPoints"];
+            double comm = history[i]["galrilixPoints"].IsDouble ? (double)history[i]["galrilixPoints"] : (int)history[i]["galrilixPoints"];
             string LN = (string)history[i]["luckyNo"];
             int PSV = (int)history[i]["bonusSpinVal"];
             string dTime = drawTime;
@@ -1583,7 +1588,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             {
                 string seat = (string)history[i]["bets"][j]["seatNo"];          
                 int chips = (int)history[i]["bets"][j]["chips"];
-                double prize = (double)history[i]["bets"][j]["prize"];
+                double prize = history[i]["bets"][j]["prize"].IsDouble ? (double)history[i]["bets"][j]["prize"] : (int)history[i]["bets"][j]["prize"];
                 GameUtil.Bets bet = new GameUtil.Bets(seat, chips, prize);
                 
                
@@ -1616,7 +1621,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 string groupType = (string)history[i]["groupBets"][j]["group"];
                 string seatNo = (string) history[i]["groupBets"][j]["seatNo"];
                 int groupChip = (int)history[i]["groupBets"][j]["chips"];
-                double groupPrize = (double)history[i]["groupBets"][j]["prize"];
+                double groupPrize = history[i]["groupBets"][j]["prize"].IsDouble ? (double)history[i]["groupBets"][j]["prize"] : (int)history[i]["groupBets"][j]["prize"];
                 GameUtil.GroupBets groupBet = new GameUtil.GroupBets(groupType, seatNo, groupChip, groupPrize);
                 groupBets.Add(groupBet);             
             }
@@ -1684,13 +1689,13 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
 
     public void SendClaimRequest(string data)
     {
-        if (data != string.Empty)
+        long ticketNo;
+        if (long.TryParse(data, out ticketNo))
         {
             Debug.Log("Ticket claim request sent");
             SFSObject obj = new SFSObject();            
-            // Convert.ToInt64 throws on non-numeric text. Only the empty string is rejected before
-            // it.
-            obj.PutLong("ticket_id", System.Convert.ToInt64(data));
+            // Non-numeric text is rejected with the empty string.
+            obj.PutLong("ticket_id", ticketNo);
             obj.PutUtfString("cmd", "claim_ticket");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", obj);
         }
@@ -2159,7 +2164,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         {
             totalBetAmount += seatBetDict[seat];
         }
-            switch (seat.Length)
+            // Andar and Bahar seats (A0-A9, B0-B9) are single seats; the numbers 00-99 are double.
+            switch (char.IsDigit(seat[0]) ? seat.Length : 1)
             {
                 case 1:
                     if (totalBetAmount > singleBetLimit)
@@ -2316,9 +2322,8 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             rebetChips += entry.Value;
         }
 
-        // Current stakes are summed but not credited, so Repeat needs the full previous total on
-        // top of what is already placed.
-        if (rebetChips > balance)
+        // The stakes now on the board are refunded before the previous round's are laid down.
+        if (rebetChips > balance + prevChips)
         {
             throw new GameUtil.NotEnoughCoinsException();
         }

@@ -140,6 +140,12 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
                 grpBetButtons.Clear();
 
                 // Initialise event listeners
+                // A second init (after a reconnect) replaces the listeners instead of adding more.
+                clearBtn.onClick.RemoveAllListeners();
+                doubleBtn.onClick.RemoveAllListeners();
+                repeatBtn.onClick.RemoveAllListeners();
+                infoBtn.onClick.RemoveAllListeners();
+                betBtn.onClick.RemoveAllListeners();
                 clearBtn.onClick.AddListener(() =>
                 {
                     OnClearBtnClick();
@@ -488,12 +494,9 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             balance -= data;
         }else if(balance < data)
         {
-            if(balance + inPlay >= data)
-            {
-                UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT, "Insufficient Balance..\nContact admin.");
-                SendClearRequest();
-                balance -= data;
-            }
+            UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT, "Insufficient Balance..\nContact admin.");
+            SendClearRequest();
+            balance -= data;
         }
         UpdateBalance(balance);
         Debug.Log(data);
@@ -940,7 +943,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             int wCs = (int)tempItems[i]["winChips"];
             bool claimedd = (bool)tempItems[i]["claimed"];
             int gameIdd = (int)tempItems[i]["gameId"];
-            double comm = (double)tempItems[i]["stokezPoints"];
+            double comm = tempItems[i]["stokezPoints"].IsDouble ? (double)tempItems[i]["stokezPoints"] : (int)tempItems[i]["stokezPoints"];
             string LN = (string)tempItems[i]["luckyNo"];
             int PSV = (int)tempItems[i]["bonusSpinVal"];
             string ticketTime = (string)tempItems[i]["ticketTime"];
@@ -960,7 +963,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             {
                 string seatNoo = (string)tempItems[i]["bets"][j]["seatNo"];
                 int chips = (int)tempItems[i]["bets"][j]["chips"];
-                double prize = (double)tempItems[i]["bets"][j]["prize"];
+                double prize = tempItems[i]["bets"][j]["prize"].IsDouble ? (double)tempItems[i]["bets"][j]["prize"] : (int)tempItems[i]["bets"][j]["prize"];
                 GameUtil.Bets tempBets = new GameUtil.Bets(seatNoo, chips, prize);
                 if (seatNoo.Length == 1)
                 {
@@ -984,7 +987,7 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
                 string group = (string)tempItems[i]["groupBets"][j]["group"];
                 string seatNoo = (string)tempItems[i]["groupBets"][j]["seatNo"];
                 int chips = (int)tempItems[i]["groupBets"][j]["chips"];
-                double prize = (double)tempItems[i]["groupBets"][j]["prize"];
+                double prize = tempItems[i]["groupBets"][j]["prize"].IsDouble ? (double)tempItems[i]["groupBets"][j]["prize"] : (int)tempItems[i]["groupBets"][j]["prize"];
                 GameUtil.GroupBets tempGBets = new GameUtil.GroupBets(group, seatNoo, chips, prize);
                 gBets.Add(tempGBets);
             }
@@ -1040,11 +1043,12 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
 
     public void SendClaimRequest(string data)
     {
-        if (data != string.Empty)
+        long ticketNo;
+        if (long.TryParse(data, out ticketNo))
         {
             Debug.Log("Ticket claim request sent");
             SFSObject obj = new SFSObject();
-            obj.PutLong("ticket_id", System.Convert.ToInt64(data));
+            obj.PutLong("ticket_id", ticketNo);
             obj.PutUtfString("cmd", "claim_ticket");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", obj);
         }
@@ -1479,6 +1483,11 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         foreach (KeyValuePair<string, int> prevBetEntry in previousBetDict)
         {
             prevInPlay += prevBetEntry.Value;
+        }
+        // The stakes now on the board are refunded first.
+        foreach (KeyValuePair<string, int> betEntry in seatBetDict)
+        {
+            prevInPlay -= betEntry.Value;
         }
 
         if (prevInPlay > balance)

@@ -149,8 +149,14 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
                 betButtons.Clear();
 
-                // Listeners are added on every INITIATED entry and never removed, so calling
-                // InitGame twice makes one click run its handler twice.
+                // A second init (after a reconnect) replaces the listeners instead of adding more.
+                clearBtn.onClick.RemoveAllListeners();
+                doubleBtn.onClick.RemoveAllListeners();
+                repeatBtn.onClick.RemoveAllListeners();
+                evenBtn.onClick.RemoveAllListeners();
+                oddBtn.onClick.RemoveAllListeners();
+                infoBtn.onClick.RemoveAllListeners();
+                betBtn.onClick.RemoveAllListeners();
                 clearBtn.onClick.AddListener(() => {
                     PlayMusic(GameUtil.Music.UNDO);
                     OnClearBtnClick();
@@ -494,8 +500,8 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
     void ShowInstructionPanel()
     {
         instructionPanel.SetActive(true);
-        // Each status message schedules its own hide, so an earlier Invoke can close a newer
-        // message before its full three seconds.
+        // A newer message replaces the earlier hide, so each stays its full three seconds.
+        CancelInvoke("HideInstructionPanel");
         Invoke("HideInstructionPanel", 3f);
     }
 
@@ -562,14 +568,13 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
     public void UpdateAdjustPointResponse(int data)
     {
-        // When balance alone cannot cover the deduction but balance plus in-play can, the slip is
-        // cleared first to refund inPlay, and then the amount is deducted. If even that is not
-        // enough, nothing is deducted.
+        // The server has deducted the amount. When balance alone cannot cover it, the slip is
+        // cleared first to refund inPlay, and then the amount is deducted.
         if (balance >= data)
         {
             balance -= data;
         }
-        else if (balance < data && balance + inPlay >= data)
+        else
         {
             UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT, "Insufficient Balance..\nContact admin.");
             SendClearRequest();
@@ -1086,9 +1091,8 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         // only see tickets from this response.
         GameController.Instance.gameHistory.Clear();
 
-        // Casts on JsonData throw if a field is missing or has another JSON type. For example, a
-        // whole number in galrilixPoints fails the double cast, and one bad record aborts the rest
-        // of the coroutine.
+        // Casts on JsonData throw if a field is missing or has another JSON type, and one bad
+        // record aborts the rest of the coroutine; points and prizes are read whole or fractional.
         for (int i = 0; i < data1.Count; i++)
         {
             int tId = (int)data1[i]["ticketId"];
@@ -1096,7 +1100,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             int wCs = (int)data1[i]["winChips"];
             bool claimedd = (bool)data1[i]["claimed"];
             int gameIdd = (int)data1[i]["gameId"];
-            double comm = (double)data1[i]["galrilixPoints"];
+            double comm = data1[i]["galrilixPoints"].IsDouble ? (double)data1[i]["galrilixPoints"] : (int)data1[i]["galrilixPoints"];
             string LN = (string)data1[i]["luckyNo"];
             int PSV = (int)data1[i]["bonusSpinVal"];
             string ticketTime = (string)data1[i]["ticketTime"];
@@ -1121,7 +1125,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             {
                 string seatNo = (string)data1[i]["bets"][j]["seatNo"];
                 int chips = (int)data1[i]["bets"][j]["chips"];
-                double prize = (double)data1[i]["bets"][j]["prize"];
+                double prize = data1[i]["bets"][j]["prize"].IsDouble ? (double)data1[i]["bets"][j]["prize"] : (int)data1[i]["bets"][j]["prize"];
 
                 GameUtil.Bets ticketBets = new GameUtil.Bets(seatNo, chips, prize);
 
@@ -1152,7 +1156,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
                 string groupname = (string)data1[i]["groupBets"][j]["group"];
                 string seatNo = (string)data1[i]["groupBets"][j]["seatNo"];
                 int chips = (int)data1[i]["groupBets"][j]["chips"];
-                double prize = (double)data1[i]["groupBets"][j]["prize"];
+                double prize = data1[i]["groupBets"][j]["prize"].IsDouble ? (double)data1[i]["groupBets"][j]["prize"] : (int)data1[i]["groupBets"][j]["prize"];
 
                 GameUtil.GroupBets ticketBets = new GameUtil.GroupBets(groupname, seatNo, chips, prize);
 
@@ -1219,13 +1223,13 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
     }
     public void SendClaimRequest(string data)
     {
-        // Only an empty string is rejected here. Non-numeric text makes Convert.ToInt64 throw
-        // before the request is sent.
-        if (data != string.Empty)
+        // Empty or non-numeric text is rejected before the request is sent.
+        long ticketNo;
+        if (long.TryParse(data, out ticketNo))
         {
             Debug.Log("Ticket claim request sent");
             SFSObject claimData = new SFSObject();
-            claimData.PutLong("ticket_id", Convert.ToInt64(data));
+            claimData.PutLong("ticket_id", ticketNo);
             claimData.PutUtfString("cmd", "claim_ticket");
 
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", claimData);
@@ -1500,8 +1504,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
                     curBetSeats.Add(item.Key);
                 }
                 // The current slip is refunded in full before the previous slip is applied, so the
-                // net cost is previous minus current. ValidateRebet checks only the previous total
-                // against balance.
+                // net cost is previous minus current, which ValidateRebet checks against balance.
                 foreach (string item in curBetSeats)
                 {
                     seatBetDict[item] = 0;
@@ -1667,6 +1670,11 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
         {
             prevBetValue += item.Value;
         }
+        // The stakes now on the board are refunded first.
+        foreach (var item in seatBetDict)
+        {
+            prevBetValue -= item.Value;
+        }
 
         if (prevBetValue > balance)
         {
@@ -1795,11 +1803,13 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
                 string seatNo = bet.Key;
                 undoValue += chip;
 
-                // Every undo seat must already be in seatBetDict. A seat reduced to zero stays as
-                // a key, so the count check below only fires when the dictionary is truly empty.
+                // Every undo seat must already be in seatBetDict. A seat reduced to zero leaves it,
+                // so the count check below fires when no stake remains.
                 currBet = seatBetDict[seatNo];
                 currBet -= chip;
                 seatBetDict[seatNo] = currBet;
+                if (currBet == 0)
+                    seatBetDict.Remove(seatNo);
                 OnUndo(seatNo, currBet);
             }
         }

@@ -171,6 +171,12 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
 
                 infoPanel.EnablePanel(false);
 
+                // A second init (after a reconnect) replaces the listeners instead of adding more.
+                clearBtn.onClick.RemoveAllListeners();
+                doubleBtn.onClick.RemoveAllListeners();
+                repeatBtn.onClick.RemoveAllListeners();
+                infoBtn.onClick.RemoveAllListeners();
+                betBtn.onClick.RemoveAllListeners();
                 clearBtn.onClick.AddListener(() => { OnClearBtnClick(); PlayMusic(GameUtil.Music.UNDO); });
                 doubleBtn.onClick.AddListener(() => { OnDoubleBtnClick(); PlayMusic(GameUtil.Music.BUTTON); });
                 repeatBtn.onClick.AddListener(() => { OnRepeatBtnClick(); PlayMusic(GameUtil.Music.BUTTON); });
@@ -662,15 +668,17 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         }
     }
     /// <summary>
-    /// Filled on every init without being cleared first. The random-bet code treats it as the full
-    /// "00" to "99" range from index 0.
+    /// Refilled on every init. The random-bet code treats it as the full "00" to "99" range from
+    /// index 0.
     /// </summary>
     void InitSec2BetSlots() {
+        section2Slots.Clear();
         for (int i = 0; i < 100; i++) {
             section2Slots.Add(i.ToString("D2"));
         }
     }
     void InitSec3BetSlots() {
+        section3Slots.Clear();
         for (int i = 0; i < 1000; i++) {
             section3Slots.Add(i.ToString("D3"));
         }
@@ -832,14 +840,14 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
     #endregion
 
     public void UpdateAdjustPointResponse(int data) {
-        // When the balance covers the amount it is simply deducted. When only balance plus chips
-        // in play covers it, the board is cleared first, which returns those chips to balance, and
+        // The server has deducted the amount. When the balance covers it, it is simply deducted;
+        // otherwise the board is cleared first, which returns the chips in play to balance, and
         // then the amount is deducted.
         if (balance >= data) {
             balance -= data;
             
         }
-        else if (balance < data && balance + inPlay >= data) {
+        else {
             UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT,"Insufficient Balance..\nContact admin.");
             SendClearRequest();
             balance -= data;
@@ -1286,15 +1294,15 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         // these.
         GameController.Instance.gameHistory.Clear();
         for (int i = 0; i < rootData.Count; i++) {
-            // The explicit casts throw if the JSON field holds a different type, for example a
-            // whole number where a double is expected.
+            // The explicit casts throw if the JSON field holds a different type; points and prizes
+            // are read whole or fractional.
             int tId = (int)rootData[i]["ticketId"];
             int pCs = (int)rootData[i]["playedChips"];
             int wCs = (int)rootData[i]["winChips"];
             bool claimedd = (bool)rootData[i]["claimed"];
             int gameIdd = (int)rootData[i]["gameId"];
             // Each ticket's commission is read as a double and kept with the history entry.
-            double comm = (double)rootData[i]["stokezPoints"];
+            double comm = rootData[i]["stokezPoints"].IsDouble ? (double)rootData[i]["stokezPoints"] : (int)rootData[i]["stokezPoints"];
             string LN = (string)rootData[i]["luckyNo"];
             int PSV = (int)rootData[i]["bonusSpinVal"];
             string ticketTime = (string)rootData[i]["ticketTime"];
@@ -1317,7 +1325,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             for (int j = 0; j < rootData[i]["bets"].Count; j++) {
                 String seatNo = (string)rootData[i]["bets"][j]["seatNo"];
                 int chips = (int)rootData[i]["bets"][j]["chips"];
-                double prize = (double)rootData[i]["bets"][j]["prize"];
+                double prize = rootData[i]["bets"][j]["prize"].IsDouble ? (double)rootData[i]["bets"][j]["prize"] : (int)rootData[i]["bets"][j]["prize"];
                 GameUtil.Bets bet = new GameUtil.Bets(seatNo, chips, prize);
                 // Bets are split by seat length: 1 is single, 2 is double, 3 is triple. Seats of
                 // other lengths are not listed.
@@ -1347,7 +1355,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 String group = (string)rootData[i]["groupBets"][j]["group"];
                 String seatNo = (string)rootData[i]["groupBets"][j]["seatNo"];
                 int chips = (int)rootData[i]["groupBets"][j]["chips"];
-                double prize = (double)rootData[i]["groupBets"][j]["prize"];
+                double prize = rootData[i]["groupBets"][j]["prize"].IsDouble ? (double)rootData[i]["groupBets"][j]["prize"] : (int)rootData[i]["groupBets"][j]["prize"];
                 GameUtil.GroupBets groupBet = new GameUtil.GroupBets(group, seatNo, chips, prize);
                 groupBets.Add(groupBet);
             }
@@ -1396,11 +1404,12 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         }
     }
     public void SendClaimRequest(string data) {
-        if (data != string.Empty) {
+        long ticketNo;
+        if (long.TryParse(data, out ticketNo)) {
             UnityEngine.Debug.Log("Ticket claim request sent");
             SFSObject re = new SFSObject();
-            // The ticket text must be numeric. Convert.ToInt64 throws on anything else.
-            re.PutLong("ticket_id", Convert.ToInt64(data));
+            // The ticket text must be numeric; anything else is an invalid claim.
+            re.PutLong("ticket_id", ticketNo);
             re.PutUtfString("cmd", "claim_ticket");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", re);
         }
@@ -1891,9 +1900,8 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         foreach (KeyValuePair<string, int> entry in previousBetDict) {
             rebetTotal += entry.Value;
         }
-        // Only the previous-round total is compared with balance. Chips now on the board, which
-        // are refunded first, are not counted in this test.
-        if (rebetTotal > balance)
+        // Chips now on the board are refunded first, so they count toward the previous total.
+        if (rebetTotal > balance + totalBalance)
             throw new GameUtil.NotEnoughCoinsException();
     }
 
@@ -1964,10 +1972,12 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 string seatNo = entry.Key;
                 betSum += chip;
                 // Every seat in the undo set must already be in seatBetDict, or the indexer
-                // throws. A seat undone to 0 stays in the dictionary with value 0.
+                // throws. A seat undone to 0 leaves the dictionary.
                 u = seatBetDict[seatNo];
                 u -= chip;
                 seatBetDict[seatNo] = u;
+                if (u == 0)
+                    seatBetDict.Remove(seatNo);
                 OnUndo(seatNo, u);
             }
         }

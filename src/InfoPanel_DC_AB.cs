@@ -190,7 +190,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
         string time = timeFromEpoch.TotalMilliseconds.ToString("####");
 
-        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + date0  + "&toDate=" + date1 + "&time=" + time;
+        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + date0  + "&toDate=" + date1 + "&time=" + time + "&offset=" + currentOffset + "&page=" + currentpageNumber;
         Debug.Log(url);
 
         WWW www = new WWW(url);
@@ -298,6 +298,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         gameHistory0.Reset();
         gameHistory1.Reset();
         historyViewBtn.interactable = false;
+        currentOffset = 0;
+        currentpageNumber = 1;
         Debug.Log(date0 + " " + date1);
 
         historyloadingpanel.SetActive(true);
@@ -306,9 +308,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         Debug.Log(url);
 
         WWW www = new WWW(url);
-        StartCoroutine(LoadData(www));
-
         gameObject.SetActive(true);
+        StartCoroutine(LoadData(www));
 
     }
     public void OnDetailsClicked()
@@ -322,6 +323,11 @@ public class InfoPanel_DC_AB : MonoBehaviour
             {
                 selectGH = item;
             }
+        }
+        if (selectGH == null)
+        {
+            betDetailsPanel.SetActive(false);
+            return;
         }
 
         int offset = 0;
@@ -458,6 +464,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
     {
         gameS.PlayMusic(Music.INFO_BTN);
         historyViewBtn.interactable = false;
+        currentOffset = 0;
+        currentpageNumber = 1;
 
         historyloadingpanel.SetActive(true);
         gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
@@ -508,9 +516,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + date0 + "&toDate=" + date1;
 
         WWW www = new WWW(url);
-        StartCoroutine(LoadReportData(www));
-
         gameObject.SetActive(true);
+        StartCoroutine(LoadReportData(www));
 
     }
 
@@ -566,6 +573,13 @@ public class InfoPanel_DC_AB : MonoBehaviour
         {
             yield return null;
         }
+        if (!string.IsNullOrEmpty(url.error))
+        {
+            reportViewBtn.interactable = true;
+            reportPrintBtn.interactable = true;
+            reportloadingpanel.SetActive(false);
+            yield break;
+        }
         string data = jsonData(url);
 
         JsonData jsonObj = JsonMapper.ToObject(data);
@@ -576,8 +590,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         double _wonChips = (int)jsonObj["winChips"];
         double _claimChips = (int)jsonObj["claimedChips"];
         double _unclaimChips = (int)jsonObj["unClaimedChips"];
-        double _stockeyP = (int)jsonObj["stokezPoints"];
-        double _ntp = (int)jsonObj["ntp"];
+        double _stockeyP = jsonObj["stokezPoints"].IsDouble ? (double)jsonObj["stokezPoints"] : (int)jsonObj["stokezPoints"];
+        double _ntp = jsonObj["ntp"].IsDouble ? (double)jsonObj["ntp"] : (int)jsonObj["ntp"];
         reportHistory.Add(new ReportObject(_date, _playChips, _wonChips, _claimChips, _unclaimChips, _stockeyP, _ntp));
         PrepareReport();
         reportViewBtn.interactable = true;
@@ -735,6 +749,14 @@ public class InfoPanel_DC_AB : MonoBehaviour
             yield return null;
         }
 
+        if (!string.IsNullOrEmpty(url.error))
+        {
+            historyViewBtn.interactable = true;
+            hisPageControl.EnableBlocker(false);
+            historyloadingpanel.SetActive(false);
+            yield break;
+        }
+
         string data = this.jsonData(url);
 
         JsonData jsonObj = JsonMapper.ToObject(data);
@@ -747,10 +769,10 @@ public class InfoPanel_DC_AB : MonoBehaviour
         int totalEntrys = (int)jsonObj["totalCount"];
         totalPages = 0;
         Debug.Log(totalEntrys + " total entrys");
-        while (totalEntrys > 200)
+        while (totalEntrys > 100)
         {
             totalPages++;
-            totalEntrys -= 200;
+            totalEntrys -= 100;
         }
         if (totalEntrys > 0)
         {
@@ -818,7 +840,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
         {
             string _seatName = (string)data["bets"][i]["seatNo"];
             int _chip = (int)data["bets"][i]["chips"];
-            double _winPrize = (int)data["bets"][i]["prize"];
+            double _winPrize = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
             Bets _betO = new Bets(_seatName, _chip, _winPrize);
 
             if (_seatName.Length == 1)
@@ -847,7 +869,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
             string _grp = (string)data["groupBets"][i]["group"];
             string _betSeatNo = (string)data["groupBets"][i]["seatNo"];
             int _betChips = (int)data["groupBets"][i]["chips"];
-            double _betPrize = (double)data["groupBets"][i]["prize"];
+            double _betPrize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
             GroupBets gb = new GroupBets(_grp, _betSeatNo, _betChips, _betPrize);
             grpBets.Add(gb);
         }
@@ -885,8 +907,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         //Constant rect values
         Vector2 cellSize = new Vector2(gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
         Debug.Log("count: " + gameHistoryList.Count);
-        gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(cellSize.x, cellSize.y * (gameHistoryList.Count + 
-                                                                                                                       (gameHistoryList.Count * 10)));
+        gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(cellSize.x, cellSize.y * gameHistoryList.Count + 
+                                                                                                                       (gameHistoryList.Count * 10));
 
         foreach (var item in gameHistoryList)
         {

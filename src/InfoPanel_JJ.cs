@@ -166,7 +166,7 @@ public class InfoPanel_JJ : MonoBehaviour
 		}
 
 		string ntpTime = diff.TotalMilliseconds.ToString("####");
-		string urlText1 =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+h0+"&toDate="+h1+"&time="+ntpTime;
+		string urlText1 =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+h0+"&toDate="+h1+"&time="+ntpTime+"&offset="+currentOffset+"&page="+currentpageNumber;
 		Debug.Log (urlText1);
 
 		WWW www1 = new WWW(urlText1);
@@ -239,6 +239,8 @@ public class InfoPanel_JJ : MonoBehaviour
 					} 
 				} 
 			}
+			if (t_id == 0)
+				return;
 			requestObject.PutLong ("ticket_id", t_id);
 			requestObject.PutUtfString ("cmd", "delete");
 			SFSConnect.Instance.SendExtensionRequest ("PRINTER_DELETE", requestObject);
@@ -274,6 +276,8 @@ public class InfoPanel_JJ : MonoBehaviour
 		gameHistory0.Reset();
 		gameHistory1.Reset();
 		historyViewBtn.interactable = false;
+		currentOffset = 0;
+		currentpageNumber = 1;
 		historyloadingpanel.SetActive (true);
 
 		string ntpTime = diff.TotalMilliseconds.ToString("####");
@@ -281,9 +285,8 @@ public class InfoPanel_JJ : MonoBehaviour
 		Debug.Log (urlText1);
 
 		WWW www1 = new WWW(urlText1);
-		StartCoroutine(LoadData(www1));
-
 		gameObject.SetActive (true);
+		StartCoroutine(LoadData(www1));
 	}
 
 	public void OnDetailsClicked()
@@ -297,6 +300,11 @@ public class InfoPanel_JJ : MonoBehaviour
 			{
 				g = gHis; 
 			}
+		}
+		if (g == null)
+		{
+			betDetailsPanel.SetActive (false);
+			return;
 		}
 		int yIndex = 0;
 		Vector2 history = new Vector2 (betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
@@ -401,6 +409,8 @@ public class InfoPanel_JJ : MonoBehaviour
 
 		//activate ones updated
 		historyViewBtn.interactable = false;
+		currentOffset = 0;
+		currentpageNumber = 1;
 		historyloadingpanel.SetActive (true);
 		gameHistory0.transform.GetChild (0).gameObject.SetActive (false);
 		gameHistory1.transform.GetChild (0).gameObject.SetActive (false);
@@ -454,9 +464,8 @@ public class InfoPanel_JJ : MonoBehaviour
 
 		string urlN = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + h0 + "&toDate=" + h1;
 		WWW www = new WWW (urlN);
-		StartCoroutine (LoadReportData (www));
-
 		gameObject.SetActive (true);
+		StartCoroutine (LoadReportData (www));
 	}
 
 	public void OnViewReportPressed()
@@ -514,6 +523,14 @@ public class InfoPanel_JJ : MonoBehaviour
 		}
 
 
+		if (!string.IsNullOrEmpty (url.error))
+		{
+			reportViewBtn.interactable = true;
+			reportPrintBtn.interactable = true;
+			reportloadingpanel.SetActive (false);
+			yield break;
+		}
+
 		//Parse JSON
 		var jsonDataA = jsonData(url);
 		JsonData data = JsonMapper.ToObject(jsonDataA);
@@ -524,8 +541,8 @@ public class InfoPanel_JJ : MonoBehaviour
 		double wChips = (int)data ["winChips"];
 		double claim = (int)data ["claimedChips"];
 		double unclaim = (int)data ["unClaimedChips"];
-		double sPoints = (int)data ["stokezPoints"];
-		double ntp = (int)data ["ntp"];
+		double sPoints = data ["stokezPoints"].IsDouble ? (double)data ["stokezPoints"] : (int)data ["stokezPoints"];
+		double ntp = data ["ntp"].IsDouble ? (double)data ["ntp"] : (int)data ["ntp"];
 
 		reportHistory.Add(new GameUtil.ReportObject(date, pChips, wChips, claim, unclaim, sPoints, ntp));
 
@@ -587,6 +604,14 @@ public class InfoPanel_JJ : MonoBehaviour
 			yield return null;
 		}
 
+		if (!string.IsNullOrEmpty (url.error))
+		{
+			historyViewBtn.interactable = true;
+			hisPageControl.EnableBlocker (false);
+			historyloadingpanel.SetActive (false);
+			yield break;
+		}
+
 		//for Dev
 		var jsonDataA = jsonData(url);
 		JsonData data = JsonMapper.ToObject(jsonDataA);
@@ -600,10 +625,10 @@ public class InfoPanel_JJ : MonoBehaviour
 
 		for(int i=0;;i++)
 		{
-			if(totalEntrys > 200)
+			if(totalEntrys > 100)
 			{
 				totalPages++;
-				totalEntrys-=200;
+				totalEntrys-=100;
 			}
 			else
 			{
@@ -666,7 +691,7 @@ public class InfoPanel_JJ : MonoBehaviour
 		{
 			string seatNo = (string)data["bets"][i]["seatNo"];
 			int chips = (int)data ["bets"] [i] ["chips"];
-			double prize = (double)data ["bets"] [i] ["prize"];
+			double prize = data ["bets"] [i] ["prize"].IsDouble ? (double)data ["bets"] [i] ["prize"] : (int)data ["bets"] [i] ["prize"];
 
 			Bets temporary = new Bets (seatNo, chips, prize);
 			if(seatNo.Length == 1)
@@ -693,7 +718,7 @@ public class InfoPanel_JJ : MonoBehaviour
 			string groupNo = (string)data["groupBets"][i]["group"];
 			string seatNo = (string)data["groupBets"][i]["seatNo"];
 			int chips = (int)data ["groupBets"] [i] ["chips"];
-			double prize = (int)data ["groupBets"] [i] ["prize"];
+			double prize = data ["groupBets"] [i] ["prize"].IsDouble ? (double)data ["groupBets"] [i] ["prize"] : (int)data ["groupBets"] [i] ["prize"];
 			GroupBets temporary = new GroupBets (groupNo, seatNo, chips, prize);
 			gbets.Add (temporary);
 		}
@@ -740,7 +765,7 @@ public class InfoPanel_JJ : MonoBehaviour
 		Vector2 history = new Vector2 (gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
 
 		Debug.Log("count: "+gameHistoryList.Count);
-		gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(history.x, (history.y * (gameHistoryList.Count + (gameHistoryList.Count * 10))) );
+		gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(history.x, (history.y * gameHistoryList.Count + (gameHistoryList.Count * 10)) );
 
 		GameObject temp;
 		foreach (GameUtil.GameHistory gH in gameHistoryList) 

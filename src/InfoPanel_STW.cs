@@ -162,7 +162,7 @@ public class InfoPanel_STW : MonoBehaviour
             }
         }
         string timeStamp = t.TotalMilliseconds.ToString("####");
-        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
+        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp + "&offset=" + currentOffset + "&page=" + currentpageNumber;
         Debug.Log(url);
         WWW www = new WWW(url);
         StartCoroutine(LoadData(www));
@@ -232,6 +232,8 @@ public class InfoPanel_STW : MonoBehaviour
                     }
                 }
             }
+            if (ticketId == 0)
+                return;
             obj.PutLong("ticket_id", ticketId);
             obj.PutUtfString("cmd", "delete");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_DELETE", obj);
@@ -265,6 +267,8 @@ public class InfoPanel_STW : MonoBehaviour
         gameHistory1.Reset();
 
         historyViewBtn.interactable = false;
+        currentOffset = 0;
+        currentpageNumber = 1;
 
         Debug.Log(fromDate + " " + toDate);
         historyloadingpanel.SetActive(true);
@@ -273,9 +277,8 @@ public class InfoPanel_STW : MonoBehaviour
         string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
         Debug.Log(url);
         WWW www = new WWW(url);
-        StartCoroutine(LoadData(www));
-
         gameObject.SetActive(true);
+        StartCoroutine(LoadData(www));
     }
 
     public void OnDetailsClicked()
@@ -289,6 +292,11 @@ public class InfoPanel_STW : MonoBehaviour
             {
                 history = item;
             }
+        }
+        if (history == null)
+        {
+            betDetailsPanel.SetActive(false);
+            return;
         }
 
         int count = 0;
@@ -435,6 +443,8 @@ public class InfoPanel_STW : MonoBehaviour
     {
         gameS.PlayMusic(Music.INFO_BTN);
         historyViewBtn.interactable = false;
+        currentOffset = 0;
+        currentpageNumber = 1;
         historyloadingpanel.SetActive(true);
         gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
         gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
@@ -479,9 +489,8 @@ public class InfoPanel_STW : MonoBehaviour
 
         string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
         WWW www = new WWW(url);
-        StartCoroutine(LoadReportData(www));
-
         gameObject.SetActive(true);
+        StartCoroutine(LoadReportData(www));
     }
 
     public void OnViewReportPressed()
@@ -524,6 +533,14 @@ public class InfoPanel_STW : MonoBehaviour
             yield return null;
         }
 
+        if (!string.IsNullOrEmpty(url.error))
+        {
+            reportViewBtn.interactable = true;
+            reportPrintBtn.interactable = true;
+            reportloadingpanel.SetActive(false);
+            yield break;
+        }
+
         string data = jsonData(url);
         JsonData itemData = JsonMapper.ToObject(data);
         reportHistory.Clear();
@@ -534,8 +551,8 @@ public class InfoPanel_STW : MonoBehaviour
         double wChips = (int)itemData["winChips"];
         double claim = (int)itemData["claimedChips"];
         double unclaim = (int)itemData["unClaimedChips"];
-        double sPoints = (int)itemData["stokezPoints"];
-        double ntp = (int)itemData["ntp"];
+        double sPoints = itemData["stokezPoints"].IsDouble ? (double)itemData["stokezPoints"] : (int)itemData["stokezPoints"];
+        double ntp = itemData["ntp"].IsDouble ? (double)itemData["ntp"] : (int)itemData["ntp"];
 
         reportHistory.Add(new ReportObject(date, pChips, wChips, claim, unclaim, sPoints, ntp));
 
@@ -587,6 +604,14 @@ public class InfoPanel_STW : MonoBehaviour
             yield return null;
         }
 
+        if (!string.IsNullOrEmpty(url.error))
+        {
+            historyViewBtn.interactable = true;
+            hisPageControl.EnableBlocker(false);
+            historyloadingpanel.SetActive(false);
+            yield break;
+        }
+
         string data = jsonData(url);
         JsonData itemData = JsonMapper.ToObject(data);
         GameController.Instance.gameHistory.Clear();
@@ -598,10 +623,10 @@ public class InfoPanel_STW : MonoBehaviour
 
         Debug.Log(totalEntrys + " total entrys");
 
-        while (totalEntrys > 200)
+        while (totalEntrys > 100)
         {
             totalPages += 1;
-            totalEntrys -= 200;
+            totalEntrys -= 100;
         }
 
         if (totalEntrys > 0)
@@ -672,7 +697,7 @@ public class InfoPanel_STW : MonoBehaviour
         {
             string seatNo = (string)data["bets"][i]["seatNo"];
             int chips = (int)data["bets"][i]["chips"];
-            double prize = (int)data["bets"][i]["prize"];
+            double prize = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
             Bets bbs = new Bets(seatNo, chips, prize);
 
             if (seatNo.Length == 1)
@@ -700,7 +725,7 @@ public class InfoPanel_STW : MonoBehaviour
             string group = (string)data["groupBets"][i]["group"];
             string seatNo = (string)data["groupBets"][i]["seatNo"];
             int chips = (int)data["groupBets"][i]["chips"];
-            double prize = (double)data["groupBets"][i]["prize"];
+            double prize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
             GroupBets bbs = new GroupBets(group, seatNo, chips, prize);
             groups.Add(bbs);
         }
@@ -740,7 +765,7 @@ public class InfoPanel_STW : MonoBehaviour
 
         Debug.Log("count: " + gameHistoryList.Count);
 
-        gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(size.x, size.y * (gameHistoryList.Count + gameHistoryList.Count * 10));
+        gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(size.x, size.y * gameHistoryList.Count + gameHistoryList.Count * 10);
 
         foreach (var history in gameHistoryList)
         {

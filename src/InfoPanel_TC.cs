@@ -162,7 +162,7 @@ public class InfoPanel_TC : MonoBehaviour {
     }
 
     string time = timeToday.TotalMilliseconds.ToString("####");
-    var url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + time;
+    var url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + time + "&offset=" + currentOffset + "&page=" + currentpageNumber;
     Debug.Log(url);
     WWW client_get = new WWW(url);
     StartCoroutine(LoadData(client_get));
@@ -209,6 +209,8 @@ public class InfoPanel_TC : MonoBehaviour {
           }
         }
       }
+      if(result == 0)
+        return;
       request.PutLong("ticket_id", result);
       request.PutUtfString("cmd", "delete");
       SFSConnect.Instance.SendExtensionRequest("PRINTER_DELETE", request);
@@ -245,14 +247,16 @@ public class InfoPanel_TC : MonoBehaviour {
 
 
     historyViewBtn.interactable = false;
+    currentOffset = 0;
+    currentpageNumber = 1;
     Debug.Log(fromDate+" "+toDate);
     historyloadingpanel.SetActive(true);
     string time=timeToday.TotalMilliseconds.ToString("####");
     var url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + time;
     Debug.Log(url);
     WWW client_get = new WWW(url);
-    StartCoroutine(LoadData(client_get));
     gameObject.SetActive(true);
+    StartCoroutine(LoadData(client_get));
   }
 
   public void OnDetailsClicked() {
@@ -263,6 +267,10 @@ public class InfoPanel_TC : MonoBehaviour {
       if(history.ticketId == int.Parse(selectedTicket)) {
         selected = history;
       }
+    }
+    if(selected == null) {
+      betDetailsPanel.SetActive(false);
+      return;
     }
     int index = 0;
     Vector2 containerS = new Vector2(betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50f);
@@ -362,6 +370,8 @@ public class InfoPanel_TC : MonoBehaviour {
   public void ViewHistoryClicked() {
     gameS.PlayMusic(Music.INFO_BTN);
     historyViewBtn.interactable = false;
+    currentOffset = 0;
+    currentpageNumber = 1;
     historyloadingpanel.SetActive(true);
     gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
     gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
@@ -400,8 +410,8 @@ public class InfoPanel_TC : MonoBehaviour {
 
 
     WWW client_get = new WWW(url);
-    StartCoroutine(LoadReportData(client_get));
     gameObject.SetActive(true);
+    StartCoroutine(LoadReportData(client_get));
   }
 
 
@@ -448,6 +458,12 @@ public class InfoPanel_TC : MonoBehaviour {
     while(!url.isDone) {
       yield return null;
     }
+    if(!string.IsNullOrEmpty(url.error)) {
+      reportViewBtn.interactable = true;
+      reportPrintBtn.interactable = true;
+      reportloadingpanel.SetActive(false);
+      yield break;
+    }
     string d = jsonData(url);
     var LoadedIR = JsonMapper.ToObject(d);
     reportHistory.Clear();
@@ -456,8 +472,8 @@ public class InfoPanel_TC : MonoBehaviour {
     double wChips = (int)LoadedIR["winChips"];
     double claim = (int)LoadedIR["claimedChips"];
     double unclaim = (int)LoadedIR["unClaimedChips"];
-    double stokezpoints = (int)LoadedIR["stokezPoints"];
-    double ntp = (int)LoadedIR["ntp"];
+    double stokezpoints = LoadedIR["stokezPoints"].IsDouble ? (double)LoadedIR["stokezPoints"] : (int)LoadedIR["stokezPoints"];
+    double ntp = LoadedIR["ntp"].IsDouble ? (double)LoadedIR["ntp"] : (int)LoadedIR["ntp"];
     reportHistory.Add(new ReportObject(
       date,
       pChips,
@@ -583,6 +599,12 @@ public class InfoPanel_TC : MonoBehaviour {
     while(!url.isDone) {
       yield return null;
     }
+    if(!string.IsNullOrEmpty(url.error)) {
+      historyViewBtn.interactable = true;
+      hisPageControl.EnableBlocker(false);
+      historyloadingpanel.SetActive(false);
+      yield break;
+    }
     string d = jsonData(url);
     var LoadedIR = JsonMapper.ToObject(d);
     GameController.Instance.gameHistory.Clear();
@@ -592,9 +614,9 @@ public class InfoPanel_TC : MonoBehaviour {
     int totalEntrys = (int)LoadedIR["totalCount"];
     totalPages = 0;
     Debug.Log(totalEntrys + " total entrys");
-    while(totalEntrys > 200) {
+    while(totalEntrys > 100) {
       totalPages++;
-      totalEntrys -= 200;
+      totalEntrys -= 100;
     }
     if(totalEntrys > 0) {
       totalPages++;
@@ -655,7 +677,7 @@ public class InfoPanel_TC : MonoBehaviour {
     for(int i = 0;i < data["bets"].Count;i++) {
       string seatNo = (string)data["bets"][i]["seatNo"];
       int chip = (int)data["bets"][i]["chips"];
-      double price = (int)data["bets"][i]["prize"];
+      double price = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
       Bets bets = new Bets(seatNo, chip, price);
       if(seatNo.Length == 1) {
         S.Add(bets);
@@ -676,7 +698,7 @@ public class InfoPanel_TC : MonoBehaviour {
       string grp = (string)data["groupBets"][i]["group"];
       string seatNo = (string)data["groupBets"][i]["seatNo"];
       int chip = (int)data["groupBets"][i]["chips"];
-      double prize = (double)data["groupBets"][i]["prize"];
+      double prize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
       GroupBets group1 = new GroupBets(grp, seatNo, chip, prize);
       groupBet.Add(group1);
     }

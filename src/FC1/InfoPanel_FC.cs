@@ -156,7 +156,7 @@ namespace FC1
 
             string milliseconds = t.TotalMilliseconds.ToString("####");
             string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate="
-              + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds;
+              + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds + "&offset=" + currentOffset + "&page=" + currentpageNumber;
             Debug.Log(url);
             WWW www = new WWW(url);
             StartCoroutine(LoadData(www));
@@ -229,6 +229,8 @@ namespace FC1
                     }
                 }
 
+                if (ticketId == 0)
+                    return;
                 obj.PutLong("ticket_id", ticketId);
                 obj.PutUtfString("cmd", "delete");
 
@@ -264,6 +266,8 @@ namespace FC1
 
             historyViewBtn.interactable = false;
             historyloadingpanel.SetActive(true);
+            currentOffset = 0;
+            currentpageNumber = 1;
 
 
             string milliseconds = t.TotalMilliseconds.ToString("####");
@@ -271,8 +275,8 @@ namespace FC1
               + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds;
             Debug.Log(url);
             WWW www = new WWW(url);
-            StartCoroutine(LoadData(www));
             gameObject.SetActive(true);
+            StartCoroutine(LoadData(www));
         }
 
         public void OnDetailsClicked()
@@ -287,6 +291,11 @@ namespace FC1
                 {
                     ghis = gameHistory;
                 }
+            }
+            if (ghis == null)
+            {
+                betDetailsPanel.SetActive(false);
+                return;
             }
             int i = 0;
             Vector2 containerSize = new Vector2(betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
@@ -444,6 +453,8 @@ namespace FC1
             gameS.PlayMusic(Music.INFO_BTN);
             historyViewBtn.interactable = false;
             historyloadingpanel.SetActive(true);
+            currentOffset = 0;
+            currentpageNumber = 1;
             gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
             gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
 
@@ -489,8 +500,8 @@ namespace FC1
             string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate="
               + dateString0 + "&toDate=" + dateString1;
             WWW www = new WWW(url);
-            StartCoroutine(LoadReportData(www));
             gameObject.SetActive(true);
+            StartCoroutine(LoadReportData(www));
         }
 
         public void OnViewReportPressed()
@@ -538,6 +549,13 @@ namespace FC1
             {
                 yield return null;
             }
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                reportViewBtn.interactable = true;
+                reportPrintBtn.interactable = true;
+                reportloadingpanel.SetActive(false);
+                yield break;
+            }
             string data = jsonData(url);
             JsonData data1 = JsonMapper.ToObject(data);
             reportHistory.Clear();
@@ -547,8 +565,8 @@ namespace FC1
                 double _winChips = (int)data1["winChips"];
                 double _claimedChips = (int)data1["claimedChips"];
                 double _unClaimed = (int)data1["unClaimedChips"];
-                double _commi = (int)data1["stokezPoints"];
-                double _ntp = (int)data1["ntp"];
+                double _commi = data1["stokezPoints"].IsDouble ? (double)data1["stokezPoints"] : (int)data1["stokezPoints"];
+                double _ntp = data1["ntp"].IsDouble ? (double)data1["ntp"] : (int)data1["ntp"];
                 reportHistory.Add(new ReportObject(_date, _playChips, _winChips, _claimedChips, _unClaimed, _commi, _ntp));
             }
             PrepareReport();
@@ -598,6 +616,13 @@ namespace FC1
                 yield return null;
             }
 
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                historyViewBtn.interactable = true;
+                hisPageControl.EnableBlocker(false);
+                historyloadingpanel.SetActive(false);
+                yield break;
+            }
             string data = jsonData(url);
             JsonData data1 = JsonMapper.ToObject(data);
             GameController.Instance.gameHistory.Clear();
@@ -609,10 +634,10 @@ namespace FC1
             int totalEntrys = (int)data1["totalCount"];
             totalPages = 0;
             Debug.Log(totalEntrys + " total entrys");
-            while (totalEntrys > 200)
+            while (totalEntrys > 100)
             {
                 totalPages += 1;
-                totalEntrys -= 200;
+                totalEntrys -= 100;
             }
             if (totalEntrys > 0)
             {
@@ -686,7 +711,7 @@ namespace FC1
             {
                 string seatNo = (string)data["bets"][i]["seatNo"];
                 int chips = (int)data["bets"][i]["chips"];
-                double prize = (double)data["bets"][i]["prize"];
+                double prize = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
 
                 GameUtil.Bets tbets = new GameUtil.Bets(seatNo, chips, prize);
 
@@ -713,7 +738,7 @@ namespace FC1
                 string group = (string)data["groupBets"][i]["group"];
                 string seatNo = (string)data["groupBets"][i]["seatNo"];
                 int chips = (int)data["groupBets"][i]["chips"];
-                double prize = (double)data["groupBets"][i]["prize"];
+                double prize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
                 GameUtil.GroupBets gb = new GameUtil.GroupBets(group, seatNo, chips, prize);
                 gbets.Add(gb);
             }
@@ -745,7 +770,7 @@ namespace FC1
             int totalEndP = 0;
             Vector2 containerSize = new Vector2(gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
             Debug.Log("count: " + gameHistoryList.Count);
-            gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(containerSize.x, containerSize.y * (gameHistoryList.Count + (gameHistoryList.Count * 10)));
+            gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(containerSize.x, containerSize.y * gameHistoryList.Count + (gameHistoryList.Count * 10));
 
 
             foreach (var item in gameHistoryList)

@@ -360,13 +360,14 @@ namespace GameUtil
 
         public void SendClaimRequest(string data)
         {
-            if (data == string.Empty)
+            long ticketNo;
+            if (!long.TryParse(data, out ticketNo))
             {
                 UpdateStatusMsg(FC1.Constants_FC.INVALID_CLAIM);
                 return;
             }
             SFSObject obj = new SFSObject();
-            obj.PutLong("ticket_id", System.Convert.ToInt64(data));
+            obj.PutLong("ticket_id", ticketNo);
             obj.PutUtfString("cmd", "claim_ticket");
             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", obj);
         }

@@ -218,6 +218,12 @@ namespace SC1
 
                     balanceAnim.SetActive(false);
 
+                    // A second init (after a reconnect) replaces the listeners instead of adding more.
+                    clearBtn.onClick.RemoveAllListeners();
+                    doubleBtn.onClick.RemoveAllListeners();
+                    repeatBtn.onClick.RemoveAllListeners();
+                    infoBtn.onClick.RemoveAllListeners();
+                    betBtn.onClick.RemoveAllListeners();
                     clearBtn.onClick.AddListener(() =>
                     {
                         OnClearBtnClick();
@@ -836,7 +842,7 @@ namespace SC1
             {
                 balance -= data;
             }
-            else if (balance < data && balance + inPlay >= data)
+            else
             {
                 UIManager.Instance.ShowPopup(PopupManager.PopupType.ALERT, "Insufficient Balance..\nContact admin.");
                 this.SendClearRequest();
@@ -1386,13 +1392,14 @@ namespace SC1
         }
         public void SendClaimRequest(string data)
         {
-            if (data != String.Empty)
+            long ticketNo;
+            if (long.TryParse(data, out ticketNo))
             {
                 Debug.Log("Ticket claim request sent");
 
                 SFSObject respData = new SFSObject();
 
-                respData.PutLong("ticket_id", System.Convert.ToInt64(data));
+                respData.PutLong("ticket_id", ticketNo);
                 respData.PutUtfString("cmd", "claim_ticket");
 
                 Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", respData);
@@ -2090,7 +2097,7 @@ namespace SC1
                 previousTotalBet += item.Value;
             }
 
-            if (previousTotalBet > balance)
+            if (previousTotalBet > balance + totalCurrentBetChip)
             {
                 throw new NotEnoughCoinsException();
             }
@@ -2395,7 +2402,7 @@ namespace SC1
 
                 gameId = (int)jsonObj[i]["gameId"];
 
-                double comm = (double)jsonObj[i]["stokezPoints"];
+                double comm = jsonObj[i]["stokezPoints"].IsDouble ? (double)jsonObj[i]["stokezPoints"] : (int)jsonObj[i]["stokezPoints"];
 
                 string LN = (string)jsonObj[i]["luckyNo"];
 
@@ -2434,7 +2441,7 @@ namespace SC1
 
                     Debug.Log(jsonObj[i]["bets"][j]);
 
-                    double prize = (double)jsonObj[i]["bets"][j]["prize"];
+                    double prize = jsonObj[i]["bets"][j]["prize"].IsDouble ? (double)jsonObj[i]["bets"][j]["prize"] : (int)jsonObj[i]["bets"][j]["prize"];
 
                     Bets baseBets = new Bets(seatNo, value, prize);
 
@@ -2463,7 +2470,7 @@ namespace SC1
                     string seat = (string)jsonObj[i]["groupBets"][m]["seatNo"];
                     int chip = (int)jsonObj[i]["groupBets"][m]["chips"];
 
-                    double prize = (double)jsonObj[i]["groupBets"][m]["prize"];
+                    double prize = jsonObj[i]["groupBets"][m]["prize"].IsDouble ? (double)jsonObj[i]["groupBets"][m]["prize"] : (int)jsonObj[i]["groupBets"][m]["prize"];
 
                     GroupBets groupBet = new GroupBets(group, seat, chip, prize);
                     groupBets.Add(groupBet);

@@ -152,7 +152,7 @@ namespace SC1
                 }
             }
             string timeStamp = normalTime.TotalMilliseconds.ToString("####");
-            string nextPageAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp;
+            string nextPageAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp + "&offset=" + currentOffset + "&page=" + currentpageNumber;
             Debug.Log(nextPageAdd);
             WWW nextPageR = new WWW(nextPageAdd);
             StartCoroutine(LoadData(nextPageR));
@@ -220,6 +220,8 @@ namespace SC1
                     }
                 }
 
+                if (ticketId == 0)
+                    return;
                 data.PutLong("ticket_id", ticketId);
                 data.PutUtfString("cmd", "delete");
                 SFSConnect.Instance.SendExtensionRequest("PRINTER_DELETE", data);
@@ -248,14 +250,15 @@ namespace SC1
             gameHistory0.Reset();
             gameHistory1.Reset();
             historyViewBtn.interactable = false;
+            currentOffset = 0;
+            currentpageNumber = 1;
             historyloadingpanel.SetActive(true);
             string timeStamp = normalTime.TotalMilliseconds.ToString("####");
             string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp;
             Debug.Log(historyAdd);
             WWW historyReq = new WWW(historyAdd);
-            StartCoroutine(LoadData(historyReq));
-
             base.gameObject.SetActive(true);
+            StartCoroutine(LoadData(historyReq));
         }
 
         public void OnDetailsClicked()
@@ -270,6 +273,11 @@ namespace SC1
                 {
                     gh = obj;
                 }
+            }
+            if (gh == null)
+            {
+                betDetailsPanel.SetActive(false);
+                return;
             }
 
             int i = 0;
@@ -381,6 +389,8 @@ namespace SC1
         {
             gameS.PlayMusic(Music.INFO_BTN);
             historyViewBtn.interactable = false;
+            currentOffset = 0;
+            currentpageNumber = 1;
             historyloadingpanel.SetActive(true);
             gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
             gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
@@ -431,9 +441,8 @@ namespace SC1
             string reportAdd = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fr + "&toDate=" + to;
 
             WWW reportReq = new WWW(reportAdd);
-            StartCoroutine(LoadReportData(reportReq));
-
             base.gameObject.SetActive(true);
+            StartCoroutine(LoadReportData(reportReq));
         }
 
         public void OnViewReportPressed()
@@ -475,6 +484,14 @@ namespace SC1
                 yield return null;
             }
 
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                reportViewBtn.interactable = true;
+                reportPrintBtn.interactable = true;
+                reportloadingpanel.SetActive(false);
+                yield break;
+            }
+
             string data = jsonData(url);
             LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(data);
             reportHistory.Clear();
@@ -491,9 +508,9 @@ namespace SC1
             //UnClaim chips
             double unclaim = (int)jsonObj["unClaimedChips"];
             //Stockez point
-            double sPoints = (int)jsonObj["stokezPoints"];
+            double sPoints = jsonObj["stokezPoints"].IsDouble ? (double)jsonObj["stokezPoints"] : (int)jsonObj["stokezPoints"];
             //NTP chips
-            double ntp = (int)jsonObj["ntp"];
+            double ntp = jsonObj["ntp"].IsDouble ? (double)jsonObj["ntp"] : (int)jsonObj["ntp"];
 
             reportHistory.Add(new ReportObject(date, pChips, wChips, claim, unclaim, sPoints, ntp));
             PrepareReport();
@@ -543,6 +560,13 @@ namespace SC1
             {
                 yield return null;
             }
+            if (!string.IsNullOrEmpty(url.error))
+            {
+                historyViewBtn.interactable = true;
+                hisPageControl.EnableBlocker(false);
+                historyloadingpanel.SetActive(false);
+                yield break;
+            }
             string data = jsonData(url);
             LitJson.JsonData jsonObj = LitJson.JsonMapper.ToObject(data);
             GameController.Instance.gameHistory.Clear();
@@ -555,10 +579,10 @@ namespace SC1
             totalPages = 0;
 
             Debug.Log(totalEntrys + " total entrys");
-            while (totalEntrys > 200)
+            while (totalEntrys > 100)
             {
                 totalPages++;
-                totalEntrys -= 200;
+                totalEntrys -= 100;
             }
 
             if (totalEntrys > 0)
@@ -631,7 +655,7 @@ namespace SC1
             {
                 string s = (string)datad["bets"][j]["seatNo"];
                 int c = (int)datad["bets"][j]["chips"];
-                double p = (double)datad["bets"][j]["prize"];
+                double p = datad["bets"][j]["prize"].IsDouble ? (double)datad["bets"][j]["prize"] : (int)datad["bets"][j]["prize"];
                 Bets b0 = new Bets(s, c, p);
                 if (s.Length == 1)
                 {
@@ -668,7 +692,7 @@ namespace SC1
                 string gr = (string)datad["groupBets"][j]["group"];
                 string s = (string)datad["groupBets"][j]["seatNo"];
                 int c = (int)datad["groupBets"][j]["chips"];
-                double p = (int)datad["groupBets"][j]["prize"];
+                double p = datad["groupBets"][j]["prize"].IsDouble ? (double)datad["groupBets"][j]["prize"] : (int)datad["groupBets"][j]["prize"];
                 GroupBets b0 = new GroupBets(gr, s, c, p);
                 groupB.Add(b0);
             }
@@ -708,7 +732,7 @@ namespace SC1
             int playTot = 0, wonTot = 0, endPTot = 0;
             Vector2 objVector = new Vector2(gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
             Debug.Log("count: " + gameHistoryList.Count);
-            gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(objVector.x, objVector.y * (gameHistoryList.Count + (gameHistoryList.Count * 10)));
+            gameHistoryCont.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(objVector.x, objVector.y * gameHistoryList.Count + (gameHistoryList.Count * 10));
 
             foreach (GameHistory obj in gameHistoryList)
             {

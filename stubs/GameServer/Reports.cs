@@ -66,7 +66,8 @@ namespace GameServer
             bool panel = (q["time"] ?? "").All(char.IsDigit);
             var list = new JsonData();
             list.SetJsonType(JsonType.Array);
-            foreach (Ticket t in tickets) list.Add(TicketJson(t, room.Rules, panel));
+            // A panel's page: 100 tickets from the offset it sends (the first page without one).
+            foreach (Ticket t in panel ? tickets.Skip(int.Parse(q["offset"] ?? "0")).Take(100) : tickets) list.Add(TicketJson(t, room.Rules, panel));
             if (!panel) return list.ToJson();
             var page = new JsonData();
             page["totalCount"] = tickets.Count;
@@ -78,15 +79,21 @@ namespace GameServer
         {
             var sold = tickets.Where(t => !t.Cancelled).ToList();
             int played = sold.Sum(t => t.Played), won = sold.Sum(t => t.Win), claimed = sold.Where(t => t.Claimed).Sum(t => t.Win);
-            int commission = (int)Math.Round(played * server.Options.Commission);
+            double commission = Math.Round(played * server.Options.Commission, 2);
             var r = new JsonData();
             r["playedChips"] = played;
             r["winChips"] = won;
             r["claimedChips"] = claimed;
             r["unClaimedChips"] = won - claimed;
-            r["stokezPoints"] = commission;
-            r["ntp"] = played - won - commission;
+            r["stokezPoints"] = Number(commission);
+            r["ntp"] = Number(played - won - commission);
             return r;
+        }
+
+        /// <summary>A number as the back end writes it: a whole one without a fraction.</summary>
+        static JsonData Number(double value)
+        {
+            return value == Math.Floor(value) ? new JsonData((int)value) : new JsonData(value);
         }
 
         JsonData TicketJson(Ticket t, GameRules rules, bool panel)
@@ -104,7 +111,7 @@ namespace GameServer
             j["bonusSpin"] = t.Bonus > 1;
             j["spinTime"] = t.DrawTime;
             j["ticketTime"] = t.Time.ToString("yyyy-MM-dd HH:mm:ss");
-            j[panel ? "stokezPoints" : rules.CommissionKey] = commission;
+            j[panel ? "stokezPoints" : rules.CommissionKey] = Number(commission);
             j["startChips"] = t.Owner.Balance;
             j["endChips"] = t.Owner.Balance;
             var bets = new JsonData();
@@ -119,13 +126,13 @@ namespace GameServer
                 b["chips"] = s.chips;
                 if (s.group == "")
                 {
-                    b["prize"] = panel && rules.PanelBetPrizeIsInt ? new JsonData(prize) : new JsonData((double)prize);
+                    b["prize"] = prize;
                     bets.Add(b);
                 }
                 else
                 {
                     b["group"] = s.group;
-                    b["prize"] = panel && rules.PanelGroupPrizeIsInt ? new JsonData(prize) : new JsonData((double)prize);
+                    b["prize"] = prize;
                     groupBets.Add(b);
                 }
             }

@@ -20,7 +20,6 @@ namespace GameServer
         public Func<string, string> WinKey = seat => seat.Length == 1 ? "single_bet_won" : seat.Length == 2 ? "double_bet_won" : "triple_bet_won";
         /// <summary>The commission key that the game's own ticket reader takes.</summary>
         public string CommissionKey = "stokezPoints";
-        public bool PanelBetPrizeIsInt, PanelGroupPrizeIsInt;
 
         public bool ValidSeat(string seat)
         {
@@ -46,20 +45,20 @@ namespace GameServer
             new GameRules { Room = "TC1", Draw = r => r.Next(1000).ToString("D3"),
                 WinningSeats = c => new[] { c, c.Substring(1), c.Substring(2) },
                 Prizes = new Dictionary<int, int> { { 1, 9 }, { 2, 90 }, { 3, 900 } },
-                AllSeats = new HashSet<string>(Digits(1).Concat(Digits(2)).Concat(Digits(3))), PanelBetPrizeIsInt = true },
+                AllSeats = new HashSet<string>(Digits(1).Concat(Digits(2)).Concat(Digits(3))) },
             new GameRules { Room = "STW1", Draw = r => r.Next(10).ToString(), WinningSeats = c => new[] { c },
-                Prizes = new Dictionary<int, int> { { 1, 9 } }, AllSeats = Digits(1), CommissionKey = "galrilixPoints", PanelBetPrizeIsInt = true },
+                Prizes = new Dictionary<int, int> { { 1, 9 } }, AllSeats = Digits(1), CommissionKey = "galrilixPoints" },
             new GameRules { Room = "JJ1", Draw = r => Card(r, 3, 4), WinningSeats = c => new[] { c },
-                Prizes = new Dictionary<int, int> { { 2, 11 } }, AllSeats = Cards(3, 4), PanelGroupPrizeIsInt = true },
+                Prizes = new Dictionary<int, int> { { 2, 11 } }, AllSeats = Cards(3, 4) },
             new GameRules { Room = "AB1", Draw = r => r.Next(100).ToString("D2"),
                 WinningSeats = c => new[] { "A" + c[1], "B" + c[0], c },
                 Section = seat => char.IsDigit(seat[0]) ? 2 : 1,
                 WinKey = seat => seat[0] == 'A' ? "andhar_bet_won" : seat[0] == 'B' ? "bahar_bet_won" : "double_bet_won",
                 Prizes = new Dictionary<int, int> { { 1, 9 }, { 2, 90 } },
                 AllSeats = new HashSet<string>(Digits(2).Concat(Digits(1).Select(d => "A" + d)).Concat(Digits(1).Select(d => "B" + d))),
-                CommissionKey = "galrilixPoints", PanelBetPrizeIsInt = true },
+                CommissionKey = "galrilixPoints" },
             new GameRules { Room = "SC1", Draw = r => Card(r, 4, 4), WinningSeats = c => new[] { c },
-                Prizes = new Dictionary<int, int> { { 2, 15 } }, AllSeats = Cards(4, 4), PanelGroupPrizeIsInt = true },
+                Prizes = new Dictionary<int, int> { { 2, 15 } }, AllSeats = Cards(4, 4) },
             // Suit digit, then the rank 0-12 (A..K) in one or two digits.
             new GameRules { Room = "FC1", Draw = r => r.Next(4) + "" + r.Next(13), WinningSeats = c => new[] { c },
                 Prizes = new Dictionary<int, int> { { 2, 50 }, { 3, 50 } },

@@ -32,6 +32,8 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public override bool keepWaiting { get { return !task.IsCompleted; } }
         public string text { get { return task.IsCompletedSuccessfully ? task.Result : ""; } }
+        /// <summary>Why the request failed (no answer, or an HTTP error status); null while loading or on success.</summary>
+        public string error { get { return task.IsCompleted && !task.IsCompletedSuccessfully ? task.Exception?.GetBaseException().Message ?? "timed out" : null; } }
     }
 
     public static class LeanTween

@@ -28,7 +28,10 @@ namespace Games.Tests
             var options = new Options { SfsPort = FreePort(), HttpPort = FreePort(), RoundSeconds = 30, ResultSeconds = 6, PowerSpinEvery = 0 };
             configure?.Invoke(options);
             Server = new Server(options);
-            if (start) Server.Start();
+            // A free port may be taken again before the report service binds it; then another is picked.
+            while (start)
+                try { Server.Start(); break; }
+                catch (HttpListenerException) { Server.Stop(); options.HttpPort = FreePort(); Server = new Server(options); }
             Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + options.HttpPort);
             Environment.SetEnvironmentVariable("GAME_SERVER_SFS_PORT", options.SfsPort.ToString());
             Environment.SetEnvironmentVariable("UNITY_DATA", data);

@@ -61,7 +61,10 @@ namespace Games.Tests
                 Assert.Equal(4500, game.seatBetDict["12"]);
                 c.Do("type 12/amountField 5001");
                 Assert.Contains("alertTxt: LIMIT REACHED", c.Show());
-                c.Do("click alertOk", "type 13/amountField 6000");
+                // Andar and Bahar seats are single seats, under the single limit.
+                c.Do("click alertOk", "type A3/amountField 5500");
+                Assert.Equal(5500, game.seatBetDict["A3"]);
+                c.Do("type 13/amountField 6000");
                 Assert.Contains("alertTxt: NOT ENOUGH POINTS", c.Show());
             }
         }

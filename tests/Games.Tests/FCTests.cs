@@ -89,6 +89,10 @@ namespace Games.Tests
                 c.UntilShown("reportPrefab(Clone)/claimedTxt: 500");
                 c.Do("click reportPrintBtn");
                 Assert.Contains("Claim Point : 500", c.Printed().Last());
+                // The history opens from a closed panel too.
+                game.infoPanel.gameObject.SetActive(false);
+                game.infoPanel.OnHistoryClicked();
+                c.UntilShown(won + "H/ticketIDTxt: " + won);
             }
         }
     }

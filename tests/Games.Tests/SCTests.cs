@@ -118,7 +118,8 @@ namespace Games.Tests
             {
                 c.Open<GameSC>("SC1");
                 c.Server.ForceLucky("SC1", "00");
-                c.Do("click Chip10", "click 00", "click betBtn");
+                // Two seats make the day's commission fractional in the report.
+                c.Do("click Chip10", "click 00", "click 01", "click betBtn");
                 c.UntilShown("msgTxt: YOUR BET HAS BEEN ACCEPTED");
                 int won = c.Server.Tickets.Last().Id;
                 c.UntilShown("msgTxt: Place your chips", 35);

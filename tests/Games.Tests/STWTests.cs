@@ -46,6 +46,10 @@ namespace Games.Tests
                 c.UntilShown("balanceTxt: 500");
                 c.Do("click alertOk", "click 6");
                 Assert.Contains("alertTxt: NOT ENOUGH POINTS", c.Show());
+                // A deduction beyond the balance and the chips in play is still taken, after the
+                // chips come back.
+                c.Server.Operator("adjust retailer1 12000");
+                c.UntilShown("balanceTxt: -500");
             }
         }
 

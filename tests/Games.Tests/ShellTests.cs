@@ -145,6 +145,39 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void EachInfoPanelPagesAHundredTicketsAtATimeAndOutlivesAFailedRequest()
+        {
+            foreach (var game in new[] { ("TC1", "7", "437"), ("STW1", "3", "5"), ("JJ1", "12", "20"), ("AB1", "A3", "05"), ("SC1", "12", "30"), ("FC1", "05", "112") })
+                using (var c = new Client())
+                {
+                    c.Open<MonoBehaviour>(game.Item1);
+                    lock (c.Server.Lock)
+                        for (int i = 0; i < 105; i++)
+                        {
+                            var ticket = new GameServer.Ticket { Id = 900000 + i, Owner = c.Server.Account("retailer1"), Room = c.Server.RoomByName(game.Item1), GameId = 1, DrawTime = "", Lucky = game.Item3, Time = System.DateTime.Now };
+                            ticket.Seats.Add((game.Item2, 10, ""));
+                            c.Server.Tickets.Add(ticket);
+                        }
+                    c.Do("click infoBtn", "click historyBtn");
+                    c.UntilShown("900104H");
+                    Assert.DoesNotContain("900004H", c.Show());
+                    c.Do("click 900104H", "click increaseBtn");
+                    c.UntilShown("900004H");
+                    Assert.Contains("pageNumberTxt: 2", c.Show());
+                    // The selected ticket is not on this page.
+                    c.Do("click detailsButton");
+                    Assert.False(Client.Find("betDetailsPanel"));
+                    c.Do("click decreaseBtn");
+                    c.UntilShown("900104H");
+                    System.Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:1");
+                    c.Do("click historyBtn");
+                    c.Until(() => !Client.Find("historyloadingpanel"));
+                    c.Do("click reportBtn");
+                    c.Until(() => !Client.Find("reportloadingpanel"));
+                }
+        }
+
+        [Fact]
         public void ARoomTheAccountLacksIsNotAuthorized()
         {
             using (var c = new Client())

@@ -108,6 +108,23 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void AGameStartedAgainKeepsOneListenerAndOneSeatListEach()
+        {
+            using (var c = Client.Short())
+            {
+                GameTC game = c.Open<GameTC>("TC1");
+                game.InitGame("TC1");
+                GameController.Instance.SendSpawnRequest();
+                c.UntilShown("statusMsgTxt: Place your chips");
+                c.Do("click Chip10", "click 7", "click doubleBtn");
+                Assert.Contains("7/valueTxt: 20", c.Show("7"));
+                c.Do("click 37", "click Left5");
+                Assert.Contains("inplayTxt: 70", c.Show());
+                Assert.Contains("balanceTxt: 9930", c.Show());
+            }
+        }
+
+        [Fact]
         public void BetSendsThePrintedTicketAndARefusedTicketShowsTheFailure()
         {
             using (var c = Client.Short())
