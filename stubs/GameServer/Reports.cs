@@ -120,19 +120,17 @@ namespace GameServer
             groupBets.SetJsonType(JsonType.Array);
             foreach (var s in t.Seats)
             {
-                int prize = t.SeatWin(s.seat, s.chips);
                 var b = new JsonData();
                 b["seatNo"] = s.seat;
                 b["chips"] = s.chips;
+                b["prize"] = t.SeatWin(s.seat, s.chips);
                 if (s.group == "")
                 {
-                    b["prize"] = prize;
                     bets.Add(b);
                 }
                 else
                 {
                     b["group"] = s.group;
-                    b["prize"] = prize;
                     groupBets.Add(b);
                 }
             }
