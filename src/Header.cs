@@ -144,7 +144,7 @@ public class Header : MonoBehaviour
                 amuseTxt.gameObject.SetActive(false);
 
                 userNameBG.enabled = true;
-                balanceBG.GetComponent<Image>().sprite = balanceBGGame;
+                balanceBG.sprite = balanceBGGame;
 
                 usernameTxt.color = new Color32(255, 255, 255, 255);
                 balLabelTxt.color = new Color32(255, 255, 255, 255);
@@ -166,7 +166,7 @@ public class Header : MonoBehaviour
         {
             keyBtn.GetComponent<Image>().sprite = disableKeySprite;
         }
-        keyBtn.GetComponent<Button>().interactable = enable;
+        keyBtn.interactable = enable;
     }
 
     internal void UpdateBalance(int balance)
@@ -300,16 +300,15 @@ public class Header : MonoBehaviour
         Debug.Log("SendAutoClaimRequest: ");
         SFSObject sendData = new SFSObject();
         // "auto_claim" matches the visible switch, for example switch on sends true.
-        bool i = GameController.Instance.autoClaim;
-        sendData.PutBool("auto_claim", i);
+        sendData.PutBool("auto_claim", GameController.Instance.autoClaim);
         sendData.PutUtfString("cmd", "auto_claim");
   
         SFSConnect.Instance.SendExtensionRequest("PRINTER_AUTO_CLAIM", sendData);
         Debug.Log("end: ");
     }
 
-    internal void EnableAutoClaim(bool v)
+    internal void EnableAutoClaim(bool enable)
     {
-        claimPopup.autoClaimToggle.interactable = v;
+        claimPopup.autoClaimToggle.interactable = enable;
     }
 }

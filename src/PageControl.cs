@@ -16,10 +16,10 @@ public class PageControl : MonoBehaviour
     public GameObject blocker;
 
     //Enable or Desable the Blocker
-    internal void EnableBlocker(bool v)
+    internal void EnableBlocker(bool enable)
     {
         // Throws if blocker is not assigned in the inspector.
-        blocker.SetActive(v);
+        blocker.SetActive(enable);
     }
 
     /* Remove the previously added onClick listeners */
@@ -38,7 +38,7 @@ public class PageControl : MonoBehaviour
         if (increase)
             increaseBtn.onClick.AddListener(action);
         else
-            decreaseBtn.onClick.AddListener(action); ;
+            decreaseBtn.onClick.AddListener(action);
 
     }
 }

@@ -209,11 +209,11 @@ namespace Aptitude
                         {
                             foreach (SFSObject chip in chipsArray)
                             {
-                                int Prize = chip.GetInt("prize");
-                                int Section = chip.GetInt("section");
-                                if (!betPriceMap.ContainsKey(Section))
+                                int prize = chip.GetInt("prize");
+                                int section = chip.GetInt("section");
+                                if (!betPriceMap.ContainsKey(section))
                                 {
-                                    betPriceMap.Add(Section, Prize);
+                                    betPriceMap.Add(section, prize);
 
                                 }
                             }
@@ -289,19 +289,19 @@ namespace Aptitude
                         break;
                     case "betting":
                         playerBalance = dt.GetInt("balance");
-                        int inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateBettingResponse(dt, playerBalance, inPlay2);
+                        int betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateBettingResponse(dt, playerBalance, betInplay);
                         break;
                     case "double":
                         ISFSArray doubleSeatsArray = dt.GetSFSArray("seats");
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateDoubleResponse(playerBalance, inPlay2, doubleSeatsArray);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateDoubleResponse(playerBalance, betInplay, doubleSeatsArray);
                         break;
                     case "clear":
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateClearResponse(playerBalance, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateClearResponse(playerBalance, betInplay);
                         break;
                     case "stop":
                         Debug.Log("Game Stopped");
@@ -351,10 +351,10 @@ namespace Aptitude
                         // reply.
                         SFSObject bet_data = (SFSObject)dt.GetSFSObject("bet_data");
                         string game_id = bet_data.GetInt("game_id").ToString();
-                        long tiket_id = bet_data.GetLong("ticket_id");
+                        long ticket_id = bet_data.GetLong("ticket_id");
                         string nextSpinS = bet_data.GetText("next_spin");
                         string ticketTime = bet_data.GetText("ticket_time");
-                        int totalBetAmoutTemp = 0;
+                        int totalBetAmount = 0;
                         SFSArray seatsArray = (SFSArray)bet_data.GetSFSArray("seats");
                         List<GameUtil.Bets> singleArr = new List<GameUtil.Bets>();
                         List<GameUtil.Bets> doubleArr = new List<GameUtil.Bets>();
@@ -368,7 +368,7 @@ namespace Aptitude
                             int betValue = (int)seatO.GetFloat("chips");
                             string groupID = seatO.GetText("groupId");
 
-                            totalBetAmoutTemp = totalBetAmoutTemp + betValue;
+                            totalBetAmount = totalBetAmount + betValue;
                             // Group-based games keep every seat with its group id. The others sort
                             // seats by name length, 1, 2 or 3 characters, into single, double and
                             // triple bets; any other length is still counted in the total but is
@@ -403,13 +403,13 @@ namespace Aptitude
                         }
                         // The ticket id is narrowed from long to int and wraps if it exceeds int
                         // range; the reply's own ticket id is passed on separately as text.
-                        GameUtil.GameHistory currentGames = new GameUtil.GameHistory(totalBetAmoutTemp, 0, game_id, false, (int)tiket_id, singleArr, doubleArr, tripleArr, string.Empty, 0, nextSpinS, ticketTime, false, 0, groupBets);
+                        GameUtil.GameHistory currentGames = new GameUtil.GameHistory(totalBetAmount, 0, game_id, false, (int)ticket_id, singleArr, doubleArr, tripleArr, string.Empty, 0, nextSpinS, ticketTime, false, 0, groupBets);
 
                         playerBalance = (int)dt.GetLong("balance");
                         string ticketID = dt.GetLong("ticket_id").ToString();
                         Debug.Log(ticketID + " bet saved");
-                        string nextSpin12 = dt.GetText("next_spin");
-                        UIManager.Instance.UpdateBetSavedResponse(currentGames, playerBalance, ticketID, nextSpin12);
+                        nextSpin = dt.GetText("next_spin");
+                        UIManager.Instance.UpdateBetSavedResponse(currentGames, playerBalance, ticketID, nextSpin);
                         break;
                     case "claim_ticket":
                         ticketID = dt.GetLong("ticket_id").ToString();
@@ -451,34 +451,34 @@ namespace Aptitude
 
                         ISFSArray betsArray = dt.GetSFSArray("seats");
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateRebetResponse(betsArray, playerBalance, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateRebetResponse(betsArray, playerBalance, betInplay);
                         break;
                     case "clrsb":
                         playerBalance = dt.GetInt("balance");
                         string seatNo = dt.GetText("seatno");
                         int bet = dt.GetInt("bet");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateClrSbResponse(playerBalance, seatNo, bet, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateClrSbResponse(playerBalance, seatNo, bet, betInplay);
                         break;
                     case "betarr":
 
-                        ISFSArray betsArray1 = dt.GetSFSArray("bets");
-                        inPlay2 = dt.GetInt("inplay");
+                        betsArray = dt.GetSFSArray("bets");
+                        betInplay = dt.GetInt("inplay");
                         playerBalance = dt.GetInt("balance");
-                        UIManager.Instance.UpdateBetArrResponse(betsArray1, inPlay2, playerBalance);
+                        UIManager.Instance.UpdateBetArrResponse(betsArray, betInplay, playerBalance);
                         break;
                     case "clrmb":
-                        ISFSArray betsArray2 = dt.GetSFSArray("bets");
+                        betsArray = dt.GetSFSArray("bets");
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateClrMbResponse(betsArray2, playerBalance, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateClrMbResponse(betsArray, playerBalance, betInplay);
                         break;
                     case "randomBet":
                         ISFSArray randomBetArray = dt.GetSFSArray("bets");
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateRandomBetResponse(randomBetArray, playerBalance, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateRandomBetResponse(randomBetArray, playerBalance, betInplay);
                         break;
                     case "paySlip":
                         break;
@@ -486,8 +486,8 @@ namespace Aptitude
                         Debug.Log("balkance: " + dt.GetInt("balance"));
                         Debug.Log("inplay: " + dt.GetInt("inplay"));
                         playerBalance = dt.GetInt("balance");
-                        inPlay2 = dt.GetInt("inplay");
-                        UIManager.Instance.UpdateBetResponse(playerBalance, inPlay2);
+                        betInplay = dt.GetInt("inplay");
+                        UIManager.Instance.UpdateBetResponse(playerBalance, betInplay);
                         break;
                     case "stop_betting":
                         UIManager.Instance.UpdateStopBettingResponse();

@@ -88,8 +88,8 @@ namespace Aptitude
         /// <summary>
         /// True once InitSmartFox has run, whether or not a connection was ever made.
         /// </summary>
-        public static bool IsInitialized { get { return sfs == null ? false : true; } }
-        public static bool IsConnected { get { return sfs == null ? false : sfs.IsConnected; } }
+        public static bool IsInitialized { get { return sfs != null; } }
+        public static bool IsConnected { get { return sfs != null && sfs.IsConnected; } }
 
         void Awake()
         {
@@ -246,7 +246,7 @@ namespace Aptitude
                 canAttempt = false;
                 // Sticky: once a slow connect is seen the flag stays true for the life of this
                 // component.
-                slowInternetConnectivity |= (conAttemptEndTime - conAttemptStartTime) * 1.0 >= 8 ? true : false;
+                slowInternetConnectivity |= conAttemptEndTime - conAttemptStartTime >= 8;
 
                 if (onConnection != null)
                     onConnection(true);

@@ -297,44 +297,37 @@ namespace Aptitude
             {
                 case GameType.TC1:
                     {
-                        iGame = new GameTC();
                         iGame = this.gameInstance.GetComponent<GameTC>();
                         break;
                     }
                 case GameType.STW1:
                     {
-                        iGame = new GameSTW();
                         iGame = this.gameInstance.GetComponent<GameSTW>();
                         break;
                     }
                 case GameType.JJ1:
                     {
-                        iGame = new GameJJ();
                         iGame = this.gameInstance.GetComponent<GameJJ>();
                         break;
                     }
                 case GameType.DC_AB1:
                     {
-                        iGame = new GameDC_AB();
                         iGame = this.gameInstance.GetComponent<GameDC_AB>();
                         break;
                     }
 
                 case GameType.FC1:
                     {
-                        iGame = new FC1.GameFC();
                         iGame = this.gameInstance.GetComponent<FC1.GameFC>();
                         break;
                     }
                 case GameType.SC1:
                     {
-                        iGame = new SC1.GameSC();
                         iGame = this.gameInstance.GetComponent<SC1.GameSC>();
                         break;
                     }
                 case GameType.SYVOLOR:
                     {
-                        iGame = new SYVOLOR.Game20C();
                         iGame = this.gameInstance.GetComponent<SYVOLOR.Game20C>();
                         break;
                     }
@@ -352,9 +345,9 @@ namespace Aptitude
             header.UpdateBalance(balance);
         }
 
-        internal void UpdateUserName(string v)
+        internal void UpdateUserName(string userName)
         {
-            header.UpdateUserName(v);
+            header.UpdateUserName(userName);
         }
 
         private void ShowBulletin(bool enable)
@@ -362,9 +355,9 @@ namespace Aptitude
             bulletinBoard.Enable(enable);
         }
 
-        internal void EnableLoginUI(bool v)
+        internal void EnableLoginUI(bool enable)
         {
-            loginPanel.EnableInputFields(v);
+            loginPanel.EnableInputFields(enable);
         }
 
         private void Awake()
@@ -427,11 +420,11 @@ namespace Aptitude
             }
         }
 
-        internal void UpdateGameTimer(int v, bool h)
+        internal void UpdateGameTimer(int seconds, bool hideTimer)
         {
             if (iGame != null)
             {
-                iGame.UpdateGameTimer(v, h);
+                iGame.UpdateGameTimer(seconds, hideTimer);
             }
         }
 
@@ -501,14 +494,14 @@ namespace Aptitude
             }
             if (gameTime < 5)
             {
-                header.GetComponent<Header>().EnableCloseGameBtn(false);
+                header.EnableCloseGameBtn(false);
             }
             else
             {
-                header.GetComponent<Header>().EnableCloseGameBtn(true);
+                header.EnableCloseGameBtn(true);
             }
 
-            header.GetComponent<Header>().UpdateAutoClaim(true);
+            header.UpdateAutoClaim(true);
             iGame.UpdateInitResponse(balance, inplay, roomID, gameTime, rules, singleBetLimit, doubleBetLimit, tripleBetLimit, powerSpinMode, powerSpinValue, spinHistory, gameStarted, spinID, nextSpin);
         }
 
@@ -549,7 +542,7 @@ namespace Aptitude
 
         public void UpdateResetResponse(string roomID, int gameTime, bool powerMode, int powerValue, string spinID, string nextSpin)
         {
-            header.GetComponent<Header>().EnableCloseGameBtn(true);
+            header.EnableCloseGameBtn(true);
             iGame.UpdateResetResponse(roomID, gameTime, powerMode, powerValue, spinID, nextSpin);
         }
 
@@ -566,11 +559,11 @@ namespace Aptitude
             }
         }
 
-        public void UpdateClaimTicketResponse(string cmd, int pBal)
+        public void UpdateClaimTicketResponse(string ticketID, int pBal)
         {
             if (iGame != null)
             {
-                iGame.UpdateClaimTicketResponse(cmd, pBal);
+                iGame.UpdateClaimTicketResponse(ticketID, pBal);
             }
         }
 
@@ -674,17 +667,17 @@ namespace Aptitude
                 string _passWord = _rememberMe ? loginPanel.passwordField.text : string.Empty;
 
                 var saveObj = new UserLoginDetails(_userName, _passWord, _rememberMe);
-                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(saveObj);
+                string saveData = LitJson.JsonMapper.ToJson(saveObj);
 
                 Debug.Log("Saving Data : " + _userName);
 
-                PlayerPrefs.SetString(Application.identifier, saveData.ToString());
+                PlayerPrefs.SetString(Application.identifier, saveData);
             }
             else
             {
                 UserLoginDetails _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
-                PlayerPrefs.SetString(Application.identifier, saveData.ToString());
+                string saveData = LitJson.JsonMapper.ToJson(_savedData);
+                PlayerPrefs.SetString(Application.identifier, saveData);
             }
         }
 
@@ -719,8 +712,8 @@ namespace Aptitude
                 else
                 {
                     UserLoginDetails _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                    LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
-                    PlayerPrefs.SetString(Application.identifier, saveData.ToString());
+                    string saveData = LitJson.JsonMapper.ToJson(_savedData);
+                    PlayerPrefs.SetString(Application.identifier, saveData);
                 }
 
                 if (PlayerPrefs.HasKey(Application.identifier + "P"))
@@ -745,8 +738,8 @@ namespace Aptitude
             else
             {
                 var _savedData = new UserLoginDetails(string.Empty, string.Empty, false);
-                LitJson.JsonData saveData = (LitJson.JsonData)LitJson.JsonMapper.ToJson(_savedData);
-                PlayerPrefs.SetString(Application.identifier, saveData.ToString());
+                string saveData = LitJson.JsonMapper.ToJson(_savedData);
+                PlayerPrefs.SetString(Application.identifier, saveData);
             }
             Debug.Log("loading user data endded");
         }

@@ -18,7 +18,7 @@ namespace GameUtil
 
         void StopGame();
 
-        void UpdateGameTimer(int v,bool hideTimer);
+        void UpdateGameTimer(int seconds,bool hideTimer);
 
         void ClearGame();
 
