@@ -340,14 +340,14 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
     }
 
     internal void DisableInputFields() {
-        foreach (var i in betButtons) {
-            i.DisableInputField();
+        foreach (var button in betButtons) {
+            button.DisableInputField();
         }
     }
     #endregion
 
-    void EnableBlocker(bool v) {
-        buttonBlocker.SetActive(v);
+    void EnableBlocker(bool enable) {
+        buttonBlocker.SetActive(enable);
     }
 
     #region Init functions
@@ -616,31 +616,31 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 }
             }
             List<string> prevBetSeatList = new List<string>();
-            foreach (string i in seatList) {
-                if (seatBetDict.ContainsKey(i)) {
+            foreach (string seat in seatList) {
+                if (seatBetDict.ContainsKey(seat)) {
                     // Chips already on this section are counted as available. SendRandomBetRequest
                     // refunds them before placing the new random set.
-                    seatChips += seatBetDict[i];
-                    prevBetSeatList.Add(i);
+                    seatChips += seatBetDict[seat];
+                    prevBetSeatList.Add(seat);
                 }
             }
             // Seats are drawn without replacement, so one pick never repeats a seat. chip must not
             // exceed the seat count (100 for either section). Otherwise Range(0, 0) returns 0 on
             // an empty list, the index throws, and the catch reports it through onError.
             for (int i = 0; i < chip; i++) {
-                int s = UnityEngine.Random.Range(0, seatList.Count);
-                string randSeat = seatList[s];
+                int index = UnityEngine.Random.Range(0, seatList.Count);
+                string randSeat = seatList[index];
                 selectedSeatList.Add(randSeat);
                 seatList.Remove(randSeat);
             }
-            foreach (string i in selectedSeatList) {
+            foreach (string seat in selectedSeatList) {
                 // bet is a running total, so seats are accepted in draw order until the total
                 // passes balance plus the refundable chips. Example: balance 50, 30 already on the
                 // section, chip 10 and ten seats, so the first 8 seats are sent.
                 bet += betChipsController.curSelectedChip;
                 if (bet <= balance + seatChips) {
                     SFSObject betObject = new SFSObject();
-                    betObject.PutText("seat", i);
+                    betObject.PutText("seat", seat);
                     betObject.PutInt("bet", betChipsController.curSelectedChip);
                     array.AddSFSObject(betObject);
                 }
@@ -720,8 +720,8 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 break;
         }
     }
-    public void SwitchDoubleBtn(bool switchs) {
-        if (switchs == true) {
+    public void SwitchDoubleBtn(bool showDouble) {
+        if (showDouble) {
             doubleBtn.gameObject.SetActive(true);
             repeatBtn.gameObject.SetActive(false);
         }
@@ -1205,10 +1205,9 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             yield return new WaitForSeconds(1);
             UpdateGameTimer(1, false);
 
-            // This is in effect a test for exactly 5. gameTime starts from a whole number and
-            // drops one second per step, so the float hits 5 exactly. The switch to STOP_BETTING
-            // happens once, at that step.
-            if (gameTime <= 5 && gameTime == 5) {
+            // gameTime starts from a whole number and drops one second per step, so the float hits
+            // 5 exactly. The switch to STOP_BETTING happens once, at that step.
+            if (gameTime == 5) {
                 ChangeState(GameUtil.GameState.STOP_BETTING);
             }
 
@@ -1235,9 +1234,9 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         switch (timeFormat) {
             case GameUtil.TimeFormat.MIN_SEC:
                 float mins = Mathf.Floor(secs / 60);
-                float secs2 = secs - mins * 60;
+                float remainderSecs = secs - mins * 60;
                 // Example: 75 seconds shows as "01:15".
-                timerTxt.text = mins.ToString("00") + ":" + secs2.ToString("00");
+                timerTxt.text = mins.ToString("00") + ":" + remainderSecs.ToString("00");
                 break;
             case GameUtil.TimeFormat.SEC:
                 timerTxt.text = secs.ToString("00");
@@ -1262,9 +1261,9 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         // fromDate is the local midnight of today in milliseconds since 1970. The "####" format
         // prints it as a whole number with no separators. It is used as both ends of the range, so
         // the query covers one day.
-        DateTime time1970 = new DateTime(1970, 1, 1);
+        DateTime epochStart = new DateTime(1970, 1, 1);
         DateTime startOfToday = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan epochTimeSpan = startOfToday - time1970;
+        TimeSpan epochTimeSpan = startOfToday - epochStart;
         string fromDate = epochTimeSpan.TotalMilliseconds.ToString("####");
         // Invariant culture keeps the digits and separators the same on every device locale.
         string timeGmt = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
@@ -1407,11 +1406,11 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         long ticketNo;
         if (long.TryParse(data, out ticketNo)) {
             UnityEngine.Debug.Log("Ticket claim request sent");
-            SFSObject re = new SFSObject();
+            SFSObject claimData = new SFSObject();
             // The ticket text must be numeric; anything else is an invalid claim.
-            re.PutLong("ticket_id", ticketNo);
-            re.PutUtfString("cmd", "claim_ticket");
-            SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", re);
+            claimData.PutLong("ticket_id", ticketNo);
+            claimData.PutUtfString("cmd", "claim_ticket");
+            SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", claimData);
         }
         else {
             UpdateStatusMsg(Constants_TC.INVALID_CLAIM);
@@ -1435,13 +1434,13 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
 
             array.AddSFSObject(bet);
         }
-        ISFSObject finalR = new SFSObject();
-        finalR.PutSFSArray("bets", array);
-        finalR.PutUtfString("cmd", "bet");
+        ISFSObject betRequest = new SFSObject();
+        betRequest.PutSFSArray("bets", array);
+        betRequest.PutUtfString("cmd", "bet");
 
         // The ticket is sent as one array of seat and chip pairs. The server reply arrives through
         // the Update*Response methods, not here.
-        SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", finalR);
+        SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", betRequest);
     }
     void UpdateChipsOnSeat(string seatNo, int chip) {
         EnableWinLabel(false);
@@ -1676,10 +1675,10 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                     UnityEngine.Debug.Log("doubledChips: " + doubledChips + ",tripleBetLimit: " + tripleBetLimit);
                     switch (seat.Length) {
                         case 1:
-                            skip = doubledChips > singleBetLimit ? true : false;
+                            skip = doubledChips > singleBetLimit;
                             break;
                         case 2:
-                            skip = doubledChips > doubleBetLimit ? true : false;
+                            skip = doubledChips > doubleBetLimit;
                             break;
                         case 3:
                             if (doubledChips > tripleBetLimit) {
@@ -1804,26 +1803,26 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             indexEnd = (tripleTabManager.currentTab + 1) * 100;
             seatList = new List<string>();
             for (int i = indexStart; i < indexEnd; i++) {
-                seatList.Add(section3Slots[i].ToString());
+                seatList.Add(section3Slots[i]);
             }
         }
 
         int prevSeatBet = 0;
-        foreach (string i in seatList) {
-            if (seatBetDict.ContainsKey(i)) {
-                prevSeatBet += seatBetDict[i];
+        foreach (string seat in seatList) {
+            if (seatBetDict.ContainsKey(seat)) {
+                prevSeatBet += seatBetDict[seat];
             }
         }
         // This draw is separate from the one in GenRandomBet. It only proves that at least one
         // chip fits, whichever seats end up being picked.
         for (int i = 0; i < randBetChip; i++) {
-            int s = UnityEngine.Random.Range(0, seatList.Count);
-            string randSeat = seatList[s];
+            int index = UnityEngine.Random.Range(0, seatList.Count);
+            string randSeat = seatList[index];
             selectedSeatList.Add(randSeat);
             seatList.Remove(randSeat);
         }
         int bet = 0, balCount = 0;
-        foreach (string i in selectedSeatList) {
+        foreach (string seat in selectedSeatList) {
             bet += betChipsController.curSelectedChip;
             if (bet <= balance + prevSeatBet) {
                 balCount++;
@@ -1925,14 +1924,14 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
             }
             tripleTabManager.ResetTabs();
             seatBetDict.Clear();
-            foreach (Button_TC i in betButtons) {
-                i.Clear();
+            foreach (Button_TC button in betButtons) {
+                button.Clear();
             }
             EnableGameButtons(GameUtil.ButtonType.CLEAR, false);
             EnableGameButtons(GameUtil.ButtonType.DOUBLE, false);
             // Repeat is offered, in place of Double, whenever a previous-round snapshot exists.
-            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0 ? true : false);
-            SwitchDoubleBtn(previousBetDict.Count > 0 ? false : true);
+            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0);
+            SwitchDoubleBtn(previousBetDict.Count <= 0);
         }
     }
 
@@ -1965,7 +1964,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
 
     #region GroupUndo
     public void SendUndoGroupBetRequest(Dictionary<string, int> betArray) {
-        int u, betSum = 0;
+        int seatTotal, betSum = 0;
         if (betArray != null && betArray.Count > 0) {
             foreach (KeyValuePair<string, int> entry in betArray) {
                 int chip = entry.Value;
@@ -1973,12 +1972,12 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 betSum += chip;
                 // Every seat in the undo set must already be in seatBetDict, or the indexer
                 // throws. A seat undone to 0 leaves the dictionary.
-                u = seatBetDict[seatNo];
-                u -= chip;
-                seatBetDict[seatNo] = u;
-                if (u == 0)
+                seatTotal = seatBetDict[seatNo];
+                seatTotal -= chip;
+                seatBetDict[seatNo] = seatTotal;
+                if (seatTotal == 0)
                     seatBetDict.Remove(seatNo);
-                OnUndo(seatNo, u);
+                OnUndo(seatNo, seatTotal);
             }
         }
         // The whole group is refunded at once after the seats are updated.
@@ -1994,10 +1993,10 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
     }
     #endregion
 
-    void UpdateSpinHistory(List<GameUtil.SpinHistory> dt) {
+    void UpdateSpinHistory(List<GameUtil.SpinHistory> spinHistory) {
         spinHistoryDict.Clear();
         int index = 0;
-        foreach (GameUtil.SpinHistory data in dt) {
+        foreach (GameUtil.SpinHistory data in spinHistory) {
             spinHistoryDict.Add(index, data);
             index++;
         }
@@ -2029,10 +2028,10 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
         int seatsBet = 0;
         // Every button is cleared. The sum only decides whether Clear and Double stay enabled,
         // which is why callers must run this before emptying seatBetDict.
-        foreach (Button_TC i in betButtons) {
-            i.Clear();
-            if (seatBetDict.ContainsKey(i.seat)) {
-                seatsBet += seatBetDict[i.seat];
+        foreach (Button_TC button in betButtons) {
+            button.Clear();
+            if (seatBetDict.ContainsKey(button.seat)) {
+                seatsBet += seatBetDict[button.seat];
             }
         }
 

@@ -53,12 +53,12 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
                             numStr = (i + int.Parse(seatName) * 10).ToString("D2");
                             break;
                         case Section.TRIPLE:                            
-                                int t = 0;
+                                int tabValue = 0;
                                 if (tab != 0)
-                                    t = tab * 100;
+                                    tabValue = tab * 100;
                                 // The current tab adds the hundreds digit: tab 2, seat 3 gives
                                 // "230".."239". With tab 0 the result is padded to "030" by "D3".
-                                numStr = (t + (i + int.Parse(seatName) * 10)).ToString("D3");
+                                numStr = (tabValue + (i + int.Parse(seatName) * 10)).ToString("D3");
                             break;
                     }
                 }
@@ -71,20 +71,20 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
                             numStr = (i * 10 + int.Parse(seatName)).ToString("D2");
                             break;
                         case Section.TRIPLE:
-                                int t = 0;
+                                int tabValue = 0;
                                 if (tab != 0)
-                                    t = tab * 100;
-                                numStr = (t + (i * 10 + int.Parse(seatName))).ToString("D3");
+                                    tabValue = tab * 100;
+                                numStr = (tabValue + (i * 10 + int.Parse(seatName))).ToString("D3");
                             break;
                     }
                 }
                 if (gameS.seatBetDict.ContainsKey(numStr))
                 {
-                    Button_TC bc = null;
+                    Button_TC seatButton = null;
 
                         if (GameObject.Find(numStr).GetComponent<Button_TC>())
                     {
-                        bc = GameObject.Find(numStr).GetComponent<Button_TC>();
+                        seatButton = GameObject.Find(numStr).GetComponent<Button_TC>();
                     }
                     // Three-digit buttons are looked up under their own tab instead, since several
                     // tabs can hold a child named "030"; the first digit is the tab id.
@@ -92,12 +92,12 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
                     {
                         int id = int.Parse(numStr.Substring(0, 1));
                         GameObject currentTab = gameS.tripleTabManager.GetTabById(id);
-                        bc = currentTab.transform.Find(numStr).GetComponent<Button_TC>();
+                        seatButton = currentTab.transform.Find(numStr).GetComponent<Button_TC>();
                     }
 
                     // Only the latest bet level of each number is sent, so one right click undoes
                     // one step per number; a number with no history sends 0.
-                    int betLevel = bc.betHistory.LastOrDefault();
+                    int betLevel = seatButton.betHistory.LastOrDefault();
                         postData.Add(numStr, betLevel);
                 }
             }
@@ -123,7 +123,7 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
             return;
         }
 
-        int totalWinAmt = GetTotalWinAmt();
+        int totalPlay = GetTotalPlay();
             
 
         if (go == null)
@@ -132,12 +132,11 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
 
         if (GameController.Instance.betPriceMap.ContainsKey(betLvl))
         {
-            int cost = GameController.Instance.betPriceMap[betLvl];
-            go.transform.Find("WinTxt").GetComponent<Text>().text = totalWinAmt.ToString();
+            go.transform.Find("WinTxt").GetComponent<Text>().text = totalPlay.ToString();
             go.SetActive(true);
             go.transform.position = transform.position + posOffset;
             // Remembered so RefreshInfoUI can recompute the total for the button last hovered.
-            groupBetBtn = gameObject.GetComponent<GroupBtn_TC>();
+            groupBetBtn = this;
         }
     }
 
@@ -217,14 +216,8 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
         }
         if (go != null && go.activeSelf)
         {
-            int totalWinAmt = groupBetBtn.GetTotalWinAmt();
-            int betLvl = groupBetBtn.section == Section.DOUBLE ? 2 : 3;
-            
-            if (GameController.Instance.betPriceMap.ContainsKey(betLvl))
-            {
-                int cost = GameController.Instance.betPriceMap[betLvl];
-            }
-            go.transform.Find("WinTxt").GetComponent<Text>().text = totalWinAmt.ToString();
+            int totalPlay = groupBetBtn.GetTotalPlay();
+            go.transform.Find("WinTxt").GetComponent<Text>().text = totalPlay.ToString();
         }
     }
 
@@ -232,9 +225,9 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
     /// Sums the amounts in seatBetDict for the ten numbers of this row or column; numbers with no
     /// bet add nothing.
     /// </summary>
-    public int GetTotalWinAmt()
+    public int GetTotalPlay()
     {
-        int totalWinAmt = 0;
+        int totalPlay = 0;
         string numStr = null;
 
         for (int i = 0; i < 10; i++)
@@ -246,10 +239,10 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
                     numStr = (i + Convert.ToInt32(seatName) * 10).ToString("D2");
                 else if (section == Section.TRIPLE)
                 {
-                    int t = 0;
+                    int tabValue = 0;
                     if (tab != 0)
-                        t = tab * 100;
-                    numStr = (t + (i + Convert.ToInt32(seatName) * 10)).ToString("D3");
+                        tabValue = tab * 100;
+                    numStr = (tabValue + (i + Convert.ToInt32(seatName) * 10)).ToString("D3");
                 }
             }
             else
@@ -258,18 +251,18 @@ public class GroupBtn_TC : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
                     numStr = (i * 10 + Convert.ToInt32(seatName)).ToString("D2");
                 else if (section == Section.TRIPLE)
                 {
-                    int t = 0;
+                    int tabValue = 0;
                     if (tab != 0)
-                        t = tab * 100;
-                    numStr = (t + (i * 10 + Convert.ToInt32(seatName))).ToString("D3");
+                        tabValue = tab * 100;
+                    numStr = (tabValue + (i * 10 + Convert.ToInt32(seatName))).ToString("D3");
                 }
             }
 
             if (gameS.seatBetDict.ContainsKey(numStr))
             {
-                totalWinAmt += gameS.seatBetDict[numStr];
+                totalPlay += gameS.seatBetDict[numStr];
             }
         }
-        return totalWinAmt;
+        return totalPlay;
     }
 }

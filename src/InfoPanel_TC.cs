@@ -176,10 +176,9 @@ public class InfoPanel_TC : MonoBehaviour {
         if(history.ticketId == int.Parse(selectedTicket)) {
           if(history.gameId != gameS.spinID) {
             if(history.winChips > 0 && !history.claimed && !history.cancelled) {
-              string id = history.ticketId.ToString();
               SFSObject obj = new SFSObject();
               obj.PutUtfString("cmd", "claim_ticket");
-              obj.PutLong("ticket_id", Convert.ToInt64(id));
+              obj.PutLong("ticket_id", history.ticketId);
               SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", obj);
             }
             else if(history.luckyNo == string.Empty)
@@ -197,12 +196,11 @@ public class InfoPanel_TC : MonoBehaviour {
   public void DeleteTicket() {
     if(!string.IsNullOrEmpty(selectedTicket)) {
       SFSObject request = new SFSObject();
-      GameController gameController = GameController.Instance;
       long result = 0;
       foreach(GameHistory history in GameController.Instance.gameHistory) {
         if(history.ticketId == int.Parse(selectedTicket)) {
           if(history.gameId == gameS.spinID) {
-            long.TryParse(history.ticketId.ToString(), out result);
+            result = history.ticketId;
           }
           else {
             gameS.UpdateStatusMsg(Constants_TC.TICKET_CANCEL_FAILED);
@@ -424,8 +422,7 @@ public class InfoPanel_TC : MonoBehaviour {
 
     string fromDate = reportCalender0.date;
     string toDate = reportCalender1.date;
-    string url = string.Empty;
-    url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
+    string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
 
     WWW client_get = new WWW(url);
@@ -464,16 +461,16 @@ public class InfoPanel_TC : MonoBehaviour {
       reportloadingpanel.SetActive(false);
       yield break;
     }
-    string d = jsonData(url);
-    var LoadedIR = JsonMapper.ToObject(d);
+    string json = jsonData(url);
+    var reportData = JsonMapper.ToObject(json);
     reportHistory.Clear();
     string date = System.DateTime.Now.ToString("dd-MM-yyyy");
-    double pChips = (int)LoadedIR["playedChips"];
-    double wChips = (int)LoadedIR["winChips"];
-    double claim = (int)LoadedIR["claimedChips"];
-    double unclaim = (int)LoadedIR["unClaimedChips"];
-    double stokezpoints = LoadedIR["stokezPoints"].IsDouble ? (double)LoadedIR["stokezPoints"] : (int)LoadedIR["stokezPoints"];
-    double ntp = LoadedIR["ntp"].IsDouble ? (double)LoadedIR["ntp"] : (int)LoadedIR["ntp"];
+    double pChips = (int)reportData["playedChips"];
+    double wChips = (int)reportData["winChips"];
+    double claim = (int)reportData["claimedChips"];
+    double unclaim = (int)reportData["unClaimedChips"];
+    double stokezpoints = reportData["stokezPoints"].IsDouble ? (double)reportData["stokezPoints"] : (int)reportData["stokezPoints"];
+    double ntp = reportData["ntp"].IsDouble ? (double)reportData["ntp"] : (int)reportData["ntp"];
     reportHistory.Add(new ReportObject(
       date,
       pChips,
@@ -605,13 +602,13 @@ public class InfoPanel_TC : MonoBehaviour {
       historyloadingpanel.SetActive(false);
       yield break;
     }
-    string d = jsonData(url);
-    var LoadedIR = JsonMapper.ToObject(d);
+    string json = jsonData(url);
+    var historyData = JsonMapper.ToObject(json);
     GameController.Instance.gameHistory.Clear();
 
     totalCurrentEntry = 0;
-    JsonData data = LoadedIR["data"];
-    int totalEntrys = (int)LoadedIR["totalCount"];
+    JsonData data = historyData["data"];
+    int totalEntrys = (int)historyData["totalCount"];
     totalPages = 0;
     Debug.Log(totalEntrys + " total entrys");
     while(totalEntrys > 100) {
@@ -669,9 +666,9 @@ public class InfoPanel_TC : MonoBehaviour {
     bool isCancelled = (bool)data["cancelled"];
 
 
-    List<Bets> S = new List<Bets>();
-    List<Bets> D = new List<Bets>();
-    List<Bets> T = new List<Bets>();
+    List<Bets> singleBets = new List<Bets>();
+    List<Bets> doubleBets = new List<Bets>();
+    List<Bets> tripleBets = new List<Bets>();
 
     string gameId = gamId.ToString();
     for(int i = 0;i < data["bets"].Count;i++) {
@@ -680,18 +677,18 @@ public class InfoPanel_TC : MonoBehaviour {
       double price = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
       Bets bets = new Bets(seatNo, chip, price);
       if(seatNo.Length == 1) {
-        S.Add(bets);
+        singleBets.Add(bets);
       }
       else if(seatNo.Length == 2) {
-        D.Add(bets);
+        doubleBets.Add(bets);
       }
       else if(seatNo.Length == 3) {
-        T.Add(bets);
+        tripleBets.Add(bets);
       }
     }
-    S.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
-    D.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
-    T.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
+    singleBets.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
+    doubleBets.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
+    tripleBets.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
 
     List<GroupBets> groupBet = new List<GroupBets>();
     for(int i = 0;i < data["groupBets"].Count;i++) {
@@ -699,12 +696,12 @@ public class InfoPanel_TC : MonoBehaviour {
       string seatNo = (string)data["groupBets"][i]["seatNo"];
       int chip = (int)data["groupBets"][i]["chips"];
       double prize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
-      GroupBets group1 = new GroupBets(grp, seatNo, chip, prize);
-      groupBet.Add(group1);
+      GroupBets bet = new GroupBets(grp, seatNo, chip, prize);
+      groupBet.Add(bet);
     }
 
     return new GameHistory(playedChips, winChips, gameId,
-      claimed, ticketId, S, D, T, luckyNum, bonusSpin, spinTime,
+      claimed, ticketId, singleBets, doubleBets, tripleBets, luckyNum, bonusSpin, spinTime,
       tktTime, isCancelled, stokezPoints, groupBet);
   }
 
