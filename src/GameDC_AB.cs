@@ -341,7 +341,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                 GameObject objDouble = doubleBetContainer.transform.Find(doubleBet).gameObject;
                 GameObject objAndar = andarBetContainer.transform.Find("A" + andar).gameObject;
                 GameObject objBahar = baharBetContainer.transform.Find("B" + bahar).gameObject;
-                Vector3 offset1 = new Vector3(20, 50, 0);
+                Vector3 infoPos = new Vector3(20, 50, 0);
 
                 if (winTotal.andarWin > 0)
                 {
@@ -361,7 +361,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                         winSingleBetSlotInfoUI.SetActive(true);
                         // Andar and Bahar share one overlay, so when both win, the Bahar block
                         // below overwrites this position and text.
-                        winSingleBetSlotInfoUI.transform.position = objAndar.transform.position + offset1;
+                        winSingleBetSlotInfoUI.transform.position = objAndar.transform.position + infoPos;
                         winSingleBetSlotInfoUI.transform.Find("NumberTxt").GetComponent<Text>().text = playNoA;
                         winSingleBetSlotInfoUI.transform.Find("PlayForTxt").GetComponent<Text>().text = playForA.ToString();
                         winSingleBetSlotInfoUI.transform.Find("WinTxt").GetComponent<Text>().text = winTotal.andarWin.ToString();
@@ -383,7 +383,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                     if (GameController.Instance.betPriceMap.ContainsKey(playNoB.Length))
                     {
                         winSingleBetSlotInfoUI.SetActive(true);
-                        winSingleBetSlotInfoUI.transform.position = objBahar.transform.position + offset1;; 
+                        winSingleBetSlotInfoUI.transform.position = objBahar.transform.position + infoPos;
                         winSingleBetSlotInfoUI.transform.Find("NumberTxt").GetComponent<Text>().text = playNoB;
                         winSingleBetSlotInfoUI.transform.Find("PlayForTxt").GetComponent<Text>().text = playForB.ToString();
                         winSingleBetSlotInfoUI.transform.Find("WinTxt").GetComponent<Text>().text = winTotal.baharWin.ToString();
@@ -411,7 +411,7 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
                     if (GameController.Instance.betPriceMap.ContainsKey(playNoD.Length))
                     {
                         winDoubleBetSlotInfoUI.SetActive(true);
-                        winDoubleBetSlotInfoUI.transform.position = objDouble.transform.position + offset1;
+                        winDoubleBetSlotInfoUI.transform.position = objDouble.transform.position + infoPos;
                         winDoubleBetSlotInfoUI.transform.Find("NumberTxt").GetComponent<Text>().text = playNoD;
                         winDoubleBetSlotInfoUI.transform.Find("PlayForTxt").GetComponent<Text>().text = playForD.ToString();
                         winDoubleBetSlotInfoUI.transform.Find("WinTxt").GetComponent<Text>().text = winTotal.doubleWin.ToString();
@@ -484,9 +484,9 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
     }
     #endregion
 
-    void EnableBlocker(bool v)
+    void EnableBlocker(bool enable)
     {
-        buttonBlocker.SetActive(v);
+        buttonBlocker.SetActive(enable);
     }
 
     public void InitGame(string gID)
@@ -940,10 +940,10 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         {
             // The tag is inserted at the midpoint. For example, "1234" becomes "12AB34", and "123"
             // becomes "1AB23".
-            int l = roomid.Length / 2;
-            string r = roomid.Substring(0, l);
-            string e = roomid.Substring(l, roomid.Length - l);
-            roomid = r + "AB" + e;
+            int middle = roomid.Length / 2;
+            string head = roomid.Substring(0, middle);
+            string tail = roomid.Substring(middle, roomid.Length - middle);
+            roomid = head + "AB" + tail;
 
         }
         else
@@ -1223,7 +1223,6 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
         seatBetDict.Clear();
         inPlay = 0;
         UpdateInPlayChips(inPlay);
-        string dateTime = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");      
     }
 
     public void UpdateClaimTicketResponse(string ticketID, int bal)
@@ -1578,12 +1577,12 @@ public class GameDC_AB : MonoBehaviour, GameUtil.GameCentre
             List<GameUtil.Bets> BetsCell = new List<GameUtil.Bets>();
             List<GameUtil.GroupBets> groupBets = new List<GameUtil.GroupBets>();
             string id = gameIdd.ToString();
-            int l = id.Length / 2;
-            string r = id.Substring(0, l);
+            int middle = id.Length / 2;
+            string head = id.Substring(0, middle);
             // The game id is tagged at its midpoint, the same way UpdateRoomID does. For example,
             // 1234 becomes "12DC34".
-            string e = id.Substring(l, id.Length - l);
-            id = r + "DC" + e;
+            string tail = id.Substring(middle, id.Length - middle);
+            id = head + "DC" + tail;
             for (int j = 0; j < history[i]["bets"].Count; j++)
             {
                 string seat = (string)history[i]["bets"][j]["seatNo"];          

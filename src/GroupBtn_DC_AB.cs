@@ -122,22 +122,21 @@ public class GroupBtn_DC_AB : MonoBehaviour, IPointerClickHandler, IPointerExitH
             return;
         }
 
-        int totalWinAmt = GetTotalWinAmt();
+        int totalPlay = GetTotalPlay();
 
         // Remembered statically so RefreshInfoUI can recompute the total for the button last
         // hovered.
-        groupBetBtn = gameObject.GetComponent<GroupBtn_DC_AB>();
+        groupBetBtn = this;
 
         if (winBox == null)
         {
             return;
         }
 
-        // The total is shown only when a bet price exists for game ID 2.
+        // The total is shown only when a bet price exists for two-digit seats.
         if (Aptitude.GameController.Instance.betPriceMap.ContainsKey(2))
         {
-            int betPrice = Aptitude.GameController.Instance.betPriceMap[2];
-            winBox.transform.Find("WinTxt").GetComponent<Text>().text = totalWinAmt.ToString();
+            winBox.transform.Find("WinTxt").GetComponent<Text>().text = totalPlay.ToString();
             winBox.SetActive(true);
             winBox.transform.position = transform.position + betInfoPoint;
         }
@@ -207,13 +206,8 @@ public class GroupBtn_DC_AB : MonoBehaviour, IPointerClickHandler, IPointerExitH
         var winBox = GameDC_AB.totalPlayInfoRUI;
         if (winBox != null && winBox.activeSelf)
         {
-            int groupWinAmt = groupBetBtn.GetTotalWinAmt();
-            int gameID = 2;
-            if (Aptitude.GameController.Instance.betPriceMap.ContainsKey(gameID))
-            {
-                var betPrice = Aptitude.GameController.Instance.betPriceMap[gameID];
-            }
-            winBox.transform.Find("WinTxt").GetComponent<Text>().text = groupWinAmt.ToString();
+            int totalPlay = groupBetBtn.GetTotalPlay();
+            winBox.transform.Find("WinTxt").GetComponent<Text>().text = totalPlay.ToString();
         }
     }
 
@@ -221,7 +215,7 @@ public class GroupBtn_DC_AB : MonoBehaviour, IPointerClickHandler, IPointerExitH
     /// Sums the chips bet on the ten seats of this row or column; seats with no entry count as
     /// zero.
     /// </summary>
-    public int GetTotalWinAmt()
+    public int GetTotalPlay()
     {
         var chips = 0;
 
@@ -243,7 +237,7 @@ public class GroupBtn_DC_AB : MonoBehaviour, IPointerClickHandler, IPointerExitH
 
             if (gameS.seatBetDict.ContainsKey(seatNum))
             {
-                chips += gameS.seatBetDict[seatNum]; ;
+                chips += gameS.seatBetDict[seatNum];
             }
 
         }

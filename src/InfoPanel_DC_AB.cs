@@ -164,10 +164,10 @@ public class InfoPanel_DC_AB : MonoBehaviour
         TimeSpan timeFromEpoch = referenceDate - epochStart;
 
 
-        string date0 = gameHistory0.date;
-        string date1 = gameHistory1.date;
+        string fromDate = gameHistory0.date;
+        string toDate = gameHistory1.date;
 
-        Debug.Log(date0 + " " + date1);
+        Debug.Log(fromDate + " " + toDate);
         if (increase)
         {
             if (currentpageNumber < totalPages && currentpageNumber > 0)
@@ -190,7 +190,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
         string time = timeFromEpoch.TotalMilliseconds.ToString("####");
 
-        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + date0  + "&toDate=" + date1 + "&time=" + time + "&offset=" + currentOffset + "&page=" + currentpageNumber;
+        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate  + "&toDate=" + toDate + "&time=" + time + "&offset=" + currentOffset + "&page=" + currentpageNumber;
         Debug.Log(url);
 
         WWW www = new WWW(url);
@@ -212,10 +212,9 @@ public class InfoPanel_DC_AB : MonoBehaviour
                     {
                         if (item.winChips > 0 && !item.claimed && !item.cancelled)
                         {
-                            string temp_ticketID = item.ticketId.ToString();
                             SFSObject obj = new SFSObject();
                             obj.PutUtfString("cmd", "claim_ticket");
-                            obj.PutLong("ticket_id", System.Convert.ToInt64(temp_ticketID));
+                            obj.PutLong("ticket_id", item.ticketId);
                             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", obj);
                         }
                         else if (item.luckyNo == string.Empty)
@@ -241,7 +240,6 @@ public class InfoPanel_DC_AB : MonoBehaviour
         if (!string.IsNullOrEmpty(selectedTicket))
         {
             SFSObject parameters = new SFSObject();
-            GameController controller = GameController.Instance;
             long ticketID = 0;
             foreach (var item in GameController.Instance.gameHistory)
             {
@@ -249,7 +247,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
                 {
                     if(item.gameId == gameS.spinID)
                     {
-                        long.TryParse(item.ticketId.ToString(), out ticketID);
+                        ticketID = item.ticketId;
                     }
                     else
                     {
@@ -288,23 +286,23 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
         TimeSpan timeFromEpoch = referenceDate - epochStart;
 
-        string date0 = timeFromEpoch.TotalMilliseconds.ToString("####");
-        string date1 = timeFromEpoch.TotalMilliseconds.ToString("####");
+        string fromDate = timeFromEpoch.TotalMilliseconds.ToString("####");
+        string toDate = timeFromEpoch.TotalMilliseconds.ToString("####");
         if (useDate)
         {
-            date0 = gameHistory0.date;
-            date1 = gameHistory1.date;
+            fromDate = gameHistory0.date;
+            toDate = gameHistory1.date;
         }
         gameHistory0.Reset();
         gameHistory1.Reset();
         historyViewBtn.interactable = false;
         currentOffset = 0;
         currentpageNumber = 1;
-        Debug.Log(date0 + " " + date1);
+        Debug.Log(fromDate + " " + toDate);
 
         historyloadingpanel.SetActive(true);
         string time = timeFromEpoch.TotalMilliseconds.ToString("####");
-        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + date0 + "&toDate=" + date1 + "&time=" + time;
+        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + time;
         Debug.Log(url);
 
         WWW www = new WWW(url);
@@ -471,8 +469,8 @@ public class InfoPanel_DC_AB : MonoBehaviour
         gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
         gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
 
-        string date0 = gameHistory0.date;
-        string date1 = gameHistory1.date;
+        string fromDate = gameHistory0.date;
+        string toDate = gameHistory1.date;
 
         #region time stuff
         DateTime epochStart = new System.DateTime(1970, 1, 1);
@@ -482,7 +480,7 @@ public class InfoPanel_DC_AB : MonoBehaviour
         #endregion
         string time = timeFromEpoch.TotalMilliseconds.ToString("####");
 
-        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + date0 + "&toDate=" + date1 + "&time=" + time;
+        string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + time;
         WWW www = new WWW(url);
         StartCoroutine(LoadData(www));
     }
@@ -510,10 +508,10 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
         TimeSpan timeFromEpoch = referenceDate - epochStart;
 
-        string date0 = timeFromEpoch.TotalMilliseconds.ToString("####");
-        string date1 = timeFromEpoch.TotalMilliseconds.ToString("####");
+        string fromDate = timeFromEpoch.TotalMilliseconds.ToString("####");
+        string toDate = timeFromEpoch.TotalMilliseconds.ToString("####");
 
-        string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + date0 + "&toDate=" + date1;
+        string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
         WWW www = new WWW(url);
         gameObject.SetActive(true);
@@ -529,13 +527,11 @@ public class InfoPanel_DC_AB : MonoBehaviour
         reportCalender0.transform.GetChild(0).gameObject.SetActive(false);
         reportCalender1.transform.GetChild(0).gameObject.SetActive(false);
 
-        string date0 = reportCalender0.date;
+        string fromDate = reportCalender0.date;
 
-        string date1 = reportCalender1.date;
+        string toDate = reportCalender1.date;
 
-        string url = string.Empty;
-
-        url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + date0 + "&toDate=" + date1;
+        string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
         WWW www = new WWW(url);
         StartCoroutine(LoadReportData(www));
@@ -607,9 +603,9 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
     void ClearReportObjects(GameObject reportContainer)
     {
-        foreach (Transform sc in reportContainer.transform.GetChild(0).GetChild(0))
+        foreach (Transform child in reportContainer.transform.GetChild(0).GetChild(0))
         {
-            Destroy(sc.gameObject);
+            Destroy(child.gameObject);
         }
 
     }
@@ -679,9 +675,9 @@ public class InfoPanel_DC_AB : MonoBehaviour
     {
         if (payslipContainer)
         {
-            foreach (Transform sc in payslipContainer.transform.GetChild(0).GetChild(0))
+            foreach (Transform child in payslipContainer.transform.GetChild(0).GetChild(0))
             {
-                Destroy(sc.gameObject);
+                Destroy(child.gameObject);
             }
         }
 
@@ -873,10 +869,9 @@ public class InfoPanel_DC_AB : MonoBehaviour
             GroupBets gb = new GroupBets(_grp, _betSeatNo, _betChips, _betPrize);
             grpBets.Add(gb);
         }
-        GameHistory tempgameHis = new GameHistory(playedChips, winChips,gameID,
+        return new GameHistory(playedChips, winChips,gameID,
                                     claim, ticketId, betS, betD, betT, luckyNo, bonusSpin,
                                                   spinTime, ticketTime, cancelled, stockezP, grpBets);
-        return tempgameHis;
     }
 
 
@@ -890,9 +885,9 @@ public class InfoPanel_DC_AB : MonoBehaviour
 
     void ClearGameHistory(GameObject gameHistoryContainer)
     {
-        foreach (Transform sc in gameHistoryContainer.transform.GetChild(0).GetChild(0))
+        foreach (Transform child in gameHistoryContainer.transform.GetChild(0).GetChild(0))
         {
-            Destroy(sc.gameObject);
+            Destroy(child.gameObject);
         }
 
     }
