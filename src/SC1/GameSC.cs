@@ -390,9 +390,9 @@ namespace SC1
                 btnSC.DisableInputField();
             }
         }
-        private void EnableBlocker(bool v)
+        private void EnableBlocker(bool enable)
         {
-            buttonBlocker.SetActive(v);
+            buttonBlocker.SetActive(enable);
         }
         private void EnableBettingState()
         {
@@ -501,7 +501,7 @@ namespace SC1
         {
             PlayMusic(GameUtil.Music.BUTTON);
 
-            RandomBet val = GenRandomBet(section, randomChip, new Action<Exception>(OnError));
+            RandomBet val = GenRandomBet(section, randomChip, OnError);
 
             bool btnEnabled = false;
             bool resetGameDEnable = false;
@@ -673,11 +673,11 @@ namespace SC1
         }
         void OnDoubleBtnClick()
         {
-            SendDoubleRequest(new Action<Exception>(OnError));
+            SendDoubleRequest(OnError);
         }
         void OnRepeatBtnClick()
         {
-            SendRebetRequest(new Action<Exception>(OnError));
+            SendRebetRequest(OnError);
         }
         void OnInfoBtnClick()
         {
@@ -697,9 +697,9 @@ namespace SC1
         }
 
 
-        public void SwitchSpritePlayWin(bool b)
+        public void SwitchSpritePlayWin(bool show)
         {
-            if (b)
+            if (show)
             {
                 winTxt.gameObject.SetActive(true);
             }
@@ -716,12 +716,12 @@ namespace SC1
         {
             if (roomid.Length >= 2)
             {
-                int length = roomid.Length / 2;
+                int middle = roomid.Length / 2;
 
-                string str1 = roomid.Substring(0, length);
-                string str2 = roomid.Substring(length, roomid.Length - length);
+                string head = roomid.Substring(0, middle);
+                string tail = roomid.Substring(middle, roomid.Length - middle);
 
-                roomid = str1 + gameIDMark + str2;
+                roomid = head + gameIDMark + tail;
             }
             else
             {
@@ -877,11 +877,11 @@ namespace SC1
             int i = 0;
             spinHistoryDict.Clear();
 
-            foreach (SpinHistory dt in spinHistory)
+            foreach (SpinHistory spin in spinHistory)
             {
-                string luckyNumber = dt.luckyNo;
+                string luckyNumber = spin.luckyNo;
 
-                spinHistoryDict.Add(i, dt);
+                spinHistoryDict.Add(i, spin);
 
                 if (i == 0)
                 {
@@ -2211,8 +2211,8 @@ namespace SC1
         {
             if (GameObject.Find(seat).GetComponent<Button_SC>())
             {
-                Button_SC SeatScript = GameObject.Find(seat).GetComponent<Button_SC>();
-                SeatScript.OnUndo(netChips);
+                Button_SC seatButton = GameObject.Find(seat).GetComponent<Button_SC>();
+                seatButton.OnUndo(netChips);
             }
         }
 
@@ -2278,11 +2278,11 @@ namespace SC1
         }
         #endregion
 
-        private void UpdateSpinHistory(List<SpinHistory> dt)
+        private void UpdateSpinHistory(List<SpinHistory> spinHistory)
         {
             spinHistoryDict.Clear();
             int i = 0;
-            foreach (SpinHistory obj in dt)
+            foreach (SpinHistory obj in spinHistory)
             {
 
                 spinHistoryDict.Add(i, obj);
@@ -2347,10 +2347,10 @@ namespace SC1
             string millis = diffResult.TotalMilliseconds.ToString("####");
 
             String now = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
-            String length = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameID + "&fromDate=" + millis + "&toDate=" + millis + "&time=" + now;
+            String url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameID + "&fromDate=" + millis + "&toDate=" + millis + "&time=" + now;
 
-            Debug.Log(length);
-            StartCoroutine(LoadData(length, printType));
+            Debug.Log(url);
+            StartCoroutine(LoadData(url, printType));
 
         }
         private string jsonData(WWW url)
@@ -2427,12 +2427,12 @@ namespace SC1
 
                 string gID = gameId.ToString();
 
-                int length = gID.Length / 2;
+                int middle = gID.Length / 2;
 
-                string str1 = gID.Substring(0, length);
-                string str2 = gID.Substring(length, gID.Length - length);
+                string head = gID.Substring(0, middle);
+                string tail = gID.Substring(middle, gID.Length - middle);
 
-                gID = str1 + gameID + str2;
+                gID = head + gameID + tail;
 
                 for (int j = 0; j < jsonObj[i]["bets"].Count; ++j)
                 {

@@ -1,5 +1,5 @@
 using SC1;
-using SFS_Util;
+using Sfs2X.Util;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -94,9 +94,9 @@ namespace SC1{
 				// A multiplier of 1 shows as "N" rather than "1X".
 				if(gameHistroy.bonusSpinVal==1)
 				{
-					resultTxt.text = JJResultProcess(gameHistroy.luckyNo)+" - N";
+					resultTxt.text = SCResultProcess(gameHistroy.luckyNo)+" - N";
 				}else{
-					resultTxt.text = JJResultProcess(gameHistroy.luckyNo)+" -"+gameHistroy.bonusSpinVal+"X";
+					resultTxt.text = SCResultProcess(gameHistroy.luckyNo)+" -"+gameHistroy.bonusSpinVal+"X";
 				}
 				drawTimeTxt.text = gameHistroy.DrawTime;
 			}
@@ -107,7 +107,7 @@ namespace SC1{
 		/// Takes a two-digit code, rank digit then suit digit, each 0 to 3; e.g. "21" gives "QS".
 		/// Any other length returns null.
 		/// </summary>
-		string JJResultProcess (string data)
+		string SCResultProcess (string data)
 		{
 			string suitResult = null;
 			if(data.Length==2)
@@ -152,5 +152,3 @@ namespace SC1{
 		}
 	}
 }
-
-namespace SFS_Util { }

@@ -128,10 +128,10 @@ namespace SC1
             DateTime origin = new DateTime(1970, 1, 1);
             DateTime now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             TimeSpan normalTime = now - origin;
-            string fr = gameHistory0.date;
-            string to = gameHistory1.date;
+            string fromDate = gameHistory0.date;
+            string toDate = gameHistory1.date;
 
-            Debug.Log(fr + " " + to);
+            Debug.Log(fromDate + " " + toDate);
             if (increase)
             {
                 if (currentpageNumber < totalPages && currentpageNumber > 0)
@@ -152,7 +152,7 @@ namespace SC1
                 }
             }
             string timeStamp = normalTime.TotalMilliseconds.ToString("####");
-            string nextPageAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp + "&offset=" + currentOffset + "&page=" + currentpageNumber;
+            string nextPageAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp + "&offset=" + currentOffset + "&page=" + currentpageNumber;
             Debug.Log(nextPageAdd);
             WWW nextPageR = new WWW(nextPageAdd);
             StartCoroutine(LoadData(nextPageR));
@@ -240,12 +240,12 @@ namespace SC1
             DateTime origin = new DateTime(1970, 1, 1);
             DateTime now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             TimeSpan normalTime = now - origin;
-            string fr = normalTime.TotalMilliseconds.ToString("####");
-            string to = normalTime.TotalMilliseconds.ToString("####");
+            string fromDate = normalTime.TotalMilliseconds.ToString("####");
+            string toDate = normalTime.TotalMilliseconds.ToString("####");
             if (useDate)
             {
-                fr = gameHistory0.date;
-                to = gameHistory1.date;
+                fromDate = gameHistory0.date;
+                toDate = gameHistory1.date;
             }
             gameHistory0.Reset();
             gameHistory1.Reset();
@@ -254,7 +254,7 @@ namespace SC1
             currentpageNumber = 1;
             historyloadingpanel.SetActive(true);
             string timeStamp = normalTime.TotalMilliseconds.ToString("####");
-            string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp;
+            string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
             Debug.Log(historyAdd);
             WWW historyReq = new WWW(historyAdd);
             base.gameObject.SetActive(true);
@@ -281,23 +281,23 @@ namespace SC1
             }
 
             int i = 0;
-            Vector2 s = new Vector2(betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
-            List<GameObject> go = new List<GameObject>();
+            Vector2 cellSize = new Vector2(betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta.x, 50);
+            List<GameObject> items = new List<GameObject>();
 
             Debug.Log(gh.GroupBs.Count + " group bets");
-            float gBs = (gh.BetS.Count * 60) + (gh.BetD.Count * 60) + (gh.BetT.Count * 60) + (gh.GroupBs.Count * 60);
-            betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(s.x, gBs);
+            float contentHeight = (gh.BetS.Count * 60) + (gh.BetD.Count * 60) + (gh.BetT.Count * 60) + (gh.GroupBs.Count * 60);
+            betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(cellSize.x, contentHeight);
             betDetailsConstant.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
             foreach (GroupBets obj in gh.GroupBs)
             {
                 GameObject containerPrefab = Instantiate(betDetailsPrefab);
                 containerPrefab.transform.SetParent(betDetailsConstant.transform.GetChild(0).GetChild(0), false);
-                string seatNo = JJResultProcess(obj.seatNo);
+                string seatNo = SCResultProcess(obj.seatNo);
                 containerPrefab.transform.GetChild(0).GetComponent<Text>().text = seatNo; //seatNo
                 containerPrefab.transform.GetChild(1).GetComponent<Text>().text = obj.chips.ToString(); //chips
                 containerPrefab.transform.GetChild(2).GetComponent<Text>().text = obj.prize.ToString(); //prize
                 containerPrefab.name = obj.seatNo + "D";
-                go.Add(containerPrefab);
+                items.Add(containerPrefab);
                 containerPrefab.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                 containerPrefab.transform.localPosition = new Vector3(322, -((i * containerPrefab.GetComponent<RectTransform>().sizeDelta.y) + (i * 10) + 20), 0);
                 i++;
@@ -305,7 +305,7 @@ namespace SC1
 
         }
 
-        String JJResultProcess(string resultData)
+        String SCResultProcess(string resultData)
         {
             string card = string.Empty, suit = string.Empty;
 
@@ -395,13 +395,13 @@ namespace SC1
             gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
             gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
 
-            string fr = gameHistory0.date;
-            string to = gameHistory1.date;
+            string fromDate = gameHistory0.date;
+            string toDate = gameHistory1.date;
             DateTime origin = new DateTime(1970, 1, 1);
             DateTime now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             TimeSpan normalTime = now - origin;
             string timeStamp = normalTime.TotalMilliseconds.ToString("####");
-            string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fr + "&toDate=" + to + "&time=" + timeStamp;
+            string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
             WWW viewHistoryReq = new WWW(historyAdd);
             StartCoroutine(LoadData(viewHistoryReq));
         }
@@ -436,9 +436,9 @@ namespace SC1
             DateTime origin = new DateTime(1970, 1, 1);
             DateTime now = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             TimeSpan normalTime = now - origin;
-            string fr = normalTime.TotalMilliseconds.ToString("####");
-            string to = normalTime.TotalMilliseconds.ToString("####");
-            string reportAdd = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fr + "&toDate=" + to;
+            string fromDate = normalTime.TotalMilliseconds.ToString("####");
+            string toDate = normalTime.TotalMilliseconds.ToString("####");
+            string reportAdd = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
             WWW reportReq = new WWW(reportAdd);
             base.gameObject.SetActive(true);
@@ -453,11 +453,10 @@ namespace SC1
             reportCalender0.transform.GetChild(0).gameObject.SetActive(false);
             reportCalender1.transform.GetChild(0).gameObject.SetActive(false);
 
-            string fr = reportCalender0.date;
-            string to = reportCalender1.date;
-            string vGames = string.Empty;
-            vGames = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fr + "&toDate=" + to;
-            WWW viewGamesReq = new WWW(vGames);
+            string fromDate = reportCalender0.date;
+            string toDate = reportCalender1.date;
+            string viewGamesAdd = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
+            WWW viewGamesReq = new WWW(viewGamesAdd);
             StartCoroutine(LoadReportData(viewGamesReq));
         }
 
@@ -465,10 +464,10 @@ namespace SC1
         {
             if (reportObject != null)
             {
-                string fr = reportCalender0.dateM;
-                string to = reportCalender1.dateM;
+                string fromDate = reportCalender0.dateM;
+                string toDate = reportCalender1.dateM;
                 string reportData = "      RETAILER SALE REPORT\nRetailer Name : " + GameController.Instance.userName
-                    + "\nFrom Date : " + fr + "\nTo Date : " + to + "\nSale Point : " + reportObject.playChips
+                    + "\nFrom Date : " + fromDate + "\nTo Date : " + toDate + "\nSale Point : " + reportObject.playChips
                     + "\nWin Point : " + reportObject.wonChips + "\nClaim Point : " + reportObject.claimedChips
                     + "\nCommi Point : " + reportObject.stockezPoint + "\nNTP Point : " + reportObject.ntpPoint  + "\n";
                 UIManager.Instance.printJob.CreateReportData("              For Amusement Only\n       JEETO\n" + reportData);
@@ -572,7 +571,7 @@ namespace SC1
             GameController.Instance.gameHistory.Clear();
 
             totalCurrentEntry = 0;
-            LitJson.JsonData datad = jsonObj["data"];
+            LitJson.JsonData tickets = jsonObj["data"];
             //total entries
             int totalEntrys = (int)jsonObj["totalCount"];
             //current entries on the history page
@@ -590,9 +589,9 @@ namespace SC1
                 totalPages++;
             }
 
-            for (int i = 0; i < datad.Count; i++)
+            for (int i = 0; i < tickets.Count; i++)
             {
-                GameController.Instance.gameHistory.Add(parseGameHis(datad[i]));
+                GameController.Instance.gameHistory.Add(parseGameHis(tickets[i]));
             }
 
             if (GameController.Instance.gameHistory.Count > 1)
@@ -629,45 +628,45 @@ namespace SC1
             PrepareGameHistory();
         }
 
-        GameHistory parseGameHis(LitJson.JsonData datad)
+        GameHistory parseGameHis(LitJson.JsonData data)
         {
             //Parse each data
 
-            int ticketId = (int)datad["ticketId"];
-            int playedChips = (int)datad["playedChips"];
-            int winChips = (int)datad["winChips"];
-            bool claim = (bool)datad["claimed"];
-            int gameID = (int)datad["gameId"];
-            int bSpinVal = (int)datad["bonusSpinVal"];
-            string lNo = (string)datad["luckyNo"];
-            double stCount = datad["stokezPoints"].IsDouble ? (double)datad["stokezPoints"] : (int)datad["stokezPoints"];
-            string sTime = (string)datad["spinTime"];
-            string gTime = (string)datad["ticketTime"];
-            bool cancel = (bool)datad["cancelled"];
+            int ticketId = (int)data["ticketId"];
+            int playedChips = (int)data["playedChips"];
+            int winChips = (int)data["winChips"];
+            bool claim = (bool)data["claimed"];
+            int gamId = (int)data["gameId"];
+            int bonusSpinVal = (int)data["bonusSpinVal"];
+            string luckyNo = (string)data["luckyNo"];
+            double commission = data["stokezPoints"].IsDouble ? (double)data["stokezPoints"] : (int)data["stokezPoints"];
+            string spinTime = (string)data["spinTime"];
+            string ticketTime = (string)data["ticketTime"];
+            bool cancel = (bool)data["cancelled"];
 
             List<Bets> betS = new List<Bets>();
             List<Bets> betD = new List<Bets>();
             List<Bets> betT = new List<Bets>();
 
-            string gameName = gameID.ToString();
+            string gameId = gamId.ToString();
 
-            for (int j = 0; j < datad["bets"].Count; j++)
+            for (int j = 0; j < data["bets"].Count; j++)
             {
-                string s = (string)datad["bets"][j]["seatNo"];
-                int c = (int)datad["bets"][j]["chips"];
-                double p = datad["bets"][j]["prize"].IsDouble ? (double)datad["bets"][j]["prize"] : (int)datad["bets"][j]["prize"];
-                Bets b0 = new Bets(s, c, p);
-                if (s.Length == 1)
+                string seatNo = (string)data["bets"][j]["seatNo"];
+                int chips = (int)data["bets"][j]["chips"];
+                double prize = data["bets"][j]["prize"].IsDouble ? (double)data["bets"][j]["prize"] : (int)data["bets"][j]["prize"];
+                Bets bet = new Bets(seatNo, chips, prize);
+                if (seatNo.Length == 1)
                 {
-                    betS.Add(b0);
+                    betS.Add(bet);
                 }
-                else if (s.Length == 2)
+                else if (seatNo.Length == 2)
                 {
-                    betD.Add(b0);
+                    betD.Add(bet);
                 }
-                else if (s.Length == 3)
+                else if (seatNo.Length == 3)
                 {
-                    betT.Add(b0);
+                    betT.Add(bet);
                 }
             }
 
@@ -687,17 +686,17 @@ namespace SC1
 
             List<GroupBets> groupB = new List<GroupBets>();
 
-            for (int j = 0; j < datad["groupBets"].Count; j++)
+            for (int j = 0; j < data["groupBets"].Count; j++)
             {
-                string gr = (string)datad["groupBets"][j]["group"];
-                string s = (string)datad["groupBets"][j]["seatNo"];
-                int c = (int)datad["groupBets"][j]["chips"];
-                double p = datad["groupBets"][j]["prize"].IsDouble ? (double)datad["groupBets"][j]["prize"] : (int)datad["groupBets"][j]["prize"];
-                GroupBets b0 = new GroupBets(gr, s, c, p);
-                groupB.Add(b0);
+                string group = (string)data["groupBets"][j]["group"];
+                string seatNo = (string)data["groupBets"][j]["seatNo"];
+                int chips = (int)data["groupBets"][j]["chips"];
+                double prize = data["groupBets"][j]["prize"].IsDouble ? (double)data["groupBets"][j]["prize"] : (int)data["groupBets"][j]["prize"];
+                GroupBets bet = new GroupBets(group, seatNo, chips, prize);
+                groupB.Add(bet);
             }
 
-            return new GameHistory(playedChips, winChips, gameName, claim, ticketId, betS, betD, betT, lNo, bSpinVal, sTime, gTime, cancel, stCount, groupB);
+            return new GameHistory(playedChips, winChips, gameId, claim, ticketId, betS, betD, betT, luckyNo, bonusSpinVal, spinTime, ticketTime, cancel, commission, groupB);
         }
 
         void PrepareGameHistory()
