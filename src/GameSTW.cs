@@ -260,11 +260,11 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
                 EnableWinLabel(true);
                 scoreCard.ShowSpinHistory(spinHistoryDict);
 
-                string a = winNumer;
+                string winSeat = winNumer;
 
                 // Find returns null when no seat carries the winning name, so .gameObject throws
                 // before the win dialog shows.
-                GameObject highlightedSeat = singleBtnContainer.transform.Find(a).gameObject;
+                GameObject highlightedSeat = singleBtnContainer.transform.Find(winSeat).gameObject;
                 if (totalWinAmount > 0)
                 {
                     UpdateStatusMsg(Constants_STW.YOU_WIN);
@@ -282,15 +282,15 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
     internal void DisableInputFields()
     {
-        foreach (Button_STW b in betButtons)
+        foreach (Button_STW button in betButtons)
         {
-            b.DisableInputField();
+            button.DisableInputField();
         }
     }
 
-    void EnableBlocker(bool v)
+    void EnableBlocker(bool enable)
     {
-        buttonBlocker.SetActive(v);
+        buttonBlocker.SetActive(enable);
     }
     public void InitGame(string gID)
     {
@@ -1047,15 +1047,15 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
     void PrintTicketsREST(GameUtil.PrintType pType)
     {
-        DateTime d1 = new DateTime(1970, 1, 1);
+        DateTime epochStart = new DateTime(1970, 1, 1);
 
-        DateTime d2 = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan ts = new TimeSpan(d2.Ticks - d1.Ticks);
+        DateTime startOfToday = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+        TimeSpan epochTimeSpan = new TimeSpan(startOfToday.Ticks - epochStart.Ticks);
 
 
         // fromDate and toDate are both today's local midnight in milliseconds since 1970, so the
         // query covers a single day. The time parameter is UTC instead.
-        string fromDate = ts.TotalMilliseconds.ToString("####");
+        string fromDate = epochTimeSpan.TotalMilliseconds.ToString("####");
         string toDate = fromDate;
         string time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
 
@@ -1085,7 +1085,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             yield return null;
         }
         string data = jsonData(url);
-        JsonData data1 = JsonMapper.ToObject(data);
+        JsonData tickets = JsonMapper.ToObject(data);
 
         // Each load replaces the whole shared history, so the claim and cancel lookups by ticketId
         // only see tickets from this response.
@@ -1093,19 +1093,19 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
         // Casts on JsonData throw if a field is missing or has another JSON type, and one bad
         // record aborts the rest of the coroutine; points and prizes are read whole or fractional.
-        for (int i = 0; i < data1.Count; i++)
+        for (int i = 0; i < tickets.Count; i++)
         {
-            int tId = (int)data1[i]["ticketId"];
-            int pCs = (int)data1[i]["playedChips"];
-            int wCs = (int)data1[i]["winChips"];
-            bool claimedd = (bool)data1[i]["claimed"];
-            int gameIdd = (int)data1[i]["gameId"];
-            double comm = data1[i]["galrilixPoints"].IsDouble ? (double)data1[i]["galrilixPoints"] : (int)data1[i]["galrilixPoints"];
-            string LN = (string)data1[i]["luckyNo"];
-            int PSV = (int)data1[i]["bonusSpinVal"];
-            string ticketTime = (string)data1[i]["ticketTime"];
-            bool canceled = (bool)data1[i]["cancelled"];
-            bool hasBonus = (bool)data1[i]["bonusSpin"];
+            int tId = (int)tickets[i]["ticketId"];
+            int pCs = (int)tickets[i]["playedChips"];
+            int wCs = (int)tickets[i]["winChips"];
+            bool claimedd = (bool)tickets[i]["claimed"];
+            int gameIdd = (int)tickets[i]["gameId"];
+            double comm = tickets[i]["galrilixPoints"].IsDouble ? (double)tickets[i]["galrilixPoints"] : (int)tickets[i]["galrilixPoints"];
+            string LN = (string)tickets[i]["luckyNo"];
+            int PSV = (int)tickets[i]["bonusSpinVal"];
+            string ticketTime = (string)tickets[i]["ticketTime"];
+            bool canceled = (bool)tickets[i]["cancelled"];
+            bool hasBonus = (bool)tickets[i]["bonusSpin"];
 
             List<GameUtil.Bets> singles = new List<GameUtil.Bets>();
             List<GameUtil.Bets> groups = new List<GameUtil.Bets>();
@@ -1121,11 +1121,11 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             tickID = first + "SW" + last;
 
 
-            for (int j = 0; j < data1[i]["bets"].Count; j++)
+            for (int j = 0; j < tickets[i]["bets"].Count; j++)
             {
-                string seatNo = (string)data1[i]["bets"][j]["seatNo"];
-                int chips = (int)data1[i]["bets"][j]["chips"];
-                double prize = data1[i]["bets"][j]["prize"].IsDouble ? (double)data1[i]["bets"][j]["prize"] : (int)data1[i]["bets"][j]["prize"];
+                string seatNo = (string)tickets[i]["bets"][j]["seatNo"];
+                int chips = (int)tickets[i]["bets"][j]["chips"];
+                double prize = tickets[i]["bets"][j]["prize"].IsDouble ? (double)tickets[i]["bets"][j]["prize"] : (int)tickets[i]["bets"][j]["prize"];
 
                 GameUtil.Bets ticketBets = new GameUtil.Bets(seatNo, chips, prize);
 
@@ -1151,12 +1151,12 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             groups.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
             splits.Sort((x, y) => x.seatNo.CompareTo(y.seatNo));
 
-            for (int j = 0; j < data1[i]["groupBets"].Count; j++)
+            for (int j = 0; j < tickets[i]["groupBets"].Count; j++)
             {
-                string groupname = (string)data1[i]["groupBets"][j]["group"];
-                string seatNo = (string)data1[i]["groupBets"][j]["seatNo"];
-                int chips = (int)data1[i]["groupBets"][j]["chips"];
-                double prize = data1[i]["groupBets"][j]["prize"].IsDouble ? (double)data1[i]["groupBets"][j]["prize"] : (int)data1[i]["groupBets"][j]["prize"];
+                string groupname = (string)tickets[i]["groupBets"][j]["group"];
+                string seatNo = (string)tickets[i]["groupBets"][j]["seatNo"];
+                int chips = (int)tickets[i]["groupBets"][j]["chips"];
+                double prize = tickets[i]["groupBets"][j]["prize"].IsDouble ? (double)tickets[i]["groupBets"][j]["prize"] : (int)tickets[i]["groupBets"][j]["prize"];
 
                 GameUtil.GroupBets ticketBets = new GameUtil.GroupBets(groupname, seatNo, chips, prize);
 
@@ -1194,15 +1194,15 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
     }
     void PrintTickets(GameUtil.PrintType pType)
     {
-        // The print index r counts only tickets from the current game, so printed jobs are
+        // The print index counts only tickets from the current game, so printed jobs are
         // numbered 0, 1, 2 within that game.
-        int r = 0;
+        int index = 0;
         foreach (GameUtil.GameHistory item in GameController.Instance.gameHistory)
         {
             if (item.gameId == gameID)
             {
-                UIManager.Instance.printJob.CreateData(item, pType, r);
-                r++;
+                UIManager.Instance.printJob.CreateData(item, pType, index);
+                index++;
             }
         }
     }
@@ -1352,10 +1352,10 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             // prevRandBets is refunded in every case.
             if (betArray.Count > 0)
             {
-                foreach (string s in prevBetSeatList)
+                foreach (string seat in prevBetSeatList)
                 {
-                    seatBetDict.Remove(s);
-                    UpdateChipsOnSeat(s, 0);
+                    seatBetDict.Remove(seat);
+                    UpdateChipsOnSeat(seat, 0);
                 }
             }
             balance += prevRandBets;
@@ -1760,7 +1760,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             EnableGameButtons(GameUtil.ButtonType.ODD, true);
             EnableGameButtons(GameUtil.ButtonType.CLEAR, false);
             EnableGameButtons(GameUtil.ButtonType.DOUBLE, false);
-            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0? true : false);
+            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0);
         }
     }
 
@@ -1859,7 +1859,7 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
 
     public void ResetBetButtons()
     {
-        int toondr = 0;
+        int seatsBet = 0;
         foreach (var item in betButtons)
         {
             
@@ -1868,11 +1868,11 @@ public class GameSTW : MonoBehaviour, GameUtil.GameCentre
             // has stakes, CLEAR and DOUBLE stay in their current state.
             if (seatBetDict.ContainsKey(item.seat))
             {
-                toondr += seatBetDict[item.seat];
+                seatsBet += seatBetDict[item.seat];
             }
                   
         }
-        if (toondr <= 0)
+        if (seatsBet <= 0)
         {
             EnableGameButtons(GameUtil.ButtonType.CLEAR, false);
             EnableGameButtons(GameUtil.ButtonType.DOUBLE, false);

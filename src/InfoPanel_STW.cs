@@ -137,7 +137,7 @@ public class InfoPanel_STW : MonoBehaviour
 
         DateTime unixRoot = new DateTime(1970, 1, 1);
         DateTime currDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan t = (currDate) - unixRoot;
+        TimeSpan sinceEpoch = currDate - unixRoot;
 
         string fromDate = gameHistory0.date;
         string toDate = gameHistory1.date;
@@ -161,7 +161,7 @@ public class InfoPanel_STW : MonoBehaviour
                 currentpageNumber -= 1;
             }
         }
-        string timeStamp = t.TotalMilliseconds.ToString("####");
+        string timeStamp = sinceEpoch.TotalMilliseconds.ToString("####");
         string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp + "&offset=" + currentOffset + "&page=" + currentpageNumber;
         Debug.Log(url);
         WWW www = new WWW(url);
@@ -174,9 +174,9 @@ public class InfoPanel_STW : MonoBehaviour
     {
         if (selectedTicket != string.Empty && selectedTicket != null)
         {
-            GameController GC = GameController.Instance;
+            GameController gameController = GameController.Instance;
 
-            foreach (var item in GC.gameHistory)
+            foreach (var item in gameController.gameHistory)
             {
                 if (item.ticketId == int.Parse(selectedTicket))
                 {
@@ -184,10 +184,9 @@ public class InfoPanel_STW : MonoBehaviour
                     {
                         if (item.winChips > 0 && !item.claimed && !item.cancelled)
                         {
-                            string ticketID = item.ticketId.ToString();
                             SFSObject request = new SFSObject();
                             request.PutUtfString("cmd", "claim_ticket");
-                            request.PutLong("ticket_id", System.Convert.ToInt64(ticketID));
+                            request.PutLong("ticket_id", item.ticketId);
                             SFSConnect.Instance.SendExtensionRequest("PRINTER_CLAIM_TICKET", request);
                         }
                         else
@@ -216,7 +215,6 @@ public class InfoPanel_STW : MonoBehaviour
         if (selectedTicket != string.Empty && selectedTicket != null)
         {
             SFSObject obj = new SFSObject();
-            GameController GC = Aptitude.GameController.Instance;
             long ticketId = 0;
             foreach (var item in Aptitude.GameController.Instance.gameHistory)
             {
@@ -224,7 +222,7 @@ public class InfoPanel_STW : MonoBehaviour
                 {
                     if (item.gameId == gameS.spinID)
                     {
-                        long.TryParse(item.ticketId.ToString(), out ticketId);
+                        ticketId = item.ticketId;
                     }
                     else
                     {
@@ -252,10 +250,10 @@ public class InfoPanel_STW : MonoBehaviour
 
         DateTime unixRoot = new DateTime(1970, 1, 1);
         DateTime currDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan t = (currDate) - unixRoot;
+        TimeSpan sinceEpoch = currDate - unixRoot;
 
-        string fromDate = t.TotalMilliseconds.ToString("####");
-        string toDate = t.TotalMilliseconds.ToString("####");
+        string fromDate = sinceEpoch.TotalMilliseconds.ToString("####");
+        string toDate = sinceEpoch.TotalMilliseconds.ToString("####");
 
         if (useDate == true)
         {
@@ -272,7 +270,7 @@ public class InfoPanel_STW : MonoBehaviour
 
         Debug.Log(fromDate + " " + toDate);
         historyloadingpanel.SetActive(true);
-        string timeStamp = t.TotalMilliseconds.ToString("####");
+        string timeStamp = sinceEpoch.TotalMilliseconds.ToString("####");
 
         string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
         Debug.Log(url);
@@ -407,8 +405,8 @@ public class InfoPanel_STW : MonoBehaviour
 
         if (ticket != string.Empty && ticket != null)
         {
-            GameController GC = GameController.Instance;
-            foreach (var item in GC.gameHistory)
+            GameController gameController = GameController.Instance;
+            foreach (var item in gameController.gameHistory)
             {
                 detailsButton.interactable = true;
                 if (item.ticketId == int.Parse(ticket))
@@ -454,8 +452,8 @@ public class InfoPanel_STW : MonoBehaviour
 
         DateTime unixRoot = new DateTime(1970, 1, 1);
         DateTime currDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan t = (currDate) - unixRoot;
-        string timeStamp = t.TotalMilliseconds.ToString("####");
+        TimeSpan sinceEpoch = currDate - unixRoot;
+        string timeStamp = sinceEpoch.TotalMilliseconds.ToString("####");
         string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
         WWW www = new WWW(url);
         StartCoroutine(LoadData(www));
@@ -482,10 +480,10 @@ public class InfoPanel_STW : MonoBehaviour
 
         DateTime unixRoot = new DateTime(1970, 1, 1);
         DateTime currDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        TimeSpan t = (currDate) - unixRoot;
+        TimeSpan sinceEpoch = currDate - unixRoot;
 
-        string fromDate = t.TotalMilliseconds.ToString("####");
-        string toDate = t.TotalMilliseconds.ToString("####");
+        string fromDate = sinceEpoch.TotalMilliseconds.ToString("####");
+        string toDate = sinceEpoch.TotalMilliseconds.ToString("####");
 
         string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
         WWW www = new WWW(url);
@@ -505,8 +503,7 @@ public class InfoPanel_STW : MonoBehaviour
         string fromDate = reportCalender0.date;
         string toDate = reportCalender1.date;
 
-        string url = string.Empty;
-        url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
+        string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
         WWW www = new WWW(url);
         StartCoroutine(LoadReportData(www));
     }
@@ -684,7 +681,7 @@ public class InfoPanel_STW : MonoBehaviour
         int gameId = (int)data["gameId"];
         int bonusSpinVal = (int)data["bonusSpinVal"];
         string luckyNo = (string)data["luckyNo"];
-        double stockezPoint = data["stokezPoints"].IsDouble ? (double)(data["stokezPoints"]) : (int)(data["stokezPoints"]);
+        double stockezPoint = data["stokezPoints"].IsDouble ? (double)data["stokezPoints"] : (int)data["stokezPoints"];
         string spinTime = (string)data["spinTime"];
         string ticketTime = (string)data["ticketTime"];
         bool cancelled = (bool)data["cancelled"];
@@ -698,19 +695,19 @@ public class InfoPanel_STW : MonoBehaviour
             string seatNo = (string)data["bets"][i]["seatNo"];
             int chips = (int)data["bets"][i]["chips"];
             double prize = data["bets"][i]["prize"].IsDouble ? (double)data["bets"][i]["prize"] : (int)data["bets"][i]["prize"];
-            Bets bbs = new Bets(seatNo, chips, prize);
+            Bets bet = new Bets(seatNo, chips, prize);
 
             if (seatNo.Length == 1)
             {
-                betS.Add(bbs);
+                betS.Add(bet);
             }
             else if (seatNo.Length == 2)
             {
-                betD.Add(bbs);
+                betD.Add(bet);
             }
             else if (seatNo.Length == 3)
             {
-                betT.Add(bbs);
+                betT.Add(bet);
             }
         }
 
@@ -726,22 +723,20 @@ public class InfoPanel_STW : MonoBehaviour
             string seatNo = (string)data["groupBets"][i]["seatNo"];
             int chips = (int)data["groupBets"][i]["chips"];
             double prize = data["groupBets"][i]["prize"].IsDouble ? (double)data["groupBets"][i]["prize"] : (int)data["groupBets"][i]["prize"];
-            GroupBets bbs = new GroupBets(group, seatNo, chips, prize);
-            groups.Add(bbs);
+            GroupBets groupBet = new GroupBets(group, seatNo, chips, prize);
+            groups.Add(groupBet);
         }
 
-        GameHistory gh = new GameHistory(pChips, wChips, gameId.ToString(), claimed, tID, betS, betD, betT, luckyNo, bonusSpinVal, spinTime, ticketTime, cancelled, stockezPoint, groups);
-     
-        return gh;
+        return new GameHistory(pChips, wChips, gameId.ToString(), claimed, tID, betS, betD, betT, luckyNo, bonusSpinVal, spinTime, ticketTime, cancelled, stockezPoint, groups);
     }
 
     void PrepareGameHistory()
     {
         ClearGameHistory(gameHistoryCont);
 
-        GameController GC = GameController.Instance;
+        GameController gameController = GameController.Instance;
 
-        PopulateGameHistory(GC.gameHistory);
+        PopulateGameHistory(gameController.gameHistory);
     }
 
     void ClearGameHistory(GameObject gameHistoryContainer)
