@@ -248,9 +248,9 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         }
     }
 
-    void EnableBlocker(bool v)
+    void EnableBlocker(bool enable)
     {
-        buttonBlocker.SetActive(v);
+        buttonBlocker.SetActive(enable);
     }
 
     public void InitGame(string gID)
@@ -303,10 +303,10 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     /// </summary>
     public void UpdateTotalBalanceGroup()
     {
-        GroupBtn_JJ[] temp = FindObjectsOfType<GroupBtn_JJ>();
-        foreach (GroupBtn_JJ t in temp)
+        GroupBtn_JJ[] groupButtons = FindObjectsOfType<GroupBtn_JJ>();
+        foreach (GroupBtn_JJ groupButton in groupButtons)
         {
-            t.UpdateTotalAmount();
+            groupButton.UpdateTotalAmount();
         }
     }
     public GameObject GetSeatBySeatNo(string seatNo)
@@ -419,9 +419,9 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         winTxt.enabled = enable;
     }
 
-    public void SwitchSpritePlayWin(bool b)
+    public void SwitchSpritePlayWin(bool show)
     {
-        if (b)
+        if (show)
         {
             winTxt.gameObject.SetActive(true);
         }
@@ -522,10 +522,10 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
         spinHistoryDict.Clear();
         foreach (GameUtil.SpinHistory sh in spinHistory)
         {
-            string t = sh.luckyNo;
+            string luckyNum = sh.luckyNo;
             spinHistoryDict.Add(i, sh);
             if (i == 0)
-                wheelController.SetWinPos(t);
+                wheelController.SetWinPos(luckyNum);
             i++;
         }
         scoreCard.ShowSpinHistory(spinHistoryDict);
@@ -662,11 +662,11 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             UpdateStatusMsg(Constants_JJ.TICKET_CLAIMED);
             if (GameController.Instance.printTicket && GameController.Instance.printClaimTicket)
             {
-                foreach (GameUtil.GameHistory t in GameController.Instance.gameHistory)
+                foreach (GameUtil.GameHistory ticket in GameController.Instance.gameHistory)
                 {
-                    if (t.ticketId.ToString() == ticketID)
+                    if (ticket.ticketId.ToString() == ticketID)
                     {
-                        UIManager.Instance.printJob.CreateData(t, GameUtil.PrintType.CLAIM);
+                        UIManager.Instance.printJob.CreateData(ticket, GameUtil.PrintType.CLAIM);
                     }
                 }
             }
@@ -716,11 +716,11 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
                 infoPanel.OnHistoryClicked(true);
             if (GameController.Instance.printTicket && GameController.Instance.printCancelTicket)
             {
-                foreach (GameUtil.GameHistory t in GameController.Instance.gameHistory)
+                foreach (GameUtil.GameHistory ticket in GameController.Instance.gameHistory)
                 {
-                    if (t.ticketId.ToString() == tid)
+                    if (ticket.ticketId.ToString() == tid)
                     {
-                        UIManager.Instance.printJob.CreateData(t, GameUtil.PrintType.CANCEL);
+                        UIManager.Instance.printJob.CreateData(ticket, GameUtil.PrintType.CANCEL);
                     }
                 }
             }
@@ -903,19 +903,18 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     private void PrintTicketsREST(GameUtil.PrintType pType)
     {
         System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-        System.DateTime time = new System.DateTime();
-        time = System.DateTime.Now;
+        System.DateTime time = System.DateTime.Now;
         System.DateTime currTime = new System.DateTime(time.Year, time.Month, time.Day);
 
 
-        System.TimeSpan t = currTime - epochStart;
-        string s = t.TotalMilliseconds.ToString("####");
+        System.TimeSpan epochTimeSpan = currTime - epochStart;
+        string fromDate = epochTimeSpan.TotalMilliseconds.ToString("####");
 
-        string s1 = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
+        string timeGmt = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
 
-        string url1 = "http://203.0.113.10/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameID + "&fromDate=" + s + "&toDate=" + s + "&time=" + s1;
-        WWW url = new WWW(url1);
-        StartCoroutine(LoadData(url, pType));
+        string url = "http://203.0.113.10/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameID + "&fromDate=" + fromDate + "&toDate=" + fromDate + "&time=" + timeGmt;
+        WWW www = new WWW(url);
+        StartCoroutine(LoadData(www, pType));
     }
 
     string jsonData(WWW url)
@@ -934,64 +933,64 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             yield return null;
         }
         string data = jsonData(url);
-        LitJson.JsonData tempItems = LitJson.JsonMapper.ToObject(data);
+        LitJson.JsonData tickets = LitJson.JsonMapper.ToObject(data);
         GameController.Instance.gameHistory.Clear();
-        for (int i = 0; i < tempItems.Count; i++)
+        for (int i = 0; i < tickets.Count; i++)
         {
-            int tId = (int)tempItems[i]["ticketId"];
-            int pCs = (int)tempItems[i]["playedChips"];
-            int wCs = (int)tempItems[i]["winChips"];
-            bool claimedd = (bool)tempItems[i]["claimed"];
-            int gameIdd = (int)tempItems[i]["gameId"];
-            double comm = tempItems[i]["stokezPoints"].IsDouble ? (double)tempItems[i]["stokezPoints"] : (int)tempItems[i]["stokezPoints"];
-            string LN = (string)tempItems[i]["luckyNo"];
-            int PSV = (int)tempItems[i]["bonusSpinVal"];
-            string ticketTime = (string)tempItems[i]["ticketTime"];
-            bool canceled = (bool)tempItems[i]["cancelled"];
-            bool hasBonus = (bool)tempItems[i]["bonusSpin"];
+            int tId = (int)tickets[i]["ticketId"];
+            int pCs = (int)tickets[i]["playedChips"];
+            int wCs = (int)tickets[i]["winChips"];
+            bool claimedd = (bool)tickets[i]["claimed"];
+            int gameIdd = (int)tickets[i]["gameId"];
+            double comm = tickets[i]["stokezPoints"].IsDouble ? (double)tickets[i]["stokezPoints"] : (int)tickets[i]["stokezPoints"];
+            string LN = (string)tickets[i]["luckyNo"];
+            int PSV = (int)tickets[i]["bonusSpinVal"];
+            string ticketTime = (string)tickets[i]["ticketTime"];
+            bool canceled = (bool)tickets[i]["cancelled"];
+            bool hasBonus = (bool)tickets[i]["bonusSpin"];
 
-            List<GameUtil.Bets> bets1 = new List<GameUtil.Bets>();
-            List<GameUtil.Bets> bets2 = new List<GameUtil.Bets>();
-            List<GameUtil.Bets> bets3 = new List<GameUtil.Bets>();
+            List<GameUtil.Bets> singleBets = new List<GameUtil.Bets>();
+            List<GameUtil.Bets> doubleBets = new List<GameUtil.Bets>();
+            List<GameUtil.Bets> tripleBets = new List<GameUtil.Bets>();
             List<GameUtil.GroupBets> gBets = new List<GameUtil.GroupBets>();
             string spinId = gameIdd.ToString();
-            int len = spinId.Length / 2;
-            string withA = spinId.Substring(0, len);
-            string withB = spinId.Substring(len, spinId.Length - len);
-            spinId = withA + "JJ" + withB;
-            for (int j = 0; j < tempItems[i]["bets"].Count; j++)
+            int middle = spinId.Length / 2;
+            string head = spinId.Substring(0, middle);
+            string tail = spinId.Substring(middle, spinId.Length - middle);
+            spinId = head + "JJ" + tail;
+            for (int j = 0; j < tickets[i]["bets"].Count; j++)
             {
-                string seatNoo = (string)tempItems[i]["bets"][j]["seatNo"];
-                int chips = (int)tempItems[i]["bets"][j]["chips"];
-                double prize = tempItems[i]["bets"][j]["prize"].IsDouble ? (double)tempItems[i]["bets"][j]["prize"] : (int)tempItems[i]["bets"][j]["prize"];
-                GameUtil.Bets tempBets = new GameUtil.Bets(seatNoo, chips, prize);
-                if (seatNoo.Length == 1)
+                string seatNo = (string)tickets[i]["bets"][j]["seatNo"];
+                int chips = (int)tickets[i]["bets"][j]["chips"];
+                double prize = tickets[i]["bets"][j]["prize"].IsDouble ? (double)tickets[i]["bets"][j]["prize"] : (int)tickets[i]["bets"][j]["prize"];
+                GameUtil.Bets tempBets = new GameUtil.Bets(seatNo, chips, prize);
+                if (seatNo.Length == 1)
                 {
-                    bets1.Add(tempBets);
+                    singleBets.Add(tempBets);
                 }
-                else if (seatNoo.Length == 2)
+                else if (seatNo.Length == 2)
                 {
-                    bets2.Add(tempBets);
+                    doubleBets.Add(tempBets);
                 }
-                else if (seatNoo.Length == 3)
+                else if (seatNo.Length == 3)
                 {
-                    bets3.Add(tempBets);
+                    tripleBets.Add(tempBets);
                 }
             }
-            bets1.Sort((x, y) => string.Compare(x.seatNo.Substring(0, 1), (y.seatNo.Substring(0, 1))));
-            bets2.Sort((x, y) => string.Compare(x.seatNo, y.seatNo));
-            bets3.Sort((x, y) => string.Compare(x.seatNo, y.seatNo));
+            singleBets.Sort((x, y) => string.Compare(x.seatNo.Substring(0, 1), (y.seatNo.Substring(0, 1))));
+            doubleBets.Sort((x, y) => string.Compare(x.seatNo, y.seatNo));
+            tripleBets.Sort((x, y) => string.Compare(x.seatNo, y.seatNo));
 
-            for (int j = 0; j < tempItems[i]["groupBets"].Count; j++)
+            for (int j = 0; j < tickets[i]["groupBets"].Count; j++)
             {
-                string group = (string)tempItems[i]["groupBets"][j]["group"];
-                string seatNoo = (string)tempItems[i]["groupBets"][j]["seatNo"];
-                int chips = (int)tempItems[i]["groupBets"][j]["chips"];
-                double prize = tempItems[i]["groupBets"][j]["prize"].IsDouble ? (double)tempItems[i]["groupBets"][j]["prize"] : (int)tempItems[i]["groupBets"][j]["prize"];
-                GameUtil.GroupBets tempGBets = new GameUtil.GroupBets(group, seatNoo, chips, prize);
+                string group = (string)tickets[i]["groupBets"][j]["group"];
+                string seatNo = (string)tickets[i]["groupBets"][j]["seatNo"];
+                int chips = (int)tickets[i]["groupBets"][j]["chips"];
+                double prize = tickets[i]["groupBets"][j]["prize"].IsDouble ? (double)tickets[i]["groupBets"][j]["prize"] : (int)tickets[i]["groupBets"][j]["prize"];
+                GameUtil.GroupBets tempGBets = new GameUtil.GroupBets(group, seatNo, chips, prize);
                 gBets.Add(tempGBets);
             }
-            GameUtil.GameHistory tempGameHis = new GameUtil.GameHistory(pCs, wCs, spinId, claimedd, tId, bets1, bets2, bets3, LN, PSV, drawTime, ticketTime, canceled, comm, gBets);
+            GameUtil.GameHistory tempGameHis = new GameUtil.GameHistory(pCs, wCs, spinId, claimedd, tId, singleBets, doubleBets, tripleBets, LN, PSV, drawTime, ticketTime, canceled, comm, gBets);
             GameController.Instance.gameHistory.Add(tempGameHis);
         }
         if (GameController.Instance.printTicket)
@@ -999,11 +998,11 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             switch (pType)
             {
                 case GameUtil.PrintType.BETSAVED:
-                    foreach (GameUtil.GameHistory t in GameController.Instance.gameHistory)
+                    foreach (GameUtil.GameHistory ticket in GameController.Instance.gameHistory)
                     {
-                        if (t.ticketId.ToString() == ticketID)
+                        if (ticket.ticketId.ToString() == ticketID)
                         {
-                            UIManager.Instance.printJob.CreateData(t, pType);
+                            UIManager.Instance.printJob.CreateData(ticket, pType);
                         }
                     }
                     break;
@@ -1019,13 +1018,13 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
 
     void PrintTickets(GameUtil.PrintType pType)
     {
-        int n = 0;
-        foreach (GameUtil.GameHistory t in GameController.Instance.gameHistory)
+        int index = 0;
+        foreach (GameUtil.GameHistory ticket in GameController.Instance.gameHistory)
         {
-            if (t.gameId == gameID)
+            if (ticket.gameId == gameID)
             {
-                UIManager.Instance.printJob.CreateData(t, pType, n);
-                n++;
+                UIManager.Instance.printJob.CreateData(ticket, pType, index);
+                index++;
             }
         }
     }
@@ -1033,10 +1032,10 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     {
         for (int i = 0; i < allClaimTickets.Count; i++)
         {
-            foreach (GameUtil.GameHistory t in GameController.Instance.gameHistory)
+            foreach (GameUtil.GameHistory ticket in GameController.Instance.gameHistory)
             {
-                if (t.ticketId == allClaimTickets[i])
-                    UIManager.Instance.printJob.CreateData(t, pType, i);
+                if (ticket.ticketId == allClaimTickets[i])
+                    UIManager.Instance.printJob.CreateData(ticket, pType, i);
             }
         }
     }
@@ -1567,14 +1566,14 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
             seatBetDict.Clear();
             ClearGroupButtonValue();
 
-            foreach (Button_JJ b in betButtons)
+            foreach (Button_JJ button in betButtons)
             {
-                b.Clear();
+                button.Clear();
             }
             EnableGameButtons(GameUtil.ButtonType.CLEAR, false);
             EnableGameButtons(GameUtil.ButtonType.DOUBLE, false);
-            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0 ? true : false);
-            SwitchDoubleBtn(previousBetDict.Count > 0 ? false:true);
+            EnableGameButtons(GameUtil.ButtonType.REPEAT, previousBetDict.Count > 0);
+            SwitchDoubleBtn(previousBetDict.Count <= 0);
         }
     }
 
@@ -1634,29 +1633,29 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
 
     public void DisablePlay(bool enable)
     {
-        foreach (Button_JJ b in betButtons)
+        foreach (Button_JJ button in betButtons)
         {
-            b.ClearPlay(enable);
+            button.ClearPlay(enable);
         }
-        foreach (GroupBtn_JJ b in grpBetButtons)
+        foreach (GroupBtn_JJ groupButton in grpBetButtons)
         {
-            b.ClearPlay(enable);
+            groupButton.ClearPlay(enable);
         }
     }
 
     public void ClearGroupButtonValue()
     {
-        GroupBtn_JJ[] temp = FindObjectsOfType<GroupBtn_JJ>();
-        foreach (GroupBtn_JJ t in temp)
+        GroupBtn_JJ[] groupButtons = FindObjectsOfType<GroupBtn_JJ>();
+        foreach (GroupBtn_JJ groupButton in groupButtons)
         {
-            t.clearV();
+            groupButton.clearV();
         }
     }
-    void UpdateSpinHistory(List<GameUtil.SpinHistory> dt)
+    void UpdateSpinHistory(List<GameUtil.SpinHistory> spinHistory)
     {
         spinHistoryDict.Clear();
         int i = 0;
-        foreach (GameUtil.SpinHistory sh in dt)
+        foreach (GameUtil.SpinHistory sh in spinHistory)
         {
             spinHistoryDict.Add(i, sh);
             i++;
@@ -1685,12 +1684,12 @@ public class GameJJ : MonoBehaviour, GameUtil.GameCentre
     public void ResetBetButtons()
     {
         int total = 0;
-        foreach (Button_JJ b in betButtons)
+        foreach (Button_JJ button in betButtons)
         {
-            b.Clear();
-            if (seatBetDict.ContainsKey(b.seat))
+            button.Clear();
+            if (seatBetDict.ContainsKey(button.seat))
             {
-                total += seatBetDict[b.seat];
+                total += seatBetDict[button.seat];
             }
         }
         if (total <= 0)

@@ -75,9 +75,9 @@ public class HistoryItem_JJ : MonoBehaviour,IPointerClickHandler
             if (!gameHistroy.cancelled)
             {
                 // Net points are played minus won, e.g. 50 played and 120 won gives -70.
-                int temp = gameHistroy.playedChips - gameHistroy.winChips;
-                endPTotal = endPTotal + temp;
-                endPointTxt.text =temp.ToString();
+                int endP = gameHistroy.playedChips - gameHistroy.winChips;
+                endPTotal = endPTotal + endP;
+                endPointTxt.text =endP.ToString();
 
                 ///Status for , Claimed and Unclaimed
                 if (gameHistroy.winChips == 0) { statusTxt.text = "LOST"; }

@@ -142,11 +142,11 @@ public class InfoPanel_JJ : MonoBehaviour
 		System.DateTime today = new System.DateTime (System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day); // Use current time
 		System.TimeSpan diff = today - baseDate;
 
-		string h0 = gameHistory0.date;
+		string fromDate = gameHistory0.date;
 
-		string h1 = gameHistory1.date;
+		string toDate = gameHistory1.date;
 
-		Debug.Log(h0+" "+h1);
+		Debug.Log(fromDate+" "+toDate);
 
 		if (increase) {
 			if (currentpageNumber < totalPages && currentpageNumber > 0) 
@@ -166,11 +166,11 @@ public class InfoPanel_JJ : MonoBehaviour
 		}
 
 		string ntpTime = diff.TotalMilliseconds.ToString("####");
-		string urlText1 =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+h0+"&toDate="+h1+"&time="+ntpTime+"&offset="+currentOffset+"&page="+currentpageNumber;
-		Debug.Log (urlText1);
+		string url =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+fromDate+"&toDate="+toDate+"&time="+ntpTime+"&offset="+currentOffset+"&page="+currentpageNumber;
+		Debug.Log (url);
 
-		WWW www1 = new WWW(urlText1);
-		StartCoroutine(LoadData(www1));
+		WWW www = new WWW(url);
+		StartCoroutine(LoadData(www));
 		hisPageControl.EnableBlocker (true);
 
 	}
@@ -190,12 +190,10 @@ public class InfoPanel_JJ : MonoBehaviour
 						if (gHis.winChips > 0 && gHis.claimed == false && gHis.cancelled == false) 
 						{
 							//send ticket for claim
-							string claimTicketID = gHis.ticketId.ToString ();
-
 							Sfs2X.Entities.Data.SFSObject requestObject 
 							= new Sfs2X.Entities.Data.SFSObject (); // Create an empty SFSObject
 							requestObject.PutUtfString ("cmd", "claim_ticket");
-							requestObject.PutLong ("ticket_id", System.Convert.ToInt64 (claimTicketID));
+							requestObject.PutLong ("ticket_id", gHis.ticketId);
 							SFSConnect.Instance.SendExtensionRequest ("PRINTER_CLAIM_TICKET", requestObject);
 						} 
 						else 
@@ -223,7 +221,6 @@ public class InfoPanel_JJ : MonoBehaviour
 		{
 			Sfs2X.Entities.Data.SFSObject requestObject 
 			= new Sfs2X.Entities.Data.SFSObject (); // Create an empty SFSObject
-			GameController gameController = GameController.Instance;
 			long t_id = 0;
 			foreach (GameUtil.GameHistory gHis in GameController.Instance.gameHistory) 
 			{
@@ -231,7 +228,7 @@ public class InfoPanel_JJ : MonoBehaviour
 				{
 					if (gHis.gameId == gameS.spinID) 
 					{
-						long.TryParse (gHis.ticketId.ToString (), out t_id);
+						t_id = gHis.ticketId;
 					} 
 					else 
 					{
@@ -263,12 +260,12 @@ public class InfoPanel_JJ : MonoBehaviour
 		System.DateTime baseDate = new System.DateTime (1970, 1, 1);
 		System.DateTime today = new System.DateTime (System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day); // Use current time
 		System.TimeSpan diff = today - baseDate;
-		string h0 = diff.TotalMilliseconds.ToString("####");;
-		string h1 = diff.TotalMilliseconds.ToString("####");
+		string fromDate = diff.TotalMilliseconds.ToString("####");
+		string toDate = diff.TotalMilliseconds.ToString("####");
 		if (useDate) 
 		{
-			h0 = gameHistory0.date;
-			h1 = gameHistory1.date;
+			fromDate = gameHistory0.date;
+			toDate = gameHistory1.date;
 		}
 
 
@@ -281,41 +278,41 @@ public class InfoPanel_JJ : MonoBehaviour
 		historyloadingpanel.SetActive (true);
 
 		string ntpTime = diff.TotalMilliseconds.ToString("####");
-		string urlText1 =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+h0+"&toDate="+h1+"&time="+ntpTime;
-		Debug.Log (urlText1);
+		string url =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+fromDate+"&toDate="+toDate+"&time="+ntpTime;
+		Debug.Log (url);
 
-		WWW www1 = new WWW(urlText1);
+		WWW www = new WWW(url);
 		gameObject.SetActive (true);
-		StartCoroutine(LoadData(www1));
+		StartCoroutine(LoadData(www));
 	}
 
 	public void OnDetailsClicked()
 	{
 		betDetailsPanel.SetActive (true);
 		ClearGameHistory (betDetailsConstant);
-		GameUtil.GameHistory g = null;
+		GameUtil.GameHistory selected = null;
 		foreach (GameUtil.GameHistory gHis in GameController.Instance.gameHistory) 
 		{
 			if (gHis.ticketId == int.Parse(selectedTicket)) 
 			{
-				g = gHis; 
+				selected = gHis; 
 			}
 		}
-		if (g == null)
+		if (selected == null)
 		{
 			betDetailsPanel.SetActive (false);
 			return;
 		}
 		int yIndex = 0;
-		Vector2 history = new Vector2 (betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
+		Vector2 cellSize = new Vector2 (betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
 
 		List<GameObject> instatntiatedBets = new List<GameObject>();
-		Debug.Log (g.GroupBs.Count + " group bets");
-		float resetheight = (g.BetS.Count * 60) + (g.BetD.Count * 60) + (g.BetT.Count * 60) + (g.GroupBs.Count * 60);
-		betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2 (history.x, resetheight);
+		Debug.Log (selected.GroupBs.Count + " group bets");
+		float contentHeight = (selected.BetS.Count * 60) + (selected.BetD.Count * 60) + (selected.BetT.Count * 60) + (selected.GroupBs.Count * 60);
+		betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2 (cellSize.x, contentHeight);
 		betDetailsConstant.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().localPosition = new Vector3 (0, 0, 0);
 
-		foreach (GameUtil.GroupBets bet in g.GroupBs) 
+		foreach (GameUtil.GroupBets bet in selected.GroupBs) 
 		{
 			GameObject tempBet = Instantiate(betDetailsPrefab);
 			tempBet.transform.SetParent (betDetailsConstant.transform.GetChild (0).GetChild (0), false);
@@ -415,8 +412,8 @@ public class InfoPanel_JJ : MonoBehaviour
 		gameHistory0.transform.GetChild (0).gameObject.SetActive (false);
 		gameHistory1.transform.GetChild (0).gameObject.SetActive (false);
 
-		string fromD = gameHistory0.date;
-		string toD = gameHistory1.date;
+		string fromDate = gameHistory0.date;
+		string toDate = gameHistory1.date;
 
 		//for ntp
 		System.DateTime baseDate = new System.DateTime (1970, 1, 1);
@@ -424,10 +421,10 @@ public class InfoPanel_JJ : MonoBehaviour
 		System.TimeSpan diff = today - baseDate;
 
 		string ntpTime = diff.TotalMilliseconds.ToString("####");
-		string urlTextnn =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+fromD+"&toDate="+toD+"&time="+ntpTime;
-		WWW wwwnn = new WWW(urlTextnn);
+		string url =  "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username="+GameController.Instance.userName+"&game="+gameS.gameID+"&fromDate="+fromDate+"&toDate="+toDate+"&time="+ntpTime;
+		WWW www = new WWW(url);
 
-		StartCoroutine (LoadData (wwwnn));
+		StartCoroutine (LoadData (www));
 	}
 
 	private void OnResultClicked()
@@ -459,11 +456,11 @@ public class InfoPanel_JJ : MonoBehaviour
 		System.DateTime today = new System.DateTime (System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day); // Use current time
 		System.TimeSpan diff = today - baseDate;
 
-		string h0 = diff.TotalMilliseconds.ToString("####");;
-		string h1 = diff.TotalMilliseconds.ToString("####");
+		string fromDate = diff.TotalMilliseconds.ToString("####");
+		string toDate = diff.TotalMilliseconds.ToString("####");
 
-		string urlN = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + h0 + "&toDate=" + h1;
-		WWW www = new WWW (urlN);
+		string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
+		WWW www = new WWW (url);
 		gameObject.SetActive (true);
 		StartCoroutine (LoadReportData (www));
 	}
@@ -479,14 +476,12 @@ public class InfoPanel_JJ : MonoBehaviour
 		reportCalender0.transform.GetChild (0).gameObject.SetActive (false);
 		reportCalender1.transform.GetChild (0).gameObject.SetActive (false);
 
-		string fromD = reportCalender0.date;
-		string toD = reportCalender1.date;
+		string fromDate = reportCalender0.date;
+		string toDate = reportCalender1.date;
 
-		string urlText = string.Empty;
+		string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
-		urlText = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromD + "&toDate=" + toD;
-
-		WWW www = new WWW (urlText);
+		WWW www = new WWW (url);
 		StartCoroutine (LoadReportData (www));
 	}
 
@@ -577,10 +572,10 @@ public class InfoPanel_JJ : MonoBehaviour
 	/// <param name="reportList">Report list.</param>
 	private void PopulateReport( List<GameUtil.ReportObject> reportList )
 	{
-		Vector2 history = new Vector2 (reportCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, reportPrefab.GetComponent<RectTransform> ().sizeDelta.y);
+		Vector2 cellSize = new Vector2 (reportCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, reportPrefab.GetComponent<RectTransform> ().sizeDelta.y);
 
 		Debug.Log("count: "+reportList.Count);
-		reportCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(history.x, (history.y + 10) * reportList.Count );
+		reportCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(cellSize.x, (cellSize.y + 10) * reportList.Count );
 
 		GameObject temp;
 		foreach (GameUtil.ReportObject rObject in reportList) 
@@ -672,9 +667,9 @@ public class InfoPanel_JJ : MonoBehaviour
 		int tId = (int)data ["ticketId"];
 		int pchips = (int)data ["playedChips"];
 		int wchips = (int)data ["winChips"];
-		bool c = (bool)data ["claimed"];
+		bool claimed = (bool)data ["claimed"];
 		int gId = (int)data["gameId"];
-		int s = (int)data ["bonusSpinVal"];
+		int bonusSpinVal = (int)data ["bonusSpinVal"];
 		string luckyNo = (string)data ["luckyNo"];
 		double sPoint = (data ["stokezPoints"].IsDouble) ? (double)data ["stokezPoints"] : (int)data ["stokezPoints"];
 		string stime = (string)data["spinTime"];
@@ -693,18 +688,18 @@ public class InfoPanel_JJ : MonoBehaviour
 			int chips = (int)data ["bets"] [i] ["chips"];
 			double prize = data ["bets"] [i] ["prize"].IsDouble ? (double)data ["bets"] [i] ["prize"] : (int)data ["bets"] [i] ["prize"];
 
-			Bets temporary = new Bets (seatNo, chips, prize);
+			Bets bet = new Bets (seatNo, chips, prize);
 			if(seatNo.Length == 1)
 			{
-				bets.Add (temporary);
+				bets.Add (bet);
 			}
 			else if(seatNo.Length == 2)
 			{
-				betD.Add (temporary);
+				betD.Add (bet);
 			}
 			else if(seatNo.Length == 3)
 			{
-				betT.Add (temporary);
+				betT.Add (bet);
 			}
 		}
 		bets.Sort (delegate(Bets x, Bets y) {		return x.seatNo.CompareTo (y.seatNo);		} );
@@ -719,10 +714,10 @@ public class InfoPanel_JJ : MonoBehaviour
 			string seatNo = (string)data["groupBets"][i]["seatNo"];
 			int chips = (int)data ["groupBets"] [i] ["chips"];
 			double prize = data ["groupBets"] [i] ["prize"].IsDouble ? (double)data ["groupBets"] [i] ["prize"] : (int)data ["groupBets"] [i] ["prize"];
-			GroupBets temporary = new GroupBets (groupNo, seatNo, chips, prize);
-			gbets.Add (temporary);
+			GroupBets groupBet = new GroupBets (groupNo, seatNo, chips, prize);
+			gbets.Add (groupBet);
 		}
-		return new GameUtil.GameHistory(pchips, wchips, gid, c, tId, bets, betD, betT, luckyNo, s, stime, tktime, cancel, sPoint, gbets);
+		return new GameUtil.GameHistory(pchips, wchips, gid, claimed, tId, bets, betD, betT, luckyNo, bonusSpinVal, stime, tktime, cancel, sPoint, gbets);
 	}
 	#region GameHistoryLoading
 
@@ -762,10 +757,10 @@ public class InfoPanel_JJ : MonoBehaviour
 		int totalWin = 0;
 		int totalend = 0;
 		//1 Pallette Containter
-		Vector2 history = new Vector2 (gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
+		Vector2 cellSize = new Vector2 (gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta.x, 50);
 
 		Debug.Log("count: "+gameHistoryList.Count);
-		gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(history.x, (history.y * gameHistoryList.Count + (gameHistoryList.Count * 10)) );
+		gameHistoryCont.transform.GetChild (0).GetChild (0).GetComponent<RectTransform> ().sizeDelta = new Vector2(cellSize.x, (cellSize.y * gameHistoryList.Count + (gameHistoryList.Count * 10)) );
 
 		GameObject temp;
 		foreach (GameUtil.GameHistory gH in gameHistoryList) 
