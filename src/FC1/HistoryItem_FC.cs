@@ -104,13 +104,13 @@ namespace FC1 {
         /// </summary>
         string ResultProcess52CTxt (string data) {
             string result = string.Empty;
-            string resultSuit = string.Empty;
+            string resultRank = string.Empty;
 
             string suit = data.Substring (0, 1);
-            string no = data.Substring (1, 1);
+            string rank = data.Substring (1, 1);
 
             if (data.Length == 3) {
-                no = data.Substring (1, 2);
+                rank = data.Substring (1, 2);
             }
 
             switch (suit) {
@@ -128,49 +128,49 @@ namespace FC1 {
                 break;
             }
 
-            switch (no) {
+            switch (rank) {
             case "0":
-                resultSuit = "A";
+                resultRank = "A";
                 break;
             case "1":
-                resultSuit = "2";
+                resultRank = "2";
                 break;
             case "2":
-                resultSuit = "3";
+                resultRank = "3";
                 break;
             case "3":
-                resultSuit = "4";
+                resultRank = "4";
                 break;
             case "4":
-                resultSuit = "5";
+                resultRank = "5";
                 break;
             case "5":
-                resultSuit = "6";
+                resultRank = "6";
                 break;
             case "6":
-                resultSuit = "7";
+                resultRank = "7";
                 break;
             case "7":
-                resultSuit = "8";
+                resultRank = "8";
                 break;
             case "8":
-                resultSuit = "9";
+                resultRank = "9";
                 break;
             case "9":
-                resultSuit = "10";
+                resultRank = "10";
                 break;
             case "10":
-                resultSuit = "J";
+                resultRank = "J";
                 break;
             case "11":
-                resultSuit = "Q";
+                resultRank = "Q";
                 break;
             case "12":
-                resultSuit = "K";
+                resultRank = "K";
                 break;
             }
 
-            result = result + resultSuit;
+            result = result + resultRank;
 
             return result;
         }

@@ -129,13 +129,13 @@ namespace FC1
         public void ChangeReportPage(bool increase)
         {
             historyViewBtn.interactable = false;
-            DateTime date1 = new DateTime(1970, 01, 01);
-            DateTime date2 = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            TimeSpan t = date2 - date1;
+            DateTime epochStart = new DateTime(1970, 01, 01);
+            DateTime today = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+            TimeSpan sinceEpoch = today - epochStart;
 
-            string dateString0 = gameHistory0.date;
-            string dateString1 = gameHistory1.date;
-            Debug.Log(dateString0 + " " + dateString1);
+            string fromDate = gameHistory0.date;
+            string toDate = gameHistory1.date;
+            Debug.Log(fromDate + " " + toDate);
             if (increase)
             {
                 if (currentpageNumber < totalPages && currentpageNumber > 0)
@@ -154,9 +154,9 @@ namespace FC1
                 }
             }
 
-            string milliseconds = t.TotalMilliseconds.ToString("####");
+            string milliseconds = sinceEpoch.TotalMilliseconds.ToString("####");
             string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate="
-              + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds + "&offset=" + currentOffset + "&page=" + currentpageNumber;
+              + fromDate + "&toDate=" + toDate + "&time=" + milliseconds + "&offset=" + currentOffset + "&page=" + currentpageNumber;
             Debug.Log(url);
             WWW www = new WWW(url);
             StartCoroutine(LoadData(www));
@@ -248,17 +248,17 @@ namespace FC1
             detailsButton.interactable = false;
 
             historyloadingpanel.SetActive(true);
-            DateTime date1 = new DateTime(1970, 01, 01);
-            DateTime date2 = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            TimeSpan t = date2 - date1;
+            DateTime epochStart = new DateTime(1970, 01, 01);
+            DateTime today = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+            TimeSpan sinceEpoch = today - epochStart;
 
-            string dateString0 = t.TotalMilliseconds.ToString("####");
-            string dateString1 = t.TotalMilliseconds.ToString("####");
+            string fromDate = sinceEpoch.TotalMilliseconds.ToString("####");
+            string toDate = sinceEpoch.TotalMilliseconds.ToString("####");
 
             if (useDate)
             {
-                dateString0 = gameHistory0.date;
-                dateString1 = gameHistory1.date;
+                fromDate = gameHistory0.date;
+                toDate = gameHistory1.date;
             }
 
             gameHistory0.Reset();
@@ -270,9 +270,9 @@ namespace FC1
             currentpageNumber = 1;
 
 
-            string milliseconds = t.TotalMilliseconds.ToString("####");
+            string milliseconds = sinceEpoch.TotalMilliseconds.ToString("####");
             string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate="
-              + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds;
+              + fromDate + "&toDate=" + toDate + "&time=" + milliseconds;
             Debug.Log(url);
             WWW www = new WWW(url);
             gameObject.SetActive(true);
@@ -311,16 +311,16 @@ namespace FC1
 
             foreach (GroupBets item in ghis.GroupBs)
             {
-                GameObject cc = Instantiate(betDetailsPrefab);
-                cc.transform.SetParent(betDetailsConstant.transform.GetChild(0).GetChild(0), false);
+                GameObject row = Instantiate(betDetailsPrefab);
+                row.transform.SetParent(betDetailsConstant.transform.GetChild(0).GetChild(0), false);
                 string seatNum = ResultProcess52CTxt(item.seatNo);
-                cc.transform.GetChild(0).GetComponent<Text>().text = seatNum;
-                cc.transform.GetChild(1).GetComponent<Text>().text = item.chips.ToString();
-                cc.transform.GetChild(2).GetComponent<Text>().text = item.prize.ToString();
-                cc.name = item.seatNo + "D";
-                list.Add(cc);
-                cc.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                cc.transform.localPosition = new Vector3(322, -((i * cc.GetComponent<RectTransform>().sizeDelta.y) + (i * 10) + 20), 0);
+                row.transform.GetChild(0).GetComponent<Text>().text = seatNum;
+                row.transform.GetChild(1).GetComponent<Text>().text = item.chips.ToString();
+                row.transform.GetChild(2).GetComponent<Text>().text = item.prize.ToString();
+                row.name = item.seatNo + "D";
+                list.Add(row);
+                row.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                row.transform.localPosition = new Vector3(322, -((i * row.GetComponent<RectTransform>().sizeDelta.y) + (i * 10) + 20), 0);
                 i++;
             }
         }
@@ -328,8 +328,8 @@ namespace FC1
         string ResultProcess52CTxt(string data)
         {
 
-            string a = string.Empty;
-            string m = string.Empty;
+            string suit = string.Empty;
+            string rank = string.Empty;
 
             var first = data.Substring(0, 1);
             var second = data.Substring(1, 1);
@@ -344,16 +344,16 @@ namespace FC1
             switch (first)
             {
                 case "0":
-                    a = "H";
+                    suit = "H";
                     break;
                 case "1":
-                    a = "S";
+                    suit = "S";
                     break;
                 case "2":
-                    a = "D";
+                    suit = "D";
                     break;
                 case "3":
-                    a = "C";
+                    suit = "C";
                     break;
                 default:
                     break;
@@ -363,43 +363,43 @@ namespace FC1
             switch (second)
             {
                 case "1":
-                    m = "A";
+                    rank = "A";
                     break;
                 case "2":
-                    m = "2";
+                    rank = "2";
                     break;
                 case "3":
-                    m = "3";
+                    rank = "3";
                     break;
                 case "4":
-                    m = "4";
+                    rank = "4";
                     break;
                 case "5":
-                    m = "5";
+                    rank = "5";
                     break;
                 case "6":
-                    m = "6";
+                    rank = "6";
                     break;
                 case "7":
-                    m = "7";
+                    rank = "7";
                     break;
                 case "8":
-                    m = "8";
+                    rank = "8";
                     break;
                 case "9":
-                    m = "9";
+                    rank = "9";
                     break;
                 case "10":
-                    m = "10";
+                    rank = "10";
                     break;
                 case "11":
-                    m = "J";
+                    rank = "J";
                     break;
                 case "12":
-                    m = "Q";
+                    rank = "Q";
                     break;
                 case "13":
-                    m = "K";
+                    rank = "K";
                     break;
 
 
@@ -407,19 +407,19 @@ namespace FC1
                     break;
             }
 
-            return a + m;
+            return suit + rank;
         }
 
-        internal void GHClicked(string s)
+        internal void GHClicked(string ticket)
         {
-            selectedTicket = s;
-            if (s != string.Empty && s != null)
+            selectedTicket = ticket;
+            if (ticket != string.Empty && ticket != null)
             {
                 GameController gameController = GameController.Instance;
                 foreach (GameHistory gameHistory in gameController.gameHistory)
                 {
 
-                    if (gameHistory.ticketId == int.Parse(s))
+                    if (gameHistory.ticketId == int.Parse(ticket))
                     {
                         detailsButton.interactable = true;
                         if (gameHistory.luckyNo == string.Empty)
@@ -458,17 +458,17 @@ namespace FC1
             gameHistory0.transform.GetChild(0).gameObject.SetActive(false);
             gameHistory1.transform.GetChild(0).gameObject.SetActive(false);
 
-            string dateString0 = gameHistory0.date;
-            string dateString1 = gameHistory1.date;
+            string fromDate = gameHistory0.date;
+            string toDate = gameHistory1.date;
 
-            DateTime date1 = new DateTime(1970, 01, 01);
-            DateTime date2 = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            TimeSpan t = date2 - date1;
+            DateTime epochStart = new DateTime(1970, 01, 01);
+            DateTime today = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+            TimeSpan sinceEpoch = today - epochStart;
 
-            string milliseconds = t.TotalMilliseconds.ToString("####");
+            string milliseconds = sinceEpoch.TotalMilliseconds.ToString("####");
 
             string url = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate="
-              + dateString0 + "&toDate=" + dateString1 + "&time=" + milliseconds;
+              + fromDate + "&toDate=" + toDate + "&time=" + milliseconds;
             WWW www = new WWW(url);
             StartCoroutine(LoadData(www));
         }
@@ -491,14 +491,14 @@ namespace FC1
             EnablePanel(PanelState.REPORT, true);
 
             reportloadingpanel.SetActive(true);
-            DateTime date1 = new DateTime(1970, 01, 01);
-            DateTime date2 = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-            TimeSpan t = date2 - date1;
+            DateTime epochStart = new DateTime(1970, 01, 01);
+            DateTime today = new DateTime(System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+            TimeSpan sinceEpoch = today - epochStart;
 
-            string dateString0 = t.TotalMilliseconds.ToString("####");
-            string dateString1 = t.TotalMilliseconds.ToString("####");
+            string fromDate = sinceEpoch.TotalMilliseconds.ToString("####");
+            string toDate = sinceEpoch.TotalMilliseconds.ToString("####");
             string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate="
-              + dateString0 + "&toDate=" + dateString1;
+              + fromDate + "&toDate=" + toDate;
             WWW www = new WWW(url);
             gameObject.SetActive(true);
             StartCoroutine(LoadReportData(www));
@@ -511,11 +511,10 @@ namespace FC1
             reportPrintBtn.interactable = false;
             reportCalender0.transform.GetChild(0).gameObject.SetActive(false);
             reportCalender1.transform.GetChild(0).gameObject.SetActive(false);
-            string date0 = reportCalender0.date;
-            string date1 = reportCalender1.date;
-            string url = string.Empty;
-            url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate="
-             + date0 + "&toDate=" + date1;
+            string fromDate = reportCalender0.date;
+            string toDate = reportCalender1.date;
+            string url = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate="
+             + fromDate + "&toDate=" + toDate;
 
             WWW www = new WWW(url);
             StartCoroutine(LoadReportData(www));
@@ -525,12 +524,12 @@ namespace FC1
         {
             if (reportObject != null)
             {
-                string date0 = reportCalender0.dateM;
-                string date1 = reportCalender1.dateM;
+                string fromDate = reportCalender0.dateM;
+                string toDate = reportCalender1.dateM;
                 string report = "      RETAILER SALE REPORT" + "\n" +
                    "Retailer Name : " + GameController.Instance.userName + "\n" +
-                   "From Date : " + date0 + "\n" +
-                   "To Date : " + date1 + "\n" +
+                   "From Date : " + fromDate + "\n" +
+                   "To Date : " + toDate + "\n" +
                    "Sale Point : " + reportObject.playChips + "\n" +
                    "Win Point : " + reportObject.wonChips + "\n" +
                    "Claim Point : " + reportObject.claimedChips + "\n" +
@@ -557,16 +556,16 @@ namespace FC1
                 yield break;
             }
             string data = jsonData(url);
-            JsonData data1 = JsonMapper.ToObject(data);
+            JsonData reportData = JsonMapper.ToObject(data);
             reportHistory.Clear();
             {
                 string _date = System.DateTime.Now.ToString("dd-MM-yyyy");
-                double _playChips = (int)data1["playedChips"];
-                double _winChips = (int)data1["winChips"];
-                double _claimedChips = (int)data1["claimedChips"];
-                double _unClaimed = (int)data1["unClaimedChips"];
-                double _commi = data1["stokezPoints"].IsDouble ? (double)data1["stokezPoints"] : (int)data1["stokezPoints"];
-                double _ntp = data1["ntp"].IsDouble ? (double)data1["ntp"] : (int)data1["ntp"];
+                double _playChips = (int)reportData["playedChips"];
+                double _winChips = (int)reportData["winChips"];
+                double _claimedChips = (int)reportData["claimedChips"];
+                double _unClaimed = (int)reportData["unClaimedChips"];
+                double _commi = reportData["stokezPoints"].IsDouble ? (double)reportData["stokezPoints"] : (int)reportData["stokezPoints"];
+                double _ntp = reportData["ntp"].IsDouble ? (double)reportData["ntp"] : (int)reportData["ntp"];
                 reportHistory.Add(new ReportObject(_date, _playChips, _winChips, _claimedChips, _unClaimed, _commi, _ntp));
             }
             PrepareReport();
@@ -624,14 +623,14 @@ namespace FC1
                 yield break;
             }
             string data = jsonData(url);
-            JsonData data1 = JsonMapper.ToObject(data);
+            JsonData historyData = JsonMapper.ToObject(data);
             GameController.Instance.gameHistory.Clear();
             totalCurrentEntry = 0;
 
 
-            JsonData historyDataList = data1["data"];
+            JsonData historyDataList = historyData["data"];
 
-            int totalEntrys = (int)data1["totalCount"];
+            int totalEntrys = (int)historyData["totalCount"];
             totalPages = 0;
             Debug.Log(totalEntrys + " total entrys");
             while (totalEntrys > 100)

@@ -105,9 +105,9 @@ namespace SYVOLOR
 				// A multiplier of 1 is shown as "N". Any other value is shown with its factor, for
 				// example 3 gives " -3X".
 				if (gameHistroy.bonusSpinVal == 1) {
-					resultTxt.text = ResultProcess52CTxt (gameHistroy.luckyNo) + " - N";
+					resultTxt.text = ResultProcess20CTxt (gameHistroy.luckyNo) + " - N";
 				} else {
-					resultTxt.text = ResultProcess52CTxt (gameHistroy.luckyNo) +" -"+ gameHistroy.bonusSpinVal+"X";
+					resultTxt.text = ResultProcess20CTxt (gameHistroy.luckyNo) +" -"+ gameHistroy.bonusSpinVal+"X";
 				}
                 drawTimeTxt.text = gameHistroy.DrawTime;
             }
@@ -123,38 +123,37 @@ namespace SYVOLOR
         /// picks the rank and the second picks the suit, and the output puts the suit first. For
         /// example, "12" becomes "DK".
         /// </summary>
-        private string ResultProcess52CTxt(string data)
+        private string ResultProcess20CTxt(string data)
         {
-            string a = string.Empty;
-            string b = string.Empty;
-            string c = data.Substring(0, 1);
+            string suit = string.Empty;
+            string rank = string.Empty;
+            string rankCode = data.Substring(0, 1);
             switch (data.Substring(1, 1))
             {
-                case "0":a = "H";break;
-                case "1":a = "S";break;
-                case "2":a = "D";break;
-                case "3":a = "C";break;
+                case "0":suit = "H";break;
+                case "1":suit = "S";break;
+                case "2":suit = "D";break;
+                case "3":suit = "C";break;
             }
 
-            switch (c)
+            switch (rankCode)
             {
-                case "0":b = "A";break;
-                case "1":b = "K";break;
-                case "2":b = "Q";break;
-                case "3":b = "J";break;
-                case "4":b = "10";break;
-                case "5":b = "6";break;
-                case "6":b = "7";break;
-                case "7":b = "8";break;
-                case "8":b = "9";break;
-                case "9":b = "10";break;
-                case "10":b = "J";break;
-                case "11":b = "Q";break;
-                case "12":b = "K";break;
+                case "0":rank = "A";break;
+                case "1":rank = "K";break;
+                case "2":rank = "Q";break;
+                case "3":rank = "J";break;
+                case "4":rank = "10";break;
+                case "5":rank = "6";break;
+                case "6":rank = "7";break;
+                case "7":rank = "8";break;
+                case "8":rank = "9";break;
+                case "9":rank = "10";break;
+                case "10":rank = "J";break;
+                case "11":rank = "Q";break;
+                case "12":rank = "K";break;
             }
 
-            a = a + b;
-            return a;
+            return suit + rank;
         }
         #endregion // for_results_list
 

@@ -76,10 +76,10 @@ namespace SYVOLOR
             historyloadingpanel.SetActive(false);
         }
 
-        internal void GHClicked(string s)
+        internal void GHClicked(string ticketNo)
         {
-            selectedTicket = s;
-            GameHistory ticket = GameController.Instance.gameHistory.Find(t => t.ticketId.ToString() == s);
+            selectedTicket = ticketNo;
+            GameHistory ticket = GameController.Instance.gameHistory.Find(t => t.ticketId.ToString() == ticketNo);
             if (ticket == null)
                 return;
             bool running = ticket.gameId == gameS.spinID;
