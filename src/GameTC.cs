@@ -257,7 +257,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
 
                 GameObject doubleWinGameObj = doubleBtnContainer.transform.Find(doubleWinSeat).gameObject;
                 GameObject singleWinGameObj = singleBtnContainer.transform.Find(singleWinSeat).gameObject;
-                Vector3 infoPos = new Vector3(20, 40, +0);
+                Vector3 infoPos = new Vector3(20, 40, 0);
                 // Win details are drawn only for a seat length that has an entry in betPriceMap.
                 // The winning button is always marked, whether or not the player won on it.
                 if (winTotal.singleWin > 0) {
@@ -308,7 +308,7 @@ public class GameTC : MonoBehaviour, GameUtil.GameCentre {
                 if (winTotal.tripleWin > 0) {
                     // The triple info box sits to the left of the button, unlike the single and
                     // double boxes.
-                    infoPos = new Vector3(-20, 40, +0);
+                    infoPos = new Vector3(-20, 40, 0);
                     string seat = tripleWinGameObj.GetComponent<Button_TC>().seat;
                     tripleWinGameObj.GetComponent<Image>().sprite = winNumImg;
                     if (gameController.betPriceMap.ContainsKey(seat.Length)) {
