@@ -257,7 +257,7 @@ namespace SC1
             string historyAdd = "http://203.0.113.10/SS/SS_API/api/printerGameResult.php?username=" + GameController.Instance.userName + "&game=" + gameS.gameID + "&fromDate=" + fromDate + "&toDate=" + toDate + "&time=" + timeStamp;
             Debug.Log(historyAdd);
             WWW historyReq = new WWW(historyAdd);
-            base.gameObject.SetActive(true);
+            gameObject.SetActive(true);
             StartCoroutine(LoadData(historyReq));
         }
 
@@ -441,7 +441,7 @@ namespace SC1
             string reportAdd = "http://203.0.113.10/SS/SS_API/api/playerGames.php?username=" + GameController.Instance.userName + "&fromDate=" + fromDate + "&toDate=" + toDate;
 
             WWW reportReq = new WWW(reportAdd);
-            base.gameObject.SetActive(true);
+            gameObject.SetActive(true);
             StartCoroutine(LoadReportData(reportReq));
         }
 
