@@ -527,8 +527,8 @@ public class InfoPanel_JJ : MonoBehaviour
 		}
 
 		//Parse JSON
-		var jsonDataA = jsonData(url);
-		JsonData data = JsonMapper.ToObject(jsonDataA);
+		var json = jsonData(url);
+		JsonData data = JsonMapper.ToObject(json);
 		reportHistory.Clear ();
 
 		string date = System.DateTime.Now.ToString ("dd-MM-yyyy");
@@ -608,11 +608,11 @@ public class InfoPanel_JJ : MonoBehaviour
 		}
 
 		//for Dev
-		var jsonDataA = jsonData(url);
-		JsonData data = JsonMapper.ToObject(jsonDataA);
+		var json = jsonData(url);
+		JsonData data = JsonMapper.ToObject(json);
 		GameController.Instance.gameHistory.Clear();
 		totalCurrentEntry = 0;
-		JsonData dataIndex = data ["data"];
+		JsonData tickets = data ["data"];
 		int totalEntrys = (int)data ["totalCount"];
 		totalPages = 0;
 
@@ -632,9 +632,9 @@ public class InfoPanel_JJ : MonoBehaviour
 			}
 		}
 
-		for(int i = 0; i < dataIndex.Count; i++)
+		for(int i = 0; i < tickets.Count; i++)
 		{//save data
-			GameController.Instance.gameHistory.Add (parseGameHis (dataIndex [i]));
+			GameController.Instance.gameHistory.Add (parseGameHis (tickets [i]));
 		}
 		if (GameController.Instance.gameHistory.Count > 1) {
 			if (currentpageNumber == 1 && totalPages > 1) {
