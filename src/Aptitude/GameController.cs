@@ -202,9 +202,9 @@ namespace Aptitude
                         Debug.Log("powerSpinMode: " + powerSpinMode);
                         Debug.Log("powerSpinValue: " + powerSpinValue);
                         ISFSArray chipsArray = dt.GetSFSArray("prize_chips");
-                        // Sections already in the map keep their first prize. A later init for the
-                        // same section does not overwrite it, because the map is never cleared
-                        // here.
+                        // The map holds the prizes of the game being joined: it is cleared before
+                        // this init fills it.
+                        betPriceMap.Clear();
                         if (chipsArray != null && chipsArray.Count > 0)
                         {
                             foreach (SFSObject chip in chipsArray)

@@ -201,7 +201,13 @@ namespace Games.Tests
         {
             using (var c = Client.Short())
             {
-                c.Open<GameTC>("TC1");
+                // Another game's prizes, opened first, do not price TC1's seats.
+                c.Open<FC1.GameFC>("FC1");
+                c.Until(() => UIManager.Instance.header.closeGameBtn.interactable);
+                c.Do("click closeGameBtn");
+                c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY && !Client.Find("GameFC"));
+                c.Do("click Tab1", "click TC1");
+                c.Until(() => Client.Find("GameTC") && !string.IsNullOrEmpty(Client.Find("GameTC").GetComponent<GameTC>().spinID), 15);
                 c.Do("click Chip10", "click 7", "click 37", "click infoBtn", "click paySlipBtn");
                 c.UntilShown("seatTxt: 37");
                 Assert.Contains("paySlipPrefab(Clone)/winTxt: 900", c.Show());
