@@ -102,6 +102,12 @@ namespace Games.Tests
         public T Open<T>(string room, string user = "retailer1") where T : MonoBehaviour
         {
             Login(user);
+            return Enter<T>(room);
+        }
+
+        /// <summary>Opens the game of that room from the lobby, waiting for its init.</summary>
+        public T Enter<T>(string room) where T : MonoBehaviour
+        {
             if (Find("Tab0") && !Find(room)) Do("click Tab0");
             Do("click " + room);
             Until(() => UIManager.Instance.lobbyState == LobbyState.IN_GAME, 15);

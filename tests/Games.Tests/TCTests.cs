@@ -206,8 +206,8 @@ namespace Games.Tests
                 c.Until(() => UIManager.Instance.header.closeGameBtn.interactable);
                 c.Do("click closeGameBtn");
                 c.Until(() => UIManager.Instance.lobbyState == LobbyState.LOBBY && !Client.Find("GameFC"));
-                c.Do("click Tab1", "click TC1");
-                c.Until(() => Client.Find("GameTC") && !string.IsNullOrEmpty(Client.Find("GameTC").GetComponent<GameTC>().spinID), 15);
+                c.Do("click Tab1");
+                c.Enter<GameTC>("TC1");
                 c.Do("click Chip10", "click 7", "click 37", "click infoBtn", "click paySlipBtn");
                 c.UntilShown("seatTxt: 37");
                 Assert.Contains("paySlipPrefab(Clone)/winTxt: 900", c.Show());
